@@ -1,0 +1,61 @@
+using telrara.Buses;
+using telrara.Model;
+using telrara.Objects;
+using telrara.Project;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+namespace MementoPattern.Commands
+{
+    public class CRemoveObjectCommand : ICommand
+    {
+		public CRemoveObjectCommand(byte[] xml_data)
+		{
+			_xml_data = xml_data;
+		}
+
+		public void Execute()
+		{
+            List<string> objects_ids = new List<string>();
+            foreach (string id in GetObjectsIDs())
+            {
+                objects_ids.Add(id);
+            }
+            if(objects_ids.Count > 0)
+                MessageBus.sendQuery(MessageBus.MessageType.SelectObject, "ObjectsIDs", objects_ids);
+            MessageBus.sendQuery(MessageBus.MessageType.RemoveSelectedObjects);
+        }
+
+		public List<string> GetObjectsIDs()
+		{
+            var lst = new List<string>();
+            using (MemoryStream stream = new MemoryStream(_xml_data))
+			{
+				using (XmlReader reader = XmlReader.Create(stream))
+				{
+					while (reader.Read())
+					{
+						if (reader.NodeType == XmlNodeType.Element && reader.Name == "Object")
+						{
+							string id = reader.GetAttribute("id");
+							lst.Add(id);
+						}
+						else
+						{
+							continue;
+						}
+					}
+				}
+			}
+			return lst;
+		}
+
+		public ICommand CreateUnexecuteCommand()
+		{
+			return new CCreateObjectCommand(_xml_data);
+		}
+
+		private byte[] _xml_data = null;
+	}
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using telrara.Model;
+using telrara.Objects;
+using MementoPattern;
+
+namespace MementoPattern.Commands
+{
+    /// <summary>
+    /// Специализированный интерфейс паттерна "хранитель", регистрирующий isic для telrara-объектов
+    /// Вне подключения к шине будет выполняться Execute()
+    /// При подключении к шине ModelProject будет выполняться BeginTransaction+Execute
+    /// </summary>
+    public interface ICommand
+    {
+        /// <summary>
+        /// Выполнение обычного действия
+        /// </summary>
+        void Execute();
+        /// <summary>
+        /// Создание команды, выполняющей обратное действие
+        /// Если объекта уже нет в модели, то возвращается NULL
+        /// Если ничего не будет происходить в Execute, то возвращается NULL, чтобы не генерировать лишние голые isic
+        /// </summary>
+        /// <returns>команда, выполняющая обратное действие, или NULL если объекта уже нет в модели</returns>
+        ICommand CreateUnexecuteCommand();
+        /// <summary>
+        /// Получение объектов, которые создает или изменяет ICommand
+        /// Используется отдельной логикой
+        /// </summary>
+        /// <returns></returns>
+        List<string> GetObjectsIDs();
+    }
+}

@@ -1,0 +1,31 @@
+using telrara.Common;
+using telrara.Executors;
+using telrara.Objects;
+using System;
+
+namespace telrara.Objects
+{
+    public class CBoolProperty : CProperty<Boolean>
+    {
+        public CBoolProperty()
+        {
+        }
+        public CBoolProperty(String name, IObject linkedObject, String fieldName) : base(name, linkedObject, fieldName) { }
+
+        public override Boolean parse(String str)
+        {
+            Boolean value;
+            if (!Boolean.TryParse(str, out value))
+            {
+                return false;
+            }
+
+            return setValue(value);
+        }
+
+        public override string ToFormattedString()
+        {
+            return _value ? Properties.Resources._true : Properties.Resources._false;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using telrara.Executors;
+using telrara.Factories;
+using telrara.Model;
+
+namespace telrara.Modules
+{
+    public abstract class CTelraraModule : ITelraraModule
+    {
+
+        public abstract void initialize();
+    }
+}

@@ -1,0 +1,10 @@
+namespace telrara.Objects
+{
+    public interface IOrderedObject : IObject
+    {
+        /// <summary>
+        /// Порядок объекта
+        /// </summary>
+        int Order { get; set; }
+    }
+}

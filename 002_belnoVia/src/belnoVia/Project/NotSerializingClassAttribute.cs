@@ -1,0 +1,14 @@
+namespace telrara.Project
+{
+    /// <summary>
+    /// Атрибут запрета сериализации класса
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.Class)]
+    public sealed class NotSerializingClassAttribute : System.Attribute
+    {
+        public NotSerializingClassAttribute()
+        {
+
+        }
+    }
+}

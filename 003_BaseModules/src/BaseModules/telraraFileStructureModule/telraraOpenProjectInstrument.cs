@@ -1,0 +1,76 @@
+using System.Windows.Controls;
+using telrara.Buses;
+using telrara.Executors;
+using telrara.Objects;
+
+namespace telrara.Instruments
+{
+    public class telraraOpenProjectInstrument : CPushButtonInstrument
+    {
+        // ==========
+        //   События
+        // ==========
+        // =============
+        //   Константы
+        // =============
+        // =============
+        //   Переменные
+        // =============
+        private bool _isOpenAfterProjectSave = false;
+
+        // ===============================
+        //   Открытые методы и свойства
+        // ===============================
+        public override void initialize()
+        {
+            base.initialize();
+
+            // разрешено сохранять проект
+            if (!ParameterBus.getParameter<bool>("IsSaveProjectAllowed", true))
+            {
+                return;
+            }
+
+            addComponentName("btnOpenProject");
+            addComponentName("mnuOpenProject");
+            setToolTip("Open");
+            setHotKeyToolTip("Ctrl+O");
+
+            // подписываемся на уведомления
+            MessageBus.subscribeToMessage(MessageCodes.ProjectSaveFinished, onProjectSaveFinished);
+        }
+
+        public override void select()
+        {
+            base.select();
+
+            IQuery query = new CQuery(QueryCodes.SaveProjectIfModified);
+            MessageBus.sendQuery(query);
+
+            if (query.getParameter<bool>("IsOperationCancelled"))
+            {
+                return;
+            }
+            else if (query.getParameter<bool>("WaitSaveFinished"))
+            {
+                _isOpenAfterProjectSave = true;
+                return;
+            }
+
+            query = new CQuery(QueryCodes.OpenProject);
+            MessageBus.sendQuery(query);
+        }
+
+        private void onProjectSaveFinished(object arg)
+        {
+            if (_isOpenAfterProjectSave) {
+                _isOpenAfterProjectSave = false;
+                MessageBus.sendQueryInMainThread(new CQuery(QueryCodes.OpenProject));
+            }
+        }
+
+        // ======================
+        //   Закрытые методы и свойства
+        // ======================
+    }
+}

@@ -1,0 +1,47 @@
+using telrara.Buses;
+using telrara.Executors;
+using telrara.Objects;
+
+namespace telrara.Instruments
+{
+    public class telraraSaveProjectInstrument : CPushButtonInstrument
+    {
+        // ==========
+        //   События
+        // ==========
+        // =============
+        //   Константы
+        // =============
+        // =============
+        //   Переменные
+        // =============
+        // ===============================
+        //   Открытые методы и свойства
+        // ===============================
+        public override void initialize()
+        {
+            base.initialize();
+
+            // разрешено сохранять проект
+            if(!ParameterBus.getParameter<bool>("IsSaveProjectAllowed", true))
+            {
+                return;
+            }
+
+            addComponentName("btnSaveProject");
+            addComponentName("mnuSaveProject");
+            setToolTip("Save");
+            setHotKeyToolTip("Ctrl+S");
+        }
+
+        public override void select()
+        {
+            base.select();
+
+            MessageBus.sendQuery(QueryCodes.SaveProjectIfDoesntExists);
+
+            // предполагаем, что будет сохранение объекта
+            MessageBus.sendMessage(MessageCodes.ObjectSaveAllowed, null);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using devDept.Eyeshot;
+using devDept.Geometry;
+
+namespace welravo.Objects
+{
+    public interface IGraphicModelViewObject
+    {
+        bool Is2DView { get; set; }
+        Point3D Target { get; set; }
+        double Distance { get; set; }
+        double X { get; set; }
+        double Y { get; set; }
+        double Z { get; set; }
+        double W { get; set; }
+        int ProjectionMode { get; set; }
+        double FocalLength { get; set; }
+        double ZoomFactor { get; set; }
+        bool Anaglyph3D { get; set; }
+
+        Camera GetCamera();
+        void SetCamera(Camera camera);
+    }
+}

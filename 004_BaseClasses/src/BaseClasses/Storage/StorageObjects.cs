@@ -1,0 +1,9 @@
+using devDept.Eyeshot;
+using devDept.Geometry;
+
+namespace welravo.BaseClasses
+{
+    public interface ISelectedEntityObject {
+        void SetSelectedEntity(bool selected);
+    }
+}

@@ -1,0 +1,8 @@
+namespace welravo.Controls.Dialogs
+{
+    public enum ExportUnits
+    {
+        Meters,
+        Millimeters
+    }
+}

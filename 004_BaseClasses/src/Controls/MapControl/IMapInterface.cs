@@ -1,0 +1,9 @@
+namespace welravo.Controls
+{
+    public enum MapSelectedInstrument
+    {
+        None,
+        Scale,
+        North
+    }
+}

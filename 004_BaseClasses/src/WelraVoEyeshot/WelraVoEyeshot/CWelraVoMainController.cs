@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using telrara.Controllers;
+using telrara.Model;
+using System.Windows;
+using telrara.Instruments;
+using telrara.Buses;
+using System.IO;
+using welravo.Model;
+
+namespace welravo
+{
+	public class CWelraVoMainController : CMainController
+	{
+		public CWelraVoMainController(Window mainWindow) : base(mainWindow) { }
+
+		protected override void initialize(Window mainWindow)
+		{
+			_need_dlls.AddRange(new string[] { "telraraBaseClasses.dll", "telraraBaseExecutors.dll", "telraraInstruments.dll", "CalcHelper.dll", "enigma_ide64.dll"
+				, "welravoBaseClasses.dll", "welravoExecutors.dll", "welravoInstruments.dll", "welravoObjects.dll", "welravoViews.dll" });
+
+			base.initialize(mainWindow);
+
+			UpdateAutoSave();
+		}
+		public override IModel CreateModel() { return new CWelraVoTransactionModel(); }
+
+		public void UpdateAutoSave()
+		{
+			var filename = ParameterBus.getParameter<string>("ProjectFileName", string.Empty);
+			var hasWritePermission = true;
+			if (System.IO.File.Exists(filename))
+			{
+				hasWritePermission = Utils.HasFolderWritePermission(new FileInfo(filename).DirectoryName);
+			}
+			if (!hasWritePermission || !ConfigBus.getParameter<bool>("IsAutoSaveEveryEnabled", true))
+				_model.SetTimeAutoSaveProject(0);
+			else
+				_model.SetTimeAutoSaveProject(ConfigBus.getParameter<int>("AutoSaveEveryIntervalMinutes", 10));
+		}
+
+
+		protected override CInstrumentController CreateInstrumentController()
+		{
+			return new CWelraVoInstrumentController();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using devDept.Eyeshot.Entities;
+
+namespace welravo.MessageArgs
+    {
+    public class EyeshotEntityReplaceArgs
+        {
+        public Entity OldEntity = null;
+        public Entity NewEntity = null;
+
+        public EyeshotEntityReplaceArgs()
+            {
+            }
+        }
+    }

@@ -1,0 +1,10 @@
+using telrara.Objects;
+using devDept.Eyeshot.Entities;
+
+namespace welravo.BaseClasses
+{
+    public interface IMapTerritoryManager : IObject
+    {
+        void UpdateMapTerritoryZ();
+    }
+}

@@ -1,0 +1,25 @@
+using devDept.Eyeshot;
+using devDept.Geometry;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace welravo
+{
+    public static class EyeShotTextHelper
+    {
+        public static void MarkLines(Model model, List<Point3D> vertices)
+        {
+            Font font = new Font(SystemFonts.CaptionFont.Name, 16, FontStyle.Regular);
+            for (int i = 1; i < vertices.Count; i++)
+            {
+                Vector3D distance = new Vector3D(vertices[i - 1], vertices[i]);
+                double value = distance.Length;
+                string text = $"{value:F2}";
+                Point3D hp = vertices[i - 1] + distance * 0.5;
+                Point3D hp_s = model.WorldToScreen(hp);
+                int hx = (int)hp_s.X, hy = (int)hp_s.Y;
+                model.DrawTextOutlined(hx, hy, text, font, Color.Black, Color.White, 1, ContentAlignment.MiddleCenter);
+            }
+        }
+    }
+}

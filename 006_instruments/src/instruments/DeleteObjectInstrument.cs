@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+
+using telrara.Executors;
+using telrara.Buses;
+using telrara.Objects;
+using telrara.Settings;
+
+using welravo.BaseClasses.Protection;
+using System.Windows;
+using telrara.Instruments;
+using telrara;
+using telrara.Model;
+using welravo.BaseClasses;
+
+using telrara.Controls.Dialogs;
+using welravo.BaseClasses.Risks;
+using telrara.Controls;
+
+namespace welravo.Instruments
+{
+    public class DeleteObjectInstrument : CPushButtonInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+
+            addComponentName("btnDeleteObject");
+            addComponentName("mnuDeleteObject");
+            setToolTip("Delete");
+            setHotKeyToolTip("Delete");
+            setCheckCursor(true);
+        }
+
+        public override void select()
+        {
+            if (!_isEnabled)
+                return;
+            
+            base.select();
+
+                IObject obj = getCurrentObject();
+
+                if (obj == null)
+                    return;
+
+                var objectsToDelete = new List <IObject>();
+
+                var gr = obj as CGroupObject;
+                if (gr != null)
+                {
+                    foreach (var o in gr.getObjects())
+                    {
+                        if (castToParent(o) != null && o.isCanBeDeletedByUser())
+                            objectsToDelete.Add(o);
+                    }
+                }
+                else
+                    objectsToDelete.Add(obj);
+
+                var objectsToDelete2 = new List<IObject>();
+                foreach (var o in objectsToDelete)
+                {
+                    bool delete_obj = true;
+                    var father = o.getParent();
+                    while (father != null)
+                    {
+                        if (objectsToDelete.Find( o1 => father == o1 ) != null)
+                        {
+                            delete_obj = false;
+                            break;
+                        }
+                        father = father.getParent();
+                    }
+                    if (delete_obj)
+                        objectsToDelete2.Add(o);
+                }
+
+                if (objectsToDelete2.Count == 1)
+                {
+                    CQuery query = new CQuery(EQuery.DeleteObject);
+
+                    query.setParameter("Object", objectsToDelete2[0]);
+                    query.setParameter("IsShowQueryDialog", true);
+                    query.setParameter("IsChangeCursorAfterDeleting", true);
+
+                    MessageBus.sendQuery(query);
+                }
+                else if (objectsToDelete2.Count > 1)
+                {
+                    objectsToDelete2.Sort((IObject x, IObject y) => { return x.getName().CompareTo(y.getName()); });
+
+                    CQuery query = new CQuery(EQuery.DeleteObject);
+
+                    query.setParameter("Objects", objectsToDelete2);
+                    query.setParameter("IsShowQueryDialog", true);
+                    query.setParameter("IsChangeCursorAfterDeleting", true);
+
+                    MessageBus.sendQuery(query);
+                }
+
+            _model.getFirstObject<welravo.BaseClasses.IFactory>().Clear();
+
+            MessageBus.sendMessage(EMessage.UpdateState);
+            MessageBus.sendMessage(EMessage.PropertyChanged);
+        }
+
+        protected override telrara.Objects.IObject castToParent(telrara.Objects.IObject obj)
+        {
+            if (obj == null)
+                return null;
+
+            var group = obj as telrara.Objects.CGroupObject;
+            if (group != null)
+            {
+                bool hasCanBeDeletedByUserGroup = false;
+
+                foreach (var o in group.getObjects())
+                {
+                    hasCanBeDeletedByUserGroup = castToParent(o) != null;
+
+                    if (hasCanBeDeletedByUserGroup)
+                        break;
+                }
+
+                if (hasCanBeDeletedByUserGroup)
+                    return obj;
+            }
+
+            if (!obj.isCanBeDeletedByUser())
+                return null;
+
+            return obj;
+        }
+    }
+}

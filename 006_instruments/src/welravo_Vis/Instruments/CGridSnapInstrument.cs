@@ -1,0 +1,23 @@
+using telrara.Buses;
+using telrara.Instruments;
+using welravo.Data.Objects;
+
+namespace welravo.Instruments.Graphic
+{
+    class CGridSnapInstrument : CCheckBoxInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+            addComponentName("btnGridSnap");
+            setParameterName("GridSnap");
+            setToolTip("GridSnap");
+            _isChecked = true;
+        }
+
+        public override void select()
+        {
+            MessageBus.sendMessage((int)CMessage.EMessages.ParameterWasChanged);
+        }
+    }
+}

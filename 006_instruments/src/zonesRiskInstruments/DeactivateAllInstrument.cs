@@ -1,0 +1,42 @@
+using telrara.Buses;
+using telrara.Executors;
+using telrara.Instruments;
+using telrara.Model;
+using welravo.BaseClasses.Protection;
+using welravo.BaseClasses;
+using welravo;
+
+using telrara.Controls.Dialogs;
+using welravo.BaseClasses.Risks;
+using telrara.Controls;
+using telrara.Objects;
+
+namespace welravo.Instruments
+{
+    public class DeactivateAllInstrument : CPushButtonInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+            addComponentName("mnuDeactivateAll");
+            setCheckCursor(false);
+        }
+
+        public override void select()
+        {
+           base.select();
+
+            var obj = getCurrentObject();
+            var objects = obj as CGroupObject;
+
+            foreach (var ObjectI in objects?.getObjects() ?? new IObject[] { obj })
+            {
+                var objectI = ObjectI as IDeactivatableObject;
+                if (objectI != null)
+                    objectI.IsEnabled = false;
+
+                ObjectI.GetAllChildsCast<IDeactivatableObject>().ForEach((o) => { o.IsEnabled = false; });
+            }
+        }
+    }
+}

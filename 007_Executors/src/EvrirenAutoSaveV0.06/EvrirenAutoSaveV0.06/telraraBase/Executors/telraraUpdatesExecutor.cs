@@ -1,0 +1,225 @@
+using System;
+using System.Text;
+
+namespace telrara.Executors
+{
+    public class telraraUpdatesExecutor : CExecutor
+    {
+        public override void initialize()
+        {
+            base.initialize();
+            this.addOperationCode(Buses.Operations.Model.GET_VERSION);
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+
+            string connectionString = query.getParameter("url", "");
+            if (string.IsNullOrWhiteSpace(connectionString))
+                return;
+
+            string updatesUrl = query.getParameter("UpdatesUrl", "");
+
+            //проверяем наличие обновлений
+            string programShortName = Buses.ParameterBus.getParameter<string>("ProgramShortName");
+            int programVersion = Buses.ParameterBus.getParameter<int>("ProgramVersion");
+            int programSubversion = Buses.ParameterBus.getParameter<int>("ProgramSubversion");
+            int programBuild = Buses.ParameterBus.getParameter<int>("ProgramBuild");
+
+            try
+            {
+                System.Net.HttpWebRequest request = System.Net.WebRequest.Create(connectionString) as System.Net.HttpWebRequest;
+                request.UserAgent = programShortName;
+
+                System.Net.HttpWebResponse response = request.GetResponse() as System.Net.HttpWebResponse;
+                System.IO.Stream stream = response.GetResponseStream();
+
+                System.IO.StreamReader sr = new System.IO.StreamReader(stream);
+                string data = "";
+
+                int lineIndex = 0;
+                int serverProgramVersion = 0;
+                int serverProgramSubversion = 0;
+                int serverProgramBuild = 0;
+
+                while (data != null)
+                {
+                    lineIndex++;
+                    data = sr.ReadLine();
+                    if (!string.IsNullOrWhiteSpace(data))
+                    {
+                        if (data.StartsWith(programShortName))
+                        {
+                            string[] dataItems = data.Split(';');
+                            if (dataItems.Length < 4)
+                                break;
+
+                            int.TryParse(dataItems[1], out serverProgramVersion);
+                            int.TryParse(dataItems[2], out serverProgramSubversion);
+                            int.TryParse(dataItems[3], out serverProgramBuild);
+                            break;
+                        }
+                    }
+                }
+
+                if ((serverProgramVersion > programVersion) ||
+                    (serverProgramVersion == programVersion && serverProgramSubversion > programSubversion) ||
+                    (serverProgramVersion == programVersion && serverProgramSubversion == programSubversion && serverProgramBuild > programBuild)
+                    )
+                {
+                    string serverProgramName = string.Format("{0} {1}.{2}.{3}", programShortName, serverProgramVersion, serverProgramSubversion, serverProgramBuild);
+
+                    if (Buses.ConfigBus.getParameter<string>("SkipUpdatesVersion", "") == serverProgramName)
+                        //пропускаем данное обновление и не задаём вопросов
+                        return;
+                    this.showNeedUpdateMessage(serverProgramName, updatesUrl);
+
+                }
+
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Выводит сообщение о том, что доступная версия программы.
+        /// А также диалог с вопросом о том, как следует поступить.
+        /// </summary>
+        /// <param name="serverProgramName"></param>
+        private void showNeedUpdateMessage(string serverProgramName, string updatesUrl)
+        {
+            System.Windows.Window mainWindow = Buses.ParameterBus.getParameter<System.Windows.Window>("MainWindow");
+            if (mainWindow == null)
+                return;
+
+            if (!mainWindow.Dispatcher.CheckAccess())
+            {
+                mainWindow.Dispatcher.Invoke(new Action<string, string>(this.showNeedUpdateMessage), serverProgramName, updatesUrl);
+                return;
+            }
+
+            //отображаем форму
+            Controls.UpdatesDialog updateDialog = new Controls.UpdatesDialog();
+            updateDialog.setVersion(serverProgramName);
+            updateDialog.ShowDialog();
+
+            Controls.UpdatesDialog.UpdatesDialogResult result = updateDialog.getDialogResult();
+            if (result == Controls.UpdatesDialog.UpdatesDialogResult.MAYBE)
+                return;
+
+            if (result == Controls.UpdatesDialog.UpdatesDialogResult.SKIP)
+            {
+                Buses.ConfigBus.setParameter("SkipUpdatesVersion", serverProgramName);
+                return;
+            }
+
+            //Пользователь указал "Да"
+            //Запускаем загрузку
+            Action<string> updatesDownloadAction = this.downloadUpdates;
+            updatesDownloadAction.BeginInvoke(updatesUrl, onDownloadFinished, updatesUrl);
+            Buses.MessageBus.sendQuery(Buses.Operations.UI.FREEZE);
+        }
+
+        private void onDownloadFinished(IAsyncResult result)
+        {
+            Buses.MessageBus.sendQuery(Buses.Operations.UI.UNFREEZE);
+
+            string updatesUrl = result.AsyncState as string;
+            if (string.IsNullOrWhiteSpace(updatesUrl))
+                return;
+
+            //Получаем имя файла
+            string downloadedFile = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(updatesUrl);
+            installUpdates(downloadedFile);
+        }
+
+        /// <summary>
+        /// Загружает обновления
+        /// </summary>
+        private void downloadUpdates(string url)
+        {
+            string downloadPath = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(url);
+            try
+            {
+                System.Net.WebResponse response =  
+                System.Net.WebRequest.Create(url).GetResponse();
+                System.IO.Stream stream = response.GetResponseStream();
+                long fileSize = response.ContentLength;
+
+                const int BUFFER_SIZE = 1024;
+                using (System.IO.FileStream fs = new System.IO.FileStream(downloadPath, System.IO.FileMode.Create))
+                {
+                    int readed = 0;
+                    long readedFullSize = 0;
+                    byte[] buffer = new byte[BUFFER_SIZE];
+
+                    while ((readed = stream.Read(buffer, 0, BUFFER_SIZE)) > 0)
+                    {
+                        fs.Write(buffer, 0, readed);
+                        readedFullSize += readed;
+                        int procent = 0;
+                        if (fileSize > 0)
+                        {
+                            procent = (int)(((float)readedFullSize / fileSize) * 100f);
+                        }
+                        updateProgress("DownloadingUpdates", procent);
+                    }
+                }
+
+            }
+            catch(Exception ex)
+            {
+                
+            }
+        }
+
+        /// <summary>
+        /// Устанавливает обновления
+        /// </summary>
+        /// <param name="fileName"></param>
+        private void installUpdates(string fileName)
+        {
+            System.Windows.Window mainWindow = Buses.ParameterBus.getParameter<System.Windows.Window>("MainWindow");
+            if (mainWindow == null)
+                return;
+
+            if (!mainWindow.Dispatcher.CheckAccess())
+            {
+                mainWindow.Dispatcher.Invoke(new Action<string>(this.installUpdates), fileName);
+                return;
+            }
+
+
+
+            //Запускаем устанавливающий модуль и закрываем основную программу
+            if (!System.IO.File.Exists(fileName))
+            {
+                System.Windows.MessageBox.Show(string.Format(Properties.Resources.FileNotFoundError, fileName));
+                return;
+            }
+
+            System.Diagnostics.Process.Start(fileName);
+            //Работу программы завершаем
+            mainWindow.Close();
+
+        }
+
+        private void updateProgress(string title, int procent)
+        {
+            Utils.IProgressInfo progressInfo = new Utils.CProgressInfo();
+            progressInfo.Title = Properties.Resources.ResourceManager.GetString(title);
+            progressInfo.Message = Properties.Resources.ResourceManager.GetString(title);
+            progressInfo.Procent = procent;
+            progressInfo.Timeout = 5;
+            if (procent >= 100)
+                progressInfo.Timeout = 0;
+
+            Buses.MessageBus.sendMessage(Buses.Operations.UI.PROGRESS, progressInfo);
+        }
+
+    }
+}

@@ -1,0 +1,188 @@
+using telrara.Buses;
+using telrara.Info;
+using telrara.Objects;
+using System;
+using System.Collections.Generic;
+using System.Resources;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace telrara.Executors
+{
+    public class telraraInterfaceRoutinsExecutor : CExecutor
+    {
+        private Window _mainWindow;
+        private List<ResourceManager> ResourceManagers = new List<ResourceManager>();
+
+        #region IExecutor members
+
+        public override void initialize()
+        {
+            base.initialize();
+
+            addOperationCode((int)QueryCode.GetComponent);
+            addOperationCode((int)QueryCode.LocalizeWindow);
+            addOperationCode((int)QueryCode.AddResourceManager);
+            if (!ResourceManagers.Contains(Properties.Resources.ResourceManager))
+            {
+                ResourceManagers.Add(Properties.Resources.ResourceManager);
+            }
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+
+            int operationCode = query.OperationCode;
+
+            switch (operationCode)
+            {
+                case (int)QueryCode.GetComponent:
+                    {
+                        getComponentByName(query);
+                        break;
+                    }
+                case (int)QueryCode.LocalizeWindow:
+                    {
+                        localizeWindow(query);
+                        break;
+                    }
+                case (int)QueryCode.AddResourceManager:
+                    {
+                        ResourceManager res = query.getParameter("ResourceManager", (ResourceManager)null);
+                        if (res != null && !ResourceManagers.Contains(res))
+                        {
+                            ResourceManagers.Add(res);
+                        }
+                        break;
+                    }
+            }
+        }
+        #endregion
+
+        private void getComponentByName(IQuery query)
+        {
+            if (_mainWindow == null)
+                _mainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            object component = null;
+            string name = query.getParameter<string>("ComponentName");
+            component = _mainWindow.FindName(name);
+            if (component == null)
+            {
+                component = LogicalTreeHelper.FindLogicalNode(_mainWindow, name);
+            }
+
+            query.setParameter("Component", component);
+        }
+
+        private void localizeWindow(IQuery query)
+        {
+            Window window = query.getParameter("Window", (Window)null);
+            if (window == null)
+                return;
+            window.Title = localizeElementString(window.Title);
+            setWPFControlLocalization(window);
+        }
+
+        public void setWPFControlLocalization(DependencyObject uiElement)
+        {
+            if (uiElement is Grid uiGrid)
+            {
+                foreach (UIElement element in uiGrid.Children)
+                {
+                    setWPFControlLocalization(element);
+                }
+            }
+
+            if (uiElement is DataGrid dataGrid)
+            { 
+                foreach (DataGridColumn dataColumn in dataGrid.Columns)
+                {
+                    setWPFControlLocalization(dataColumn);
+                }
+            }
+
+            if (uiElement is DataGridColumn dataGridColumn)
+            {
+                dataGridColumn.Header = localizeElementString(dataGridColumn.Header as string);
+            }
+
+            if (uiElement is Control uiControl && uiControl is not TextBox)
+            {
+                if (uiElement is HeaderedItemsControl uiHeaderedControl)
+                {
+                    uiHeaderedControl.Header = localizeElementString(uiHeaderedControl.Header as string);
+                }
+
+                if (uiElement is ContentControl uiContentControl && uiContentControl is not TabItem)
+                {
+                    var uiContent = uiContentControl.Content;
+                    if(uiContent != null)
+                    {
+                        if (uiContent is string)
+                        {
+                            uiContentControl.Content = localizeElementString(uiContentControl.Content as string);
+                        }
+                        else if (uiContent is TextBlock)
+                        {
+                            TextBlock tb = uiContent as TextBlock;
+                            tb.Text = localizeElementString(tb.Text);
+                        }
+                    }
+                    
+                }
+
+                if(uiElement is HeaderedContentControl uiHeaderedContentControl)
+                {
+                    uiHeaderedContentControl.Header = localizeElementString(uiHeaderedContentControl.Header as string);
+                }
+            }
+
+            if (uiElement is FrameworkElement uiElementAsFrameworkElement)
+            {
+                if (uiElementAsFrameworkElement.ToolTip != null)
+                {
+                    uiElementAsFrameworkElement.ToolTip = localizeElementString(uiElementAsFrameworkElement.ToolTip.ToString());
+                }
+            }
+
+            foreach (object currentElement in LogicalTreeHelper.GetChildren(uiElement))
+            {
+                if (currentElement is DependencyObject currentDependency)
+                {
+                    setWPFControlLocalization(currentDependency);
+                }
+            }
+        }
+
+        private string localizeElementString(string str)
+        {
+            if (string.IsNullOrWhiteSpace(str))
+                return str;
+
+            string prefix = "{x:Static telraraRes:Resources.}";
+
+            if (!str.StartsWith(prefix))
+                return str;
+
+            string localizedStr = null;
+            foreach (ResourceManager resMng in ResourceManagers)
+            {
+                localizedStr = resMng.GetString(str.Substring(prefix.Length));
+                if(!string.IsNullOrEmpty(localizedStr))
+                {
+                    break;
+                }
+            }
+            
+
+            if (!string.IsNullOrEmpty(localizedStr))
+            {
+                return localizedStr;
+            }
+
+            return str;
+        }
+    }
+}

@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.IO.Packaging;
+using System.Text;
+using telrara.Buses;
+using telrara.Executors;
+using telrara.Objects;
+using telrara.Properties;
+using welravo.BaseClasses;
+using welravo.Enums;
+using welravo.Executors;
+using welravo.MementoPattern;
+using welravo.MementoPattern.Commands;
+using System.Linq;
+using telrara.Model;
+using System.Windows;
+
+namespace welravo.Executors
+{
+    public class DeleteObjectExecutor : CExecutor
+    {
+        protected IObject nextCursorObject = null;
+
+        public override void initialize()
+        {
+            base.initialize();
+            addOperationCode(13);
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+
+            List<IObject> objectsForDelete = query.getParameter<List<IObject>>("Objects");
+            if (objectsForDelete is null)
+            {
+                List<string> objectIDs = query.getParameter<List<string>>("ObjectsIDs");
+                if (!(objectIDs is null))
+                {
+                    foreach (string id in objectIDs)
+                    {
+                        IObject obj = _model.getObjectById(id);
+                        if (!(obj is null))
+                        {
+                            if (objectsForDelete is null)
+                                objectsForDelete = new List<IObject>();
+                            objectsForDelete.Add(obj);
+                        }
+                    }
+                }
+            }
+            if (objectsForDelete is null)
+            {
+                IObject obj = query.getParameter<IObject>("Object");
+                if (obj is null)
+                    return;
+
+                if (!obj.isCanBeDeleted())
+                    return;
+
+                objectsForDelete = new List<IObject>();
+                if (obj is CGroupObject)
+                {
+                    foreach (IObject child in (obj as CGroupObject).getObjects())
+                    {
+                        if (child.isCanBeDeleted() && child.isCanBeDeletedByUser())
+                        {
+                            objectsForDelete.Add(child);
+                            nextCursorObject = child.getParent();
+                        }
+                    }
+                }
+                else
+                {
+                    List<IObject> selectedObjects = new List<IObject>();
+                    MessageBus.sendMessage(20, selectedObjects);
+
+                    objectsForDelete.Add(obj);
+                    nextCursorObject = obj.getParent();
+                    if (selectedObjects.Any())
+                    {
+                        nextCursorObject = selectedObjects[0];
+                    }
+                }
+
+            }
+
+            if (!objectsForDelete.Any()) 
+            {
+                MessageBox.Show(telrara.Properties.Resources.NoObjectsToDelete, telrara.Properties.Resources.DeletingObjectHeader, MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+
+            if (query.getParameter<bool>("IsShowQueryDialog", false))
+            {
+                string messageDialogTitle = telrara.Properties.Resources.DeletingObjectHeader;
+
+                StringBuilder messageText = new StringBuilder();
+                messageText.Append(telrara.Properties.Resources.DeletingObjectQuery);
+                for (int i = 0; i < objectsForDelete.Count; i++)
+                {
+                    if (i == 0)
+                        messageText.Append(" " + objectsForDelete[i].getName());
+                    else
+                        messageText.Append(", " + objectsForDelete[i].getName());
+                }
+                messageText.Append("?");
+                System.Windows.MessageBoxResult messageResult = System.Windows.MessageBox.Show
+                    (messageText.ToString(), 
+                    messageDialogTitle,
+                    System.Windows.MessageBoxButton.YesNo,
+                    System.Windows.MessageBoxImage.Question);
+                if (messageResult == System.Windows.MessageBoxResult.No)
+                    return;
+            }
+
+            if (!query.getParameter<bool>("IsLockUndo", false))
+            {
+                ITransactionModel modelUndo = _model as ITransactionModel;
+                if (!(modelUndo is null))
+                {
+                    using (modelUndo.Transaction())
+                    {
+                        //Visuals
+                        List<IObject> mainParents = _model.GetRemovingObjects(objectsForDelete);
+                        _model.getObjectsLinkPropertyLinks(mainParents);
+
+                        List<IObject> visuals = new List<IObject>();
+                        foreach (IObject main in mainParents)
+                        {
+                            List<IObject> childrens = new List<IObject>();
+                            main.getAllChilds(childrens);
+
+                            foreach (IObject children in childrens)
+                            {
+                                if (!mainParents.Contains(children))
+                                {
+                                    visuals.Add(children);
+                                }
+                            }
+                        }
+
+                        foreach (IObject visual in visuals)
+                        {
+                            IObject parent = visual.getParent();
+                            
+                            while (!(parent is null) && mainParents.Contains(parent))
+                            {
+                                parent = parent.getParent();
+                            }
+                            if (!(parent is null))
+                            {
+                                ICaretaker caretaker = new CCaretaker();
+                                caretaker.Memento = new CMemento(new CObjectReparentCommand(visual));
+                                MessageBus.sendMessage(33, caretaker);
+
+                                visual.setParent(parent);
+                            }
+                        }
+
+                        //Main
+                        ICaretaker caretakerAdd = new CCaretaker();
+                        caretakerAdd.Memento = new CMemento(new CCreateObjectCommand(mainParents));
+                        MessageBus.sendMessage(33, caretakerAdd);
+                    }
+                }
+            }
+
+            _model.removeObjects(objectsForDelete);
+
+            if (query.getParameter<bool>("IsChangeCursorAfterDeleting", false))
+            {
+                SetCursorAfterObjectIsDeleted();
+            }
+        }
+
+        protected virtual void SetCursorAfterObjectIsDeleted()
+        {
+            if (!(nextCursorObject is null))
+            {
+                IObject firstChildrenNextCursorObject = null;
+                List<IObject> childrens = nextCursorObject.getChildsCast<IObject>();
+                if (childrens.Any())
+                    firstChildrenNextCursorObject = childrens[0];
+                if (firstChildrenNextCursorObject is null)
+                {
+                    _model.Cursor.Object = nextCursorObject;
+                    return;
+                }
+                else
+                {
+                    _model.Cursor.Object = nextCursorObject = firstChildrenNextCursorObject;
+                }
+            }
+            else
+            {
+                List<IObject> allObjects = _model.getAllObjects();
+                if (!(allObjects is null))
+                {
+                    if (allObjects.Any())
+                        nextCursorObject = allObjects.First();
+                }
+                _model.Cursor.Object = nextCursorObject;
+            }
+        }
+    }
+}

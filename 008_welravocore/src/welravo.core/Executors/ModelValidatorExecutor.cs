@@ -1,0 +1,51 @@
+using telrara.Executors;
+using telrara.Logs;
+using telrara.Model;
+using telrara.Objects;
+using devDept.Geometry;
+using welravo.BaseClasses;
+using welravo.Enums;
+using welravo.MementoPattern;
+using welravo.MementoPattern.Commands;
+using welravo.Objects;
+using System.Collections.Generic;
+using System.Windows;
+
+namespace welravo.Executors
+{
+    public class ModelValidatorExecutor : CExecutor
+    {
+        public override void initialize()
+        {
+            base.initialize();
+        }
+
+        public override void execute(IQuery query)
+        {
+        }
+
+        protected void SetMemento(List<telrara.Objects.IObject> objects)
+        {
+            if (!(_model is ITransactionModel)) 
+                return;
+
+            List<telrara.Objects.IObject> validObjects = new List<IObject>();
+            foreach (IObject obj in objects)
+            {
+                IObject validObj = _model.getObjectById(obj.getId());
+                if (validObj is null)
+                    continue;
+                validObjects.Add(validObj);
+            }
+
+            if(validObjects.Count > 0)
+            {
+                ICaretaker careTakerCreate = new CCaretaker();
+                careTakerCreate.Memento = new CMemento(
+                    new CCreateObjectCommand(validObjects).CreateUnexecuteCommand()
+                    );
+                telrara.Buses.MessageBus.sendMessage(33, careTakerCreate);
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using telrara.Executors;
+using telrara.Info;
+using telrara.Objects;
+using telrara.Properties;
+using welravo.BaseClasses;
+using welravo.Controls.Dialogs;
+using welravo.Enums;
+using welravo.Executors.LaTeX;
+using welravo.Maps;
+using welravo.MementoPattern;
+using welravo.MementoPattern.Commands;
+using System.Collections.Generic;
+using System.Windows;
+using System.IO.Packaging;
+using System.Windows.Controls;
+using telrara.Helpers;
+using welravo.BaseClasses.Libraries;
+using telrara.Buses;
+using telrara.Controls.Dialogs.ParallelProgressDialog;
+using telrara.Controls.Dialogs;
+using telrara.Model;
+
+namespace welravo.Executors
+{
+    public class CGeoMapExecuton : CExecutor
+    {
+        public override void initialize()
+        {
+            base.initialize();
+            addOperationCode(4117);
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+
+            if (query.OperationCode == 4117)
+                GetMapCoordinates(query);
+        }
+
+        private void GetMapCoordinates(IQuery query)
+        {
+            IMapInterface geo = null;
+            query.ResultCode = ResultCode.FAILED;
+            List<IObject> list = _model.getAllObjects();
+            foreach (var obj in list)
+            {
+                if (!(obj is IMapInterface))
+                    continue;
+
+                geo = obj as IMapInterface;
+                break;
+            }
+
+            if (geo == null)
+                return;
+            
+            query.ResultCode = ResultCode.SUCCESS;
+            query.setParameter("Longitude", geo.Longitude);
+            query.setParameter("Latitude", geo.Latitude);
+        }
+    }
+}

@@ -1,0 +1,265 @@
+using welravo.BaseClasses;
+using welravo.BaseClasses.Libraries;
+using welravo.Controls.Dialogs;
+using welravo.Executors.LaTeX;
+using welravo.Executors.ReportGenerator;
+using welravo.Tools;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.IO.Packaging;
+using System.IO;
+using telrara.Info;
+using System.Text;
+using telrara.Helpers;
+using System.Windows.Controls;
+using telrara.Buses;
+using telrara.Properties;
+using System.Threading;
+using telrara.Executors;
+using devDept.Geometry;
+using telrara.Objects;
+using devDept.Eyeshot.Entities;
+using telrara.Model;
+
+using welravo.Enums;
+using telrara.Controls.Dialogs.ParallelProgressDialog;
+
+namespace welravo.Executors
+{
+    public class ReportCreateExecutor : CExecutor
+    {
+        public override void initialize()
+        {
+            base.initialize();
+            addOperationCode(4097);
+            addOperationCode(4098);
+            addOperationCode(4099);
+            addOperationCode(4106);
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query is null)
+                return;
+
+            switch (query.OperationCode)
+            {
+                case 4097:
+                    createReport(query);
+                    break;
+
+                case 4098:
+                    CreateReportTitlePage(query);
+                    break;
+
+                case 4099:
+                    CreateReportPreview(query);
+                    break;
+
+                case 4106:
+                    showReportSettingsDialog(query);
+                    break;
+            }
+        }
+
+        private void showReportSettingsDialog(telrara.Executors.IQuery query)
+        {
+            var reportSettingsDialog = new ReportSettingsDialog();
+            var btnPrintUser = reportSettingsDialog.FindName("btnPrintReport") as Button;
+            if (!(btnPrintUser is null))
+            {
+                IFactory factory = _model.getFirstObject<IFactory>();
+                btnPrintUser.IsEnabled = !(factory is null) && factory.IsCalculated;
+            }
+
+            if (reportSettingsDialog.ShowDialog().GetValueOrDefault())
+            {
+                query.setParameter("Result", true);
+            }
+        }
+
+        private async void createReport(IQuery query)
+        {
+            string fileName = query.getParameter("FileName", string.Empty);
+
+            string texFilename = System.IO.Path.GetTempPath() + "WelraVoReport.tex";
+            string docFilename = System.IO.Path.GetTempPath() + "WelraVoReport.docx";
+            
+            IObject curObj = _model.Cursor.Object;
+            _model.Cursor.Object = null;
+
+            CReportGenerator reportGeneratorTex = new CReportGenerator(_model);
+
+            using (var cancelSource = new System.Threading.CancellationTokenSource())
+            {
+                try
+                {
+                    using (telrara.Controls.Dialogs.ParallelProgressDialog.ParallelProgressDialog.ShowDialog(welravo.Properties.Resources.ReportCreateProgress, cancelSource.Cancel))
+                    {
+                        using (SingleProgress progress = ParallelProgressDialog.NewProgress(welravo.Properties.Resources.ReportCreateProgress, 3))
+                        {
+                            reportGeneratorTex.GenerateReport(texFilename, cancelSource);
+                            progress.Inc(1);
+                            if(cancelSource.IsCancellationRequested) return;
+
+                            progress.Caption = Properties.Resources.ReportConvertingToDocx;
+                            string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
+                            if (!LaTeX.CLatexExtentions.ConvertToDocx(texFilename, templateDir, docFilename)) return;
+                            progress.Inc(1);
+                            if (cancelSource.IsCancellationRequested) return;
+
+                            progress.Caption = Properties.Resources.SavingFile;
+                            if (!TryToCopyFile(docFilename, fileName)) return;
+                            progress.Inc(1);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    cancelSource.Cancel();
+                    telrara.Controls.Dialogs.ErrorMessageDialog.ShowErrorMessageWithStackTrace(ex, telrara.Properties.Resources.ReportCreationError);
+                }
+                finally
+                {
+                    _model.Cursor.Object = curObj;
+                }
+
+                if (cancelSource.IsCancellationRequested) return;
+            }
+
+            MessageBus.sendMessage(4097, null);
+                TryToOpenFileQueryDialog(telrara.Properties.Resources.OpenReportQuery, fileName);
+        }
+
+        private void CreateReportTitlePage(IQuery query)
+        {
+            string fileName = query.getParameter("FileName", string.Empty);
+
+            string templateFilename = Utils.GetTitlePageTemplateFilename();
+
+            string tempReportTemplatePath = TempFilesBus.GetTempFileName();
+            System.IO.File.Copy(templateFilename, tempReportTemplatePath, true);
+
+            // convert section 
+            string xml_file_stream;
+            const string strPathDOCX_Xml = "/word/document.xml";
+            Uri uri = new Uri(strPathDOCX_Xml, UriKind.Relative);
+
+            using (Package package = Package.Open(tempReportTemplatePath))
+            {
+                using (Stream stream_xml = package.GetPart(uri).GetStream())
+                {
+                    using (StreamReader streamReader = new StreamReader(stream_xml))
+                    {
+                        xml_file_stream = streamReader.ReadToEnd();
+                    }
+                    stream_xml.Close();
+                }
+            }
+
+            ConfigBusBuffer configBusBuffer = new ConfigBusBuffer();
+            xml_file_stream = xml_file_stream.Replace("ReportOrganizationName", configBusBuffer.Report.ReportOrganizationName).Replace("ReportApprovePost", configBusBuffer.Report.ReportApprovePost).Replace("ReportApproveName", configBusBuffer.Report.ReportApproveName)
+                .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", configBusBuffer.StoredInProject.FactoryName).Replace("FactoryAddress", configBusBuffer.StoredInProject.FactoryAddress)
+                .Replace("ReportCoordinatorPost", configBusBuffer.StoredInProject.ReportCoordinatorPost).Replace("ReportCoordinatorName", configBusBuffer.StoredInProject.ReportCoordinatorName)
+                .Replace("ReportAuthorPost", configBusBuffer.Report.ReportAuthorPost).Replace("ReportAuthorName", configBusBuffer.Report.ReportAuthorName)
+                .Replace("ReportCity", configBusBuffer.Report.ReportCity);
+
+            using (Package package = Package.Open(tempReportTemplatePath, FileMode.Open, FileAccess.ReadWrite))
+            {
+                using (Stream stream_xml = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
+                {
+                    var informationPackage = Encoding.UTF8.GetBytes(xml_file_stream);
+                    stream_xml.SetLength(informationPackage.Length);
+
+                    using (StreamWriter streamWriter = new StreamWriter(stream_xml))
+                    {
+                        streamWriter.Write(xml_file_stream);
+                    }
+                    stream_xml.Close();
+                }
+            }
+
+            if (!TryToCopyFile(tempReportTemplatePath, fileName))
+                return;
+
+            TryToOpenFileQueryDialog(telrara.Properties.Resources.OpenTitlePageQuery, fileName);
+        }
+
+        private bool TryToCopyFile(string source, string destination)
+        {
+            while (true)
+            {
+                try
+                {
+                    System.IO.File.Copy(source, destination, true);
+                    break;
+                }
+                catch (System.SystemException)
+                {
+                    if (System.Windows.MessageBox.Show(
+                        telrara.Properties.Resources.UnableToReplaceFile + " " + destination + "." + Environment.NewLine +
+                        telrara.Properties.Resources.IfFileIsOpenCloseIt + "." + Environment.NewLine +
+                        telrara.Properties.Resources.TryAgain + "?", telrara.Properties.Resources.WritingFileError, 
+                        MessageBoxButton.YesNo, 
+                        MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
+                        return false;
+                }
+            }
+
+            return true;
+        }
+
+        private bool TryToOpenFileQueryDialog(string messageBoxText, string filename)
+        {
+            if (System.Windows.MessageBox.Show(messageBoxText, telrara.Properties.Resources.Report, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
+            {
+                while (true)
+                {
+                    try
+                    {
+                        System.Diagnostics.Process.Start(filename);
+                        break;
+                    }
+                    catch (System.Exception ex)
+                    {
+                        if (System.Windows.MessageBox.Show(telrara.Properties.Resources.OpeningFileError + ": " + ex.Message + Environment.NewLine + telrara.Properties.Resources.TryAgain + "?", telrara.Properties.Resources.Error, MessageBoxButton.YesNo, MessageBoxImage.Error) != MessageBoxResult.Yes)
+                            return false;
+                    }
+                }
+            }
+            else
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        private void CreateReportPreview(IQuery query)
+        {
+            IReportingObject roObject = query.getParameter<IReportingObject>("ReportingObject");
+            string latexFileName = query.getParameter<string>("LatexFileName");
+            string htmlFileName = query.getParameter<string>("HtmlFileName");
+
+            string text = CReportGenerator.GenerateReportPreview(roObject);
+            string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
+            if(string.IsNullOrWhiteSpace(text) || !LaTeX.CLatexExtentions.ConvertToHtml(text, templateDir, htmlFileName))
+            {
+                query.ResultCode = telrara.Info.ResultCode.FAILED;
+                return;
+            }
+            try
+            {
+                if (File.Exists(latexFileName))
+                {
+                    File.Delete(latexFileName);
+                }
+            }
+            catch (Exception)
+            { }
+
+            query.ResultCode = telrara.Info.ResultCode.SUCCESS;
+        }
+    }
+}
