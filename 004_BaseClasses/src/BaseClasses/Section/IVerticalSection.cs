@@ -1,0 +1,9 @@
+namespace welravo.BaseClasses
+{
+    /// <summary>
+    /// Вертикальный разрез
+    /// </summary>
+    public interface IVerticalSection : ISection, IFixedVertexCountObject
+    {
+    }
+}
