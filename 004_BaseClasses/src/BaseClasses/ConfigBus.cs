@@ -26,8 +26,8 @@ namespace welravo.BaseClasses
             StoredInProject.Save();
             
             UpdateAutoSaveTimer();
-            MessageBus.sendMessage(MessageBus.Msgs.CLEAR_FORM_NEW_DATA_WATCH);
-            MessageBus.sendMessage(MessageBus.Msgs.CONFIG_BUS_OPTIONS_SAVED);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.CLEAR_FORM_NEW_DATA_WATCH);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.CONFIG_BUS_OPTIONS_SAVED);
         }
 
         private void UpdateAutoSaveTimer()

@@ -173,7 +173,7 @@ namespace welravo.Maps
             if (_model.Cursor.Object == this || mapIsSetAsGroup) 
                 SetSelectedEntity(true);
             if (IsChangeNotificationEnabled)
-                MessageBus.sendMessage(MessageBus.Msgs.SHOW_PROJECT_MAP, null);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
         }        
 
         private void AddToScene()

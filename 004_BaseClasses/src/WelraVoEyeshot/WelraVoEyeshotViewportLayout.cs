@@ -63,8 +63,8 @@ namespace WelraVoEyeshot
 		{
 			base.InitializeViewports();
 
-			MessageBus.subscribeToMessage(MessageHelper.MsgType.EM_GridShow, onGridShowChange);
-			MessageBus.subscribeToMessage(MessageHelper.MsgType.EM_UpdateAllColors, onUpdateAllColors);
+			MessageBus.subscribeToMessage((int)welravo.Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_GRID_CHANGE, onGridShowChange);
+			MessageBus.subscribeToMessage((int)welravo.Info.WelraVoMessageCode.CONFIG_BUS_OPTIONS_SAVED, onUpdateAllColors);
 
 			WaitCursorMode = waitCursorType.Default;
 

@@ -7,7 +7,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using netDxf;
 using netDxf.Collections;
-using netDxf.Entities;
+using Region = devDept.Eyeshot.Entities.Region;
 using netDxf.Tables;
 using welravo.BaseClasses;
 using welravo.BaseClasses.Protection;
@@ -33,9 +33,9 @@ namespace welravo
 {
     public static class EyeShotEntityHelper
     {
-        private static Model Model;
+        private static devDept.Eyeshot.Model Model;
 
-        public static void Initialize(Model model)
+        public static void Initialize(devDept.Eyeshot.Model model)
         {
             Model = model;
         }

@@ -1,5 +1,4 @@
 using telrara.Objects;
-using telrara.Reports;
 
 namespace welravo.BaseClasses
 {

@@ -8,7 +8,7 @@ namespace welravo.BaseClasses
 {
     public interface ISection : IGraphicObject, IImagedObject
     {
-        Dictionary<ZoneType, (Block Block, BlockReference Instance)> Entities { get; }
-        Dictionary<ZoneType, (Block Block, BlockReference Instance)> Contours { get; }
+        Dictionary<ZoneType, (Block block, BlockReference blockReference)> Entities { get; }
+        Dictionary<ZoneType, (Block block, BlockReference blockReference)> Contours { get; }
     }
 }

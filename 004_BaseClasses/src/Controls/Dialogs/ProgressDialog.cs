@@ -5,7 +5,6 @@ using telrara.Buses;
 using telrara.Controls;
 using telrara.Helpers;
 using telrara.Model;
-using welravo.MenuPanels;
 
 namespace welravo.Controls.Dialogs
 {

@@ -63,7 +63,7 @@ namespace welravo.Controls.Dialogs
 					DialogResult = true;
 					Close();
 
-					MessageBus.sendQuery((int)MessagesSource.MultivariantReport, "FileName", dialog.FileName);
+					MessageBus.sendQuery((int)Info.WelraVoQueryCode.CREATE_REPORT, "FileName", dialog.FileName);
 
 					return;
 				}
@@ -118,7 +118,7 @@ namespace welravo.Controls.Dialogs
 					DialogResult = true;
 					Close();
 
-					MessageBus.sendQuery((int)MessagesSource.TitlePage, "FileName", dialog.FileName);
+					MessageBus.sendQuery((int)Info.WelraVoQueryCode.CREATE_REPORT_TITLEPAGE, "FileName", dialog.FileName);
 
 					return;
 				}

@@ -588,7 +588,7 @@ namespace welravo
             return result;
         }
 
-        public static List<Point3D> WorldToScreen(Model viewportLayout, List<Point3D> points) {
+        public static List<Point3D> WorldToScreen(devDept.Eyeshot.Model viewportLayout, List<Point3D> points) {
             List<Point3D> res = new List<Point3D>();
 
             foreach (var p in points) {

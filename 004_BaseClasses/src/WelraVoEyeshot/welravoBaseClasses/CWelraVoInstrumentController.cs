@@ -21,7 +21,7 @@ namespace welravo
         {
             base.initialize();
 			_selected_instrument = GetDefaultInstrument();
-			MessageBus.subscribeToMessage(MessageHelper.MsgType.EM_CancelInstrument,
+			MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.CANCEL_INSTRUMENT,
 				(obj) => GraphicInstrument_OnSelectInstrument(GetDefaultInstrument(), true));
 		}
 

@@ -3,17 +3,16 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using telrara.Buses;
-using telrara.Common;
+using telrara.Info;
 using telrara.Executors;
-using telrara.Factory;
 using telrara.Instruments;
 using telrara.Model;
 using telrara.Objects;
 using devDept.Eyeshot;
 using devDept.Geometry;
 using WelraVoEyeshot;
-using WelraVoEyeshot.Adapter;
 using welravo.BaseClasses.Graphic;
+using MouseButton = System.Windows.Input.MouseButton;
 
 namespace welravo.Instruments
     {
@@ -56,7 +55,7 @@ namespace welravo.Instruments
 
             ConfigBus.setParameter("IsRiskVisible", false);
 
-            MessageBus.sendMessage((int)CommonMessages.mAfterGeometryChanged);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.AFTER_GEOMETRY_CHANGED);
             }
 
         protected virtual void Deactivate()
@@ -84,7 +83,7 @@ namespace welravo.Instruments
                 {
                 Cancel();
                 e.Handled = true;
-                MessageBus.sendMessage((int)CommonMessages.mRefresh);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS);
                 }
             }
 

@@ -4,20 +4,17 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using telrara.Buses;
-using telrara.Common;
+using telrara.Info;
 using telrara.Executors;
-using telrara.Factory;
 using telrara.Instruments;
 using telrara.Model;
 using telrara.Objects;
 using telrara.Properties;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using devDept.Graphics;
 using WelraVoEyeshot;
-using WelraVoEyeshot.Adapter;
 using welravo.BaseClasses;
 using welravo.BaseClasses.Graphic;
 using MessageBox = System.Windows.MessageBox;
@@ -68,12 +65,12 @@ namespace welravo.Instruments
 
         protected void DeleteObject(IObject obj)
         {
-            var query = new CQuery((int)CommonQueries.qDelete, "Object", obj);
+            var query = new CQuery((int)QueryCode.DELETE_OBJECT, "Object", obj);
             query.setParameter("IsShowQueryDialog", false);
             query.setParameter("IsChangeCursorAfterDeleting", true);
             query.setParameter("IsLockUndo", true);
             MessageBus.sendQuery(query);
-            MessageBus.sendMessage((int)CommonMessages.mRefresh);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS);
         }
 
         protected override List<IObject> CreateObjects()
@@ -278,12 +275,12 @@ namespace welravo.Instruments
                 if (LinkedButton != null && LinkedButton.IsEnabled)
                 {
                     var l = GetType().Name;
-                    MessageBus.sendMessage((int)CommonMessages.mCreateObjectInstrument, l);
+                    MessageBus.sendMessage((int)Info.WelraVoMessageCode.CREATE_OBJECT_INSTRUMENT, l);
                 }
             }
             else
             {
-                MessageBus.sendMessage((int)CommonMessages.mSelectionChanged);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_SELECTED_ENTITY);
             }
         }
 

@@ -6,7 +6,6 @@ using telrara.Objects;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using WelraVoEyeshot;
-using WelraVoEyeshot.Adapter;
 using welravo.BaseClasses;
 using welravo.BaseClasses.Graphic;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using telrara.Buses;
-using telrara.Common;
+using telrara.Info;
 using telrara.Executors;
 using telrara.Model;
 using telrara.Objects;
@@ -21,18 +21,18 @@ namespace welravo.Model
                     gr.OnGeometryChange();
                 }
                 {
-                    MessageBus.sendQuery((int)CommonQueues.qUpdatePropertyGrid, "Object", obj);
+                    MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, obj);
                 }
             }
-            MessageBus.sendMessage((int)CommonMessages.mRefresh);
-            MessageBus.sendMessage((int)CommonMessages.mSelectionChanged);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_SELECTED_ENTITY);
 
             base.AfterSetMemento(changed_objects);
 
 
             if (changed_objects.Count>0)
             {
-                MessageBus.sendMessage((int)CommonMessages.mGeometryChanged, changed_objects[0]);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.OBJECT_GEOMETRY_CHANGED, changed_objects[0]);
             }
 
            

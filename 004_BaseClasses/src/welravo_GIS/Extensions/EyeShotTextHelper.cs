@@ -7,7 +7,7 @@ namespace welravo
 {
     public static class EyeShotTextHelper
     {
-        public static void MarkLines(Model model, List<Point3D> vertices)
+        public static void MarkLines(devDept.Eyeshot.Model model, List<Point3D> vertices)
         {
             Font font = new Font(SystemFonts.CaptionFont.Name, 16, FontStyle.Regular);
             for (int i = 1; i < vertices.Count; i++)

@@ -12,6 +12,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using System.Linq;
+using ConfigBusBuffers = welravo.BaseClasses.ConfigBusBuffers;
 
 namespace welravo
 {
@@ -22,8 +23,8 @@ namespace welravo
         private class ViewportLayoutStateStorage : IDisposable
         {
             private readonly Camera _old_camera;
-            private readonly Model _viewportLayout = null;
-            public ViewportLayoutStateStorage(Model viewportLayout)
+            private readonly devDept.Eyeshot.Model _viewportLayout = null;
+            public ViewportLayoutStateStorage(devDept.Eyeshot.Model viewportLayout)
             {
                 _viewportLayout = viewportLayout;
                 _viewportLayout.SaveView(out _old_camera);
@@ -36,7 +37,7 @@ namespace welravo
                 _viewportLayout.Invalidate();
             }
         }
-        public static List<Image> GetImagesForEachEntity(Model viewportLayout, List<Entity> entities, double width, double height)
+        public static List<Image> GetImagesForEachEntity(devDept.Eyeshot.Model viewportLayout, List<Entity> entities, double width, double height)
         {
             List<Image> result = new List<Image>();
             using (new ViewportLayoutStateStorage(viewportLayout))
@@ -56,7 +57,7 @@ namespace welravo
             }
             return result;
         }
-        public static Bitmap GetImageForEntities(Model viewportLayout, List<Entity> entities, double width, double height)
+        public static Bitmap GetImageForEntities(devDept.Eyeshot.Model viewportLayout, List<Entity> entities, double width, double height)
         {
             Bitmap result = null;
             using (new ViewportLayoutStateStorage(viewportLayout))
@@ -84,7 +85,7 @@ namespace welravo
             try
             {
 
-                Model viewportLayout = mainWindow.FindName("viewportLayout1") as Model;
+                devDept.Eyeshot.Model viewportLayout = mainWindow.FindName("viewportLayout1") as devDept.Eyeshot.Model;
                 if (viewportLayout == null)
                     return;
                 IModel model = selectedObject is CGroupObject ? (selectedObject as CGroupObject).getObjects().First().Model : selectedObject.Model;
@@ -94,7 +95,7 @@ namespace welravo
                 using (new ViewportLayoutStateStorage(viewportLayout))
                 {
 
-                    switch (config.ReportImagesAspectRatio)
+                    switch ((ConfigBusBuffers.AspectRatio)config.ReportImagesAspectRatio)
                     {
                         case ConfigBusBuffers.AspectRatio.Ratio4_3:
                             viewportLayout.Height = viewportLayout.ActualWidth / 1.33;

@@ -1,5 +1,4 @@
 using telrara.Objects;
-using telrara.UI.Instruments;
 using devDept.Geometry;
 using System.Windows.Input;
 

@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using telrara.Buses;
-using telrara.UI;
-using telrara.UI.TipsSystem;
 
 namespace welravo.Controls.Dialogs.Tips
 {
