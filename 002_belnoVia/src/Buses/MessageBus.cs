@@ -21,7 +21,7 @@ namespace telrara.Buses
         /// </summary>
         /// <param name="messageCode">Код сообщения</param>
         /// <param name="message">Текст сообщения</param>
-        public static void sendMessage(int messageCode, object message)
+        public static void sendMessage(int messageCode, object message = null)
         {
             //Если отправляется команда на обновление всех представлений, то определяем главный и текущий потоки
             if (messageCode == (int)MessageCode.UPDATE_ALL_VIEWS)
@@ -62,7 +62,7 @@ namespace telrara.Buses
         /// </summary>
         /// <param name="messageCode">Код сообщения</param>
         /// <param name="message">Текст сообщения</param>
-        public static void sendMessageInMainThread(int messageCode, object message)
+        public static void sendMessageInMainThread(int messageCode, object message = null)
         {
             var window = ParameterBus.getParameter<Window>("MainWindow");
             if (window == null)

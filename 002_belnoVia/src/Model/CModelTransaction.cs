@@ -1,5 +1,5 @@
-using telrara.MementoPattern;
-using telrara.MementoPattern.Commands;
+using MementoPattern;
+using MementoPattern.Commands;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,11 +1,5 @@
 using telrara.Buses;
 using telrara.Executors;
-using telrara.Objects.Editors.RealWord;
-using telrara.Objects.Groups;
-using telrara.Report;
-using telrara.ServiceTools;
-using telrara.UI.Helpers;
-using telrara.View;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,7 +73,7 @@ namespace telrara.Objects
         public void Update()
         {
             UpdateProperties();
-            MessageBus.sendMessage((int)view.CViewMessages.MESSAGE_TABLE_CLEAR_SELECTION, this);
+            MessageBus.sendMessage((int)Info.MessageCode.TABLE_CLEAR_SELECTION, this);
         }
 
         /// <summary>
@@ -97,7 +91,7 @@ namespace telrara.Objects
             _objects.Remove(obj);
 
             UpdateProperties();
-            MessageBus.sendMessage<IObject>((int)view.CViewMessages.MESSAGE_TABLE_CLEAR_SELECTION, obj);
+            MessageBus.sendMessage((int)Info.MessageCode.TABLE_CLEAR_SELECTION, obj);
 
         }
 
@@ -291,7 +285,7 @@ namespace telrara.Objects
                 _properties.Add(p.Name, p);
             }
 
-            MessageBus.sendMessage<IObject>((int)view.CViewMessages.MESSAGE_TABLE_UPDATE_ROWS_FOR, this);
+            MessageBus.sendMessage((int)Info.MessageCode.TABLE_UPDATE_ROWS_FOR, this);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace telrara.Objects
 
         public override string ToFormattedString()
         {
-            return _value ? Properties.Resources._true : Properties.Resources._false;
+            return _value ? telrara.Properties.Resources._true : telrara.Properties.Resources._false;
         }
     }
 }

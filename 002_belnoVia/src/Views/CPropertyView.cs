@@ -26,7 +26,7 @@ namespace telrara.Views
         {
             base.initialize();
             
-            MessageBus.subscribeToMessage((long)EMessageTypes.UpdatePropertyView, onUpdatePropertyView);
+            MessageBus.subscribeToMessage((int)Info.MessageCode.UPDATE_PROPERTY_VIEW, onUpdatePropertyView);
         }
         public override void linkWithControl(object control)
         {

@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 using telrara.Model;
 using telrara.Modules;
 using telrara.Objects;
@@ -23,9 +24,9 @@ namespace telrara.Views
             loadingViews();
             activateViews();
             
-            MessageBus.subscribeToMessage((long)EMessageTypes.LockUpdateAllViews, onLockUpdateAllViews);
-            MessageBus.subscribeToMessage((long)EMessageTypes.UpdateAllViews, onUpdateAllViews);
-            MessageBus.subscribeToMessage((long)EMessageTypes.CursorChanged, onCursorChanged);
+            MessageBus.subscribeToMessage((int)MessageCode.LOCK_UPDATE_ALL_VIEWS, onLockUpdateAllViews);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_ALL_VIEWS, onUpdateAllViews);
+            MessageBus.subscribeToMessage((int)MessageCode.CURSOR_CHANGED, onCursorChanged);
         }
         private void loadingViews()
         {
@@ -74,7 +75,7 @@ namespace telrara.Views
 
                     foreach (string componentName in componenNames)
                     {
-                        CQuery queryComponent = new CQuery((long)EQueryTypes.GetComponent, "ComponentName", componentName);
+                        CQuery queryComponent = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
 
                         MessageBus.sendQuery(queryComponent);
                         object component = queryComponent.getParameter<object>("Component");

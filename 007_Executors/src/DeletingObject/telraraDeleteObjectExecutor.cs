@@ -15,7 +15,7 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode((int)QueryCode.RemoveObject);
+            addOperationCode((int)QueryCode.DELETE_OBJECT);
         }
 
         public override void execute(IQuery query)

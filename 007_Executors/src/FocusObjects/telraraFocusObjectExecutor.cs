@@ -13,7 +13,7 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode((int)QueryCode.FocusObject);
+            addOperationCode((int)QueryCode.FOCUS_OBJECT);
         }
 
         public override void execute(IQuery query)

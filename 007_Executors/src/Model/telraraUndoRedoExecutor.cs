@@ -23,18 +23,18 @@ namespace telrara.Executors
             if (_transactionModel is null)
                 return;
 
-            addOperationCode((int)QueryCode.Undo);
-            addOperationCode((int)QueryCode.Redo);
-            addOperationCode((int)QueryCode.GetUndoList);
-            addOperationCode((int)QueryCode.GetRedoList);
+            addOperationCode((int)QueryCode.UNDO);
+            addOperationCode((int)QueryCode.REDO);
+            addOperationCode((int)QueryCode.GET_UNDO_LIST);
+            addOperationCode((int)QueryCode.GET_REDO_LIST);
 
-            MessageBus.subscribeToMessage((int)MessageCode.Memento, OnMemento);
+            MessageBus.subscribeToMessage((int)MessageCode.SET_MEMENTO, OnMemento);
         }
 
         private void OnMemento(object obj)
         {
             _transactionModel.OnMemento(obj);
-            MessageBus.sendMessageInMainThread((int)MessageCode.SetUndoRedoAvailability);
+            MessageBus.sendMessageInMainThread((int)MessageCode.UPDATE_INSTRUMENTS);
         }
 
         public override void execute(IQuery query)
@@ -44,18 +44,18 @@ namespace telrara.Executors
 
             switch ((QueryCode)query.OperationCode)
             {
-                case QueryCode.Undo:
+                case QueryCode.UNDO:
                     Undo();
-                    MessageBus.sendMessage((int)MessageCode.Update);
+                    MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS);
                     break;
-                case QueryCode.Redo:
+                case QueryCode.REDO:
                     Redo();
-                    MessageBus.sendMessage((int)MessageCode.Update);
+                    MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS);
                     break;
-                case QueryCode.GetUndoList:
+                case QueryCode.GET_UNDO_LIST:
                     GetUndoList(query);
                     break;
-                case QueryCode.GetRedoList:
+                case QueryCode.GET_REDO_LIST:
                     GetRedoList(query);
                     break;
             }

@@ -46,7 +46,7 @@ namespace telrara.Objects
             var nameProperty = new CStringProperty("Name", this, "_name")
             {
                 Category = "00_Identification",
-                DisplayName = Properties.Resources.Name,
+                DisplayName = telrara.Properties.Resources.Name,
             };
             nameProperty.MinWidthEditField = 200;
             addProperty(nameProperty);

@@ -286,7 +286,7 @@ namespace telrara.Objects
         {
             _onChange?.Invoke(this);
             if (_linkedObject != null && _linkedObject.IsChangeNotificationEnabled)
-                MessageBus.sendMessage((int)Messages.PROPERTY_CHANGED, this);
+                MessageBus.sendMessage((int)Info.MessageCode.OBJECT_PROPERTY_CHANGED, this);
 
             ParameterBus.setParameter("IsModelChanged", true);
         }

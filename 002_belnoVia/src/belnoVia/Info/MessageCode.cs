@@ -156,5 +156,21 @@ namespace telrara.Info
         /// Запрос на установку из механизма undo-redo
         /// </summary>
         SET_MEMENTO = 33,
+        /// <summary>
+        /// Снять выделение в таблице объектов
+        /// </summary>
+        TABLE_CLEAR_SELECTION = 34,
+        /// <summary>
+        /// Обновить строки таблицы для объекта
+        /// </summary>
+        TABLE_UPDATE_ROWS_FOR = 35,
+        /// <summary>
+        /// Снять фокус ввода, чтобы редакторы приняли значения
+        /// </summary>
+        FOCUS_CLEAR = 36,
+        /// <summary>
+        /// Сохранение объекта разрешено
+        /// </summary>
+        OBJECT_SAVE_ALLOWED = 37,
     }
 }

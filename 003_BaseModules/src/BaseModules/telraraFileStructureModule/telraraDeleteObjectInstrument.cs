@@ -46,14 +46,14 @@ namespace telrara.Instruments
                 return;
             }
 
-            IQuery query = new CQuery(QueryCodes.DeleteObject);
+            IQuery query = new CQuery((int)Info.QueryCode.DELETE_OBJECT);
             query.setParameter("Object", obj);
             query.setParameter("IsShowQueryDialog", true);
             query.setParameter("IsChangeCursorAfterDeleting", true);
             MessageBus.sendQuery(query);
 
             // предполагаем, что будет сохранение объекта
-            MessageBus.sendMessage(MessageCodes.ObjectSaveAllowed, null);
+            MessageBus.sendMessage((int)Info.MessageCode.OBJECT_SAVE_ALLOWED, null);
         }
 
         // =====================================

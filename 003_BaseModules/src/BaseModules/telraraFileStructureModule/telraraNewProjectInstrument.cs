@@ -30,7 +30,7 @@ namespace telrara.Instruments
             setHotKeyToolTip("Ctrl+N");
 
             // подписываемся на уведомления
-            MessageBus.subscribeToMessage(MessageCodes.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)Info.MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         public override void select()
@@ -40,7 +40,7 @@ namespace telrara.Instruments
             // разрешено сохранять проект
             if (ParameterBus.getParameter<bool>("IsSaveProjectAllowed", true))
             {
-                IQuery query = new CQuery(QueryCodes.SaveProjectIfModified);
+                IQuery query = new CQuery((int)Info.QueryCode.CHECK_MODEL_CHANGES_SAVED);
                 MessageBus.sendQuery(query);
 
                 if (query.getParameter<bool>("IsOperationCancelled"))
@@ -55,10 +55,10 @@ namespace telrara.Instruments
             }
 
             // предполагаем, что проект корректно сохранён или не сохранялся
-            MessageBus.sendQuery(QueryCodes.NewProject);
+            MessageBus.sendQuery((int)Info.QueryCode.NEW_PROJECT);
 
             // предполагаем, что будет сохранение объекта
-            MessageBus.sendMessage(MessageCodes.ObjectSaveAllowed, null);
+            MessageBus.sendMessage((int)Info.MessageCode.OBJECT_SAVE_ALLOWED, null);
         }
 
         private void onProjectSaveFinished(object arg)
@@ -66,7 +66,7 @@ namespace telrara.Instruments
             if (_isSelectAfterProjectSave)
             {
                 _isSelectAfterProjectSave = false;
-                MessageBus.sendQueryInMainThread(new CQuery(QueryCodes.NewProject));
+                MessageBus.sendQueryInMainThread(new CQuery((int)Info.QueryCode.NEW_PROJECT));
             }
         }
     }

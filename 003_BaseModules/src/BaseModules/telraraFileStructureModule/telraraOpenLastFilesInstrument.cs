@@ -43,8 +43,8 @@ namespace telrara.Instruments
             addComponentName("sprLastFilesSeparator");
 
             // подписываемся на уведомления
-            MessageBus.subscribeToMessage(MessageCodes.ProjectOpenFinished, onProjectOpenFinished);
-            MessageBus.subscribeToMessage(MessageCodes.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)Info.MessageCode.PROJECT_OPEN_FINISHED, onProjectOpenFinished);
+            MessageBus.subscribeToMessage((int)Info.MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         // обработка уведомлений
@@ -60,7 +60,7 @@ namespace telrara.Instruments
             if (_isOpenAfterProjectSave)
             {
                 _isOpenAfterProjectSave = false;
-                IQuery query = new CQuery(QueryCodes.OpenProject);
+                IQuery query = new CQuery((int)Info.QueryCode.OPEN_PROJECT);
                 query.setParameter("FileName", _AfterProjectSave_OpenFileName);
                 MessageBus.sendQueryInMainThread(query);
             }
@@ -108,7 +108,7 @@ namespace telrara.Instruments
 
             if (ParameterBus.getParameter<bool>("IsSaveProjectAllowed", true))
             {
-                IQuery query = new CQuery(QueryCodes.SaveProjectIfModified);
+                IQuery query = new CQuery((int)Info.QueryCode.CHECK_MODEL_CHANGES_SAVED);
                 MessageBus.sendQuery(query);
 
                 if (query.getParameter<bool>("IsOperationCancelled"))
@@ -123,7 +123,7 @@ namespace telrara.Instruments
                 }
             }
 
-            MessageBus.sendQuery(QueryCodes.OpenProject, "FileName", fileName);
+            MessageBus.sendQuery((int)Info.QueryCode.OPEN_PROJECT, "FileName", fileName);
         }
 
         private void updateLastFilesList()

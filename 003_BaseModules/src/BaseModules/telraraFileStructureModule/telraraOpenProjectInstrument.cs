@@ -37,14 +37,14 @@ namespace telrara.Instruments
             setHotKeyToolTip("Ctrl+O");
 
             // подписываемся на уведомления
-            MessageBus.subscribeToMessage(MessageCodes.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)Info.MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         public override void select()
         {
             base.select();
 
-            IQuery query = new CQuery(QueryCodes.SaveProjectIfModified);
+            IQuery query = new CQuery((int)Info.QueryCode.CHECK_MODEL_CHANGES_SAVED);
             MessageBus.sendQuery(query);
 
             if (query.getParameter<bool>("IsOperationCancelled"))
@@ -57,7 +57,7 @@ namespace telrara.Instruments
                 return;
             }
 
-            query = new CQuery(QueryCodes.OpenProject);
+            query = new CQuery((int)Info.QueryCode.OPEN_PROJECT);
             MessageBus.sendQuery(query);
         }
 
@@ -65,7 +65,7 @@ namespace telrara.Instruments
         {
             if (_isOpenAfterProjectSave) {
                 _isOpenAfterProjectSave = false;
-                MessageBus.sendQueryInMainThread(new CQuery(QueryCodes.OpenProject));
+                MessageBus.sendQueryInMainThread(new CQuery((int)Info.QueryCode.OPEN_PROJECT));
             }
         }
 

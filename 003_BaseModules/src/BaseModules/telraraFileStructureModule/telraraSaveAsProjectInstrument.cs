@@ -37,10 +37,10 @@ namespace telrara.Instruments
         {
             base.select();
 
-            MessageBus.sendQuery(QueryCodes.SaveProjectWithQuery);
+            MessageBus.sendQuery((int)Info.QueryCode.SAVE_AS_PROJECT);
 
             // предполагаем, что будет сохранение объекта
-            MessageBus.sendMessage(MessageCodes.ObjectSaveAllowed, null);
+            MessageBus.sendMessage((int)Info.MessageCode.OBJECT_SAVE_ALLOWED, null);
         }
     }
 }

@@ -38,10 +38,10 @@ namespace telrara.Instruments
         {
             base.select();
 
-            MessageBus.sendQuery(QueryCodes.SaveProjectIfDoesntExists);
+            MessageBus.sendQuery((int)Info.QueryCode.SAVE_PROJECT);
 
             // предполагаем, что будет сохранение объекта
-            MessageBus.sendMessage(MessageCodes.ObjectSaveAllowed, null);
+            MessageBus.sendMessage((int)Info.MessageCode.OBJECT_SAVE_ALLOWED, null);
         }
     }
 }

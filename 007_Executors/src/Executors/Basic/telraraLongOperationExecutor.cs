@@ -21,13 +21,13 @@ namespace telrara.Executors
             _unlockTimer.Enabled = false;
             _unlockTimer.Elapsed += _unlockTimer_Elapsed;
 
-            addOperationCode((int)QueryCode.StartLongOperation);
-            addOperationCode((int)QueryCode.EndLongOperation);
+            addOperationCode((int)QueryCode.SET_LONG_OPERATION_START);
+            addOperationCode((int)QueryCode.SET_LONG_OPERATION_END);
 
-            MessageBus.subscribeToMessage((int)MessageCode.ReceiveGraphicsLine, onLongOperationMessage);
-            MessageBus.subscribeToMessage((int)MessageCode.GenerateSourceSection, onLongOperationMessage);
-            MessageBus.subscribeToMessage((int)MessageCode.GenerateParameters, onLongOperationMessage);
-            MessageBus.subscribeToMessage((int)MessageCode.ReceiveSourceSection, onLongOperationMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, onLongOperationMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, onLongOperationMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, onLongOperationMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, onLongOperationMessage);
         }
 
         private void onLongOperationMessage(object arg)
@@ -53,12 +53,12 @@ namespace telrara.Executors
             int operationCode = query.OperationCode;
             switch (operationCode)
             {
-                case (int)QueryCode.StartLongOperation:
+                case (int)QueryCode.SET_LONG_OPERATION_START:
                     {
                         startLongOperation(query);
                         break;
                     }
-                case (int)QueryCode.EndLongOperation:
+                case (int)QueryCode.SET_LONG_OPERATION_END:
                     {
                         endLongOperation(query);
                         break;

@@ -13,7 +13,7 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode((int)QueryCode.ResetObjectsOrder);
+            addOperationCode((int)QueryCode.RESET_OBJECTS_ORDER);
         }
 
         public override void execute(IQuery query)
@@ -55,7 +55,7 @@ namespace telrara.Executors
                 }
             }
 
-            MessageBus.sendMessage((int)MessageCode.GlobalUpdate, null); //обновляем все
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null); //обновляем все
         }
 
         #endregion

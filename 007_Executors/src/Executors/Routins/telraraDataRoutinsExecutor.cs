@@ -17,16 +17,16 @@ namespace telrara.Executors
 
             _collector = new CDataCollector();
 
-            addOperationCode((int)QueryCode.AddDataRecord);
-            addOperationCode((int)QueryCode.AddDataRecords);
-            addOperationCode((int)QueryCode.GetDataRecords);
-            addOperationCode((int)QueryCode.RemoveAllRecords);
-            addOperationCode((int)QueryCode.RemoveRecords);
-            addOperationCode((int)QueryCode.GetRelativeTimeValueGreater);
-            addOperationCode((int)QueryCode.GetRelativeTimeValueLower);
-            addOperationCode((int)QueryCode.GetDataCollector);
-            addOperationCode((int)QueryCode.SetDataCollector);
-            addOperationCode((int)QueryCode.DublicateDataSection);
+            addOperationCode((int)QueryCode.ADD_DATA_RECORD);
+            addOperationCode((int)QueryCode.ADD_DATA_RECORDS);
+            addOperationCode((int)QueryCode.GET_RECORDS);
+            addOperationCode((int)QueryCode.REMOVE_ALL_RECORDS);
+            addOperationCode((int)QueryCode.REMOVE_RECORDS);
+            addOperationCode((int)QueryCode.GET_RELATIVE_TIME_VALUE_GREATER);
+            addOperationCode((int)QueryCode.GET_RELATIVE_TIME_VALUE_LOWER);
+            addOperationCode((int)QueryCode.GET_ALL_DATA);
+            addOperationCode((int)QueryCode.SET_ALL_DATA);
+            addOperationCode((int)QueryCode.DUBLICATE_DATA_SECTION);
         }
 
 
@@ -40,52 +40,52 @@ namespace telrara.Executors
             int operationCode = query.OperationCode;
             switch (operationCode)
             {
-                case (int)QueryCode.AddDataRecord:
+                case (int)QueryCode.ADD_DATA_RECORD:
                     {
                         addDataRecord(query);
                         break;
                     }
-                case (int)QueryCode.AddDataRecords:
+                case (int)QueryCode.ADD_DATA_RECORDS:
                     {
                         addDataRecords(query);
                         break;
                     }
-                case (int)QueryCode.GetDataRecords:
+                case (int)QueryCode.GET_RECORDS:
                     {
                         getRecords(query);
                         break;
                     }
-                case (int)QueryCode.RemoveAllRecords:
+                case (int)QueryCode.REMOVE_ALL_RECORDS:
                     {
                         removeAllRecords(query);
                         break;
                     }
-                case (int)QueryCode.RemoveRecords:
+                case (int)QueryCode.REMOVE_RECORDS:
                     {
                         removeRecords(query);
                         break;
                     }
-                case (int)QueryCode.GetRelativeTimeValueGreater:
+                case (int)QueryCode.GET_RELATIVE_TIME_VALUE_GREATER:
                     {
                         getRelativeTimeValueGreater(query);
                         break;
                     }
-                case (int)QueryCode.GetRelativeTimeValueLower:
+                case (int)QueryCode.GET_RELATIVE_TIME_VALUE_LOWER:
                     {
                         getRelativeTimeValueLower(query);
                         break;
                     }
-                case (int)QueryCode.GetDataCollector:
+                case (int)QueryCode.GET_ALL_DATA:
                     {
                         getAllData(query);
                         break;
                     }
-                case (int)QueryCode.SetDataCollector:
+                case (int)QueryCode.SET_ALL_DATA:
                     {
                         setAllData(query);
                         break;
                     }
-                case (int)QueryCode.DublicateDataSection:
+                case (int)QueryCode.DUBLICATE_DATA_SECTION:
                     {
                         dublicateDataSection(query);
                         break;

@@ -20,9 +20,9 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode((int)QueryCode.GetComponent);
-            addOperationCode((int)QueryCode.LocalizeWindow);
-            addOperationCode((int)QueryCode.AddResourceManager);
+            addOperationCode((int)QueryCode.GET_COMPONENT_BY_NAME);
+            addOperationCode((int)QueryCode.LOCALIZE_WINDOW);
+            addOperationCode((int)QueryCode.ADD_RESOURCE_MANAGER);
             if (!ResourceManagers.Contains(Properties.Resources.ResourceManager))
             {
                 ResourceManagers.Add(Properties.Resources.ResourceManager);
@@ -38,17 +38,17 @@ namespace telrara.Executors
 
             switch (operationCode)
             {
-                case (int)QueryCode.GetComponent:
+                case (int)QueryCode.GET_COMPONENT_BY_NAME:
                     {
                         getComponentByName(query);
                         break;
                     }
-                case (int)QueryCode.LocalizeWindow:
+                case (int)QueryCode.LOCALIZE_WINDOW:
                     {
                         localizeWindow(query);
                         break;
                     }
-                case (int)QueryCode.AddResourceManager:
+                case (int)QueryCode.ADD_RESOURCE_MANAGER:
                     {
                         ResourceManager res = query.getParameter("ResourceManager", (ResourceManager)null);
                         if (res != null && !ResourceManagers.Contains(res))

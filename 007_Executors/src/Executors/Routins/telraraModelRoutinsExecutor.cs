@@ -18,15 +18,15 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode((int)QueryCode.ClearModel);
-            addOperationCode((int)QueryCode.CreateDefaultObjects);
-            addOperationCode((int)QueryCode.SetCurrentObject);
-            addOperationCode((int)QueryCode.GetCurrentObject);
-            addOperationCode((int)QueryCode.SetCursorToValidObject);
-            addOperationCode((int)QueryCode.RestorePointers);
-            addOperationCode((int)QueryCode.ExecuteAfterLoad);
-            addOperationCode((int)QueryCode.SetCursorToDefaultObject);
-            addOperationCode((int)QueryCode.OpenFile);
+            addOperationCode((int)QueryCode.CLEAR_MODEL);
+            addOperationCode((int)QueryCode.CREATE_DEFAULT_OBJECTS);
+            addOperationCode((int)QueryCode.SET_CURRENT_OBJECT);
+            addOperationCode((int)QueryCode.GET_CURRENT_OBJECT);
+            addOperationCode((int)QueryCode.SET_CURSOR_TO_VALID_OBJECT);
+            addOperationCode((int)QueryCode.RESTORE_POINTERS);
+            addOperationCode((int)QueryCode.EXECUTE_AFTER_LOAD);
+            addOperationCode((int)QueryCode.SET_CURSOR_TO_DEFAULT_OBJECT);
+            addOperationCode((int)QueryCode.OPEN_FILE);
         }
 
         public override void execute(IQuery query)
@@ -38,47 +38,47 @@ namespace telrara.Executors
 
             switch (operationCode)
             {
-                case (int)QueryCode.ClearModel:
+                case (int)QueryCode.CLEAR_MODEL:
                     {
                         clearModel(query);
                         break;
                     }
-                case (int)QueryCode.CreateDefaultObjects:
+                case (int)QueryCode.CREATE_DEFAULT_OBJECTS:
                     {
                         createDefaultObjects(query);
                         break;
                     }
-                case (int)QueryCode.SetCurrentObject:
+                case (int)QueryCode.SET_CURRENT_OBJECT:
                     {
                         setCurrentObject(query);
                         break;
                     }
-                case (int)QueryCode.GetCurrentObject:
+                case (int)QueryCode.GET_CURRENT_OBJECT:
                     {
                         getCurrentObject(query);
                         break;
                     }
-                case (int)QueryCode.SetCursorToValidObject:
+                case (int)QueryCode.SET_CURSOR_TO_VALID_OBJECT:
                     {
                         SetCursorToValidObject(query);
                         break;
                     }
-                case (int)QueryCode.RestorePointers:
+                case (int)QueryCode.RESTORE_POINTERS:
                     {
                         restorePointers(query);
                         break;
                     }
-                case (int)QueryCode.ExecuteAfterLoad:
+                case (int)QueryCode.EXECUTE_AFTER_LOAD:
                     {
                         executeAfterLoad(query);
                         break;
                     }
-                case (int)QueryCode.SetCursorToDefaultObject:
+                case (int)QueryCode.SET_CURSOR_TO_DEFAULT_OBJECT:
                     {
                         setCursorToDefaultObject(query);
                         break;
                     }
-                case (int)QueryCode.OpenFile:
+                case (int)QueryCode.OPEN_FILE:
                     {
                         OpenFile(query);
                         break;
@@ -117,8 +117,8 @@ namespace telrara.Executors
 
             void CreateDefaultObject(string objClassName)
             {
-                CQuery query = new CQuery((int)QueryCode.GetCreateObject, "ClassName", objClassName);
-                MessageBus.sendMessage((int)MessageCode.ExecuteQueryInBackground, query);
+                CQuery query = new CQuery((int)QueryCode.CREATE_OBJECT, "ClassName", objClassName);
+                MessageBus.sendMessage((int)MessageCode.QUERY, query);
                 IObject newObject = query.getParameter<IObject>("Object");
                 if (newObject is not null)
                 {

@@ -39,7 +39,7 @@ namespace telrara.Objects.Properties
 
             if (additionalCalculation == null)
             {
-                var queryCreateAdditionalCalculation = new CQuery((int)Queries.CREATE_OBJECT);
+                var queryCreateAdditionalCalculation = new CQuery((int)Info.QueryCode.CREATE_OBJECT);
 
                 queryCreateAdditionalCalculation.setParameter("ClassName", typeof(T).Name);
                 queryCreateAdditionalCalculation.setParameter("Parent", _linkedObject);
@@ -56,7 +56,7 @@ namespace telrara.Objects.Properties
             T additionalCalculation = _linkedObject.getChildCast<T>();
 
             if (additionalCalculation != null)
-                MessageBus.sendQuery((int)Queries.DELETE_OBJECT, "Object", additionalCalculation);
+                MessageBus.sendQuery((int)Info.QueryCode.DELETE_OBJECT, "Object", additionalCalculation);
         }
     }
 }

@@ -133,7 +133,7 @@ namespace LaTeX
         }
 
 
-		public static bool ConvertToHtml(string latex, string templatePath, string htmlFileName)
+		public static bool ConvertToHtml(this string latex, string templatePath, string htmlFileName)
 		{
 			string html_text = string.Empty;
 			string path = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);

@@ -15,7 +15,7 @@ namespace cydetra.Views
 			base.initialize();
             _closeTimer = new Timer();
             _closeTimer.Elapsed += _closeTimer_Elapsed;
-            MessageBus.subscribeToMessage(MessageBus.MessageType.ProgressDialog, onMessage);
+            MessageBus.subscribeToMessage((int)telrara.Info.MessageCode.SHOW_PROGRESS, onMessage);
         }
 
         private void _closeTimer_Elapsed(object sender, ElapsedEventArgs e)

@@ -26,7 +26,7 @@ namespace telrara.Controls.Dialogs
         public List<IObject> ResultObjects { get; protected set; } = new List<IObject>();
 
         public Action<IObject> SelectObjectAction =
-            new Action<IObject>((IObject obj) => { MessageBus.sendQuery(QueryCode.SelectObject, "Object", obj); });
+            new Action<IObject>((IObject obj) => { MessageBus.sendQuery((int)Info.QueryCode.SET_CURRENT_OBJECT, "Object", obj); });
 
         public FindObjectsDialog(IModel model)
         {

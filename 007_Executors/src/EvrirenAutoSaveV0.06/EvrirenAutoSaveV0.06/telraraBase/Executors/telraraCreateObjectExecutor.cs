@@ -14,7 +14,7 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            this.addOperationCode(Operations.Model.CREATE_OBJECT);
+            this.addOperationCode((int)Info.QueryCode.CREATE_OBJECT);
 
             this._objectFactory = new CObjectFactory();
             this._objectFactory.initialize();

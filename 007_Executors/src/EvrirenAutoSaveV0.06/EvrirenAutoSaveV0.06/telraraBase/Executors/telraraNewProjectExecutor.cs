@@ -27,26 +27,27 @@ namespace telrara.Executors
                 Buses.ParameterBus.setParameter("ProjectName", Properties.Resources.NewProject);
 
                 //Закрываем проект
-                IQuery closeProjectQuery = new CQuery(Buses.Operations.FileOperations.CLOSE);
+                IQuery closeProjectQuery = new CQuery((int)Info.QueryCode.CLEAR_MODEL);
                 Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, closeProjectQuery);
 
                 //Очищаем данные
-                IQuery clearTablesQuery = new CQuery(Buses.Operations.TablesOperations.CLEAR);
+                IQuery clearTablesQuery = new CQuery((int)Info.QueryCode.REMOVE_ALL_RECORDS);
                 Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, clearTablesQuery);
 
-                IQuery removeAllObjectsQuery = new CQuery(Buses.Operations.Model.REMOVE_ALL_OBJECTS);
+                IQuery removeAllObjectsQuery = new CQuery((int)Info.QueryCode.CLEAR_MODEL);
                 Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, removeAllObjectsQuery);
+                Buses.MessageBus.sendQuery((int)Info.QueryCode.CREATE_DEFAULT_OBJECTS);
 
                 Buses.ParameterBus.setParameter("IsModelChanged", false);
                 this._model.Cursor.Object = this._model.getFirstObject<IObject>();
 
                 //Выполняем все сервисные операции
-                Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.MODEL_OPENED);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_OPEN_FINISHED);
 
                 //Обновляем заголовок
-                Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.UPDATE_MODEL_NAME_STRING);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS);
 
-                Buses.MessageBus.sendQuery(Buses.Operations.Model.OBJECTS_CHANGED);
+                Buses.MessageBus.sendQuery((int)Info.QueryCode.EXECUTE_AFTER_LOAD);
 
             });
         }

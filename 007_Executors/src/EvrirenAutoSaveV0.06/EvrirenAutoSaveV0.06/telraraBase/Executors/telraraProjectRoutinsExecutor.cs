@@ -20,10 +20,10 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            this.addOperationCode(Buses.Operations.FileOperations.SAVE);
-            this.addOperationCode(Buses.Operations.FileOperations.SAVE_AS);
-            this.addOperationCode(Buses.Operations.FileOperations.OPEN);
-            this.addOperationCode(Buses.Operations.Model.CHECK_MODEL_CHANGES_SAVED);
+            this.addOperationCode((int)Info.QueryCode.SAVE_PROJECT);
+            this.addOperationCode((int)Info.QueryCode.SAVE_AS_PROJECT);
+            this.addOperationCode((int)Info.QueryCode.OPEN_PROJECT);
+            this.addOperationCode((int)Info.QueryCode.CHECK_MODEL_CHANGES_SAVED);
 
         }
 
@@ -34,18 +34,18 @@ namespace telrara.Executors
 
             switch (query.OperationCode)
             {
-                case Buses.Operations.FileOperations.SAVE:
+                case (int)Info.QueryCode.SAVE_PROJECT:
                     this.saveProject(query);
                     break;
-                case Buses.Operations.FileOperations.SAVE_AS:
+                case (int)Info.QueryCode.SAVE_AS_PROJECT:
                     this.saveAsProject(query);
                     break;
 
-                case Buses.Operations.FileOperations.OPEN:
+                case (int)Info.QueryCode.OPEN_PROJECT:
                     this.openProject(query);
                     break;
 
-                case Buses.Operations.Model.CHECK_MODEL_CHANGES_SAVED:
+                case (int)Info.QueryCode.CHECK_MODEL_CHANGES_SAVED:
                     this.checkModelChangesSaved(query);
                     break;
 
@@ -60,7 +60,7 @@ namespace telrara.Executors
         /// <param name="query"></param>
         private void saveProject(IQuery query)
         {
-            Buses.MessageBus.sendMessage(Operations.UI.FOCUS_CLEAR);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.FOCUS_CLEAR);
 
             String fileName = ParameterBus.getParameter<String>("ProjectFileName", string.Empty);
             if (String.IsNullOrWhiteSpace(fileName))
@@ -89,7 +89,7 @@ namespace telrara.Executors
         /// <param name="query"></param>
         private void saveAsProject(IQuery query)
         {
-            Buses.MessageBus.sendMessage(Operations.UI.FOCUS_CLEAR);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.FOCUS_CLEAR);
 
             string fileExtension = ParameterBus.getParameter<string>("ProjectFileExtension", "xml");
 
@@ -171,14 +171,14 @@ namespace telrara.Executors
         {
             
             Action<string, bool> saveAction = this.saveProjectAction;
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.FREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
 
             saveAction.BeginInvoke(fileName, IsAutoSaveProject, onSaveCallback, null);
         }
 
         private void onSaveCallback(IAsyncResult result)
         {
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.UNFREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_END);
 
             //Сохраняем список файлов
             updateLastFileList();
@@ -186,10 +186,10 @@ namespace telrara.Executors
             //Обновляем заголовок
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.UPDATE_MODEL_NAME_STRING);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS);
             }));
 
-            Buses.MessageBus.sendMessage(Operations.Model.SET_IS_MODEL_CHANGED_FALSE);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_SAVE_FINISHED);
 
         }
 
@@ -200,42 +200,42 @@ namespace telrara.Executors
         private void openProject(string fileName)
         {
             //Сначала закрываем проект
-            Buses.MessageBus.sendQuery(telrara.Buses.Operations.FileOperations.CLOSE);
-            Buses.MessageBus.sendQuery(telrara.Buses.Operations.TablesOperations.CLEAR);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.CLEAR_MODEL);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.REMOVE_ALL_RECORDS);
 
             
 
             //Затем обновляем наименование
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.UPDATE_MODEL_NAME_STRING);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS);
             }));
 
             //Запускаем асинхронный метод для загрузки проекта
             Action<string> openAction = this.openProjectAction;
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.FREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
             ParameterBus.setParameter("IS_LONG_OPERATION_PROCESSING", true);
             openAction.BeginInvoke(fileName, onOpenCallback, null);
         }
 
         private void onOpenCallback(IAsyncResult result)
         {
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.UNFREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_END);
             ParameterBus.setParameter("IS_LONG_OPERATION_PROCESSING", false);
 
             //Сохраняем список файлов
             updateLastFileList();
 
             //Выполняем все сервисные операции
-            Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.MODEL_OPENED);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_OPEN_FINISHED);
 
             //Обновляем заголовок
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                Buses.MessageBus.sendMessage(Buses.Operations.ViewModel.UPDATE_MODEL_NAME_STRING);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS);
             }));
 
-            Buses.MessageBus.sendQuery(Buses.Operations.Model.OBJECTS_CHANGED);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.EXECUTE_AFTER_LOAD);
 
             GC.Collect();
         }
@@ -330,7 +330,7 @@ namespace telrara.Executors
                 File.Delete(tempFile);
 
                 //Получаем список DataRecord и сохраняем их в основном архиве
-                IQuery dataQuery = new CQuery(telrara.Buses.Operations.DataOperations.GET_DATA);
+                IQuery dataQuery = new CQuery((int)Info.QueryCode.GET_ALL_DATA);
                 Buses.MessageBus.sendQuery(dataQuery);
                 Dictionary<string, List<IDataRecord>> dataDictionary = dataQuery.getParameter<Dictionary<string, List<IDataRecord>>>("Data");
                 string tempFileData = tempPath + System.IO.Path.GetRandomFileName();
@@ -553,14 +553,14 @@ namespace telrara.Executors
                 }
 
                 //Говорим, что создан пустой проект
-                telrara.Buses.MessageBus.sendQuery(telrara.Buses.Operations.FileOperations.CREATE_NEW_PROJECT);
+                telrara.Buses.MessageBus.sendQuery((int)Info.QueryCode.RESTORE_POINTERS);
 
                 //Обновляем информацию о проекте
                 FileInfo fi = new FileInfo(fileName);
                 string projectName = fi.Name.Substring(0, fi.Name.IndexOf(fi.Extension));
                 Buses.ParameterBus.setParameter("ProjectFileName", fileName);
                 Buses.ParameterBus.setParameter("ProjectName", projectName);
-                Buses.MessageBus.sendQuery(Buses.Operations.Model.SET_IS_MODEL_CHANGED_FALSE);
+                Buses.ParameterBus.setParameter("IsModelChanged", false);
 
                 Dictionary<string, List<IDataRecord>> dataDictionary = new Dictionary<string, List<IDataRecord>>();
 
@@ -604,7 +604,7 @@ namespace telrara.Executors
                     }
                 }
 
-                IQuery dataQuery = new CQuery(telrara.Buses.Operations.DataOperations.SET_DATA);
+                IQuery dataQuery = new CQuery((int)Info.QueryCode.SET_ALL_DATA);
                 dataQuery.setParameter("Data", dataDictionary);
                 Buses.MessageBus.sendQuery(dataQuery);
 
@@ -640,7 +640,7 @@ namespace telrara.Executors
                     System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Properties.Resources.ProjectWasChanged, Properties.Resources.SaveChanges, System.Windows.MessageBoxButton.YesNoCancel, System.Windows.MessageBoxImage.Warning);
                     if (result == System.Windows.MessageBoxResult.Yes)
                     {
-                        CQuery saveProject = new CQuery(telrara.Buses.Operations.FileOperations.SAVE);
+                        CQuery saveProject = new CQuery((int)Info.QueryCode.SAVE_PROJECT);
                         Buses.MessageBus.sendQuery(saveProject);
                         isOperationCancelled = saveProject.getParameter<bool>("IsOperationCancelled", false);
                         query.setParameter("WaitSaveFinished", true);
@@ -711,7 +711,7 @@ namespace telrara.Executors
                 Helpers.TaskbarProgress.Reset(winHandle);
             }
 
-            Buses.MessageBus.sendMessage(Buses.Operations.UI.PROGRESS, progressInfo);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.SHOW_PROGRESS, progressInfo);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            this.addOperationCode(Buses.Operations.Model.GET_VERSION);
+            this.addOperationCode((int)Info.QueryCode.CHECK_UPDATES);
         }
 
         public override void execute(IQuery query)
@@ -121,12 +121,12 @@ namespace telrara.Executors
             //Запускаем загрузку
             Action<string> updatesDownloadAction = this.downloadUpdates;
             updatesDownloadAction.BeginInvoke(updatesUrl, onDownloadFinished, updatesUrl);
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.FREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
         }
 
         private void onDownloadFinished(IAsyncResult result)
         {
-            Buses.MessageBus.sendQuery(Buses.Operations.UI.UNFREEZE);
+            Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_END);
 
             string updatesUrl = result.AsyncState as string;
             if (string.IsNullOrWhiteSpace(updatesUrl))
@@ -218,7 +218,7 @@ namespace telrara.Executors
             if (procent >= 100)
                 progressInfo.Timeout = 0;
 
-            Buses.MessageBus.sendMessage(Buses.Operations.UI.PROGRESS, progressInfo);
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.SHOW_PROGRESS, progressInfo);
         }
 
     }

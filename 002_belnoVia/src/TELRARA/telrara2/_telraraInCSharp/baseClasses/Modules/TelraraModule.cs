@@ -1,5 +1,4 @@
 using telrara.Executors;
-using telrara.Factories;
 using telrara.Model;
 
 namespace telrara.Modules

@@ -1,3 +1,4 @@
+using telrara.Helpers;
 using telrara.Properties;
 using System;
 using System.Windows;

@@ -23,8 +23,8 @@ namespace MementoPattern.Commands
                 objects_ids.Add(id);
             }
             if(objects_ids.Count > 0)
-                MessageBus.sendQuery(MessageBus.MessageType.SelectObject, "ObjectsIDs", objects_ids);
-            MessageBus.sendQuery(MessageBus.MessageType.RemoveSelectedObjects);
+                MessageBus.sendQuery((int)telrara.Info.QueryCode.SET_CURRENT_OBJECT, "ObjectsIDs", objects_ids);
+            MessageBus.sendQuery((int)telrara.Info.QueryCode.DELETE_OBJECT, "ObjectsIDs", objects_ids);
         }
 
 		public List<string> GetObjectsIDs()

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace WelraVo
+{
+    /// <summary>
+    /// Приложение WelraVo
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
