@@ -1,5 +1,6 @@
 using System.Windows;
-using telrara.Controllers;
+using welravo;
+using welravo.Controls.Dialogs;
 
 namespace WelraVo
 {
@@ -8,12 +9,17 @@ namespace WelraVo
     /// </summary>
     public partial class MainWindow : Window
     {
-        private readonly CMainController _controller;
+        private readonly CWelraVoMainController _controller;
 
         public MainWindow()
         {
             InitializeComponent();
-            _controller = new CMainController(this);
+            _controller = new CWelraVoMainController(this);
+        }
+
+        private void mnuAbout_Click(object sender, RoutedEventArgs e)
+        {
+            new AboutDialog().ShowDialog();
         }
     }
 }

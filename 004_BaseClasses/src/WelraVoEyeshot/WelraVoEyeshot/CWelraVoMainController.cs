@@ -41,7 +41,9 @@ namespace welravo
 
 		protected override CInstrumentController CreateInstrumentController()
 		{
-			return new CWelraVoInstrumentController();
+			var controller = new CWelraVoInstrumentController();
+			(ParameterBus.getParameter<Window>("MainWindow").FindName("viewportLayout1") as WelraVoEyeshot.WelraVoEyeshotViewportLayout)?.SetController(controller);
+			return controller;
 		}
 	}
 }
