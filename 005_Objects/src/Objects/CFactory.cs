@@ -3,12 +3,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using telrara.Buses;
-using telrara.Errors;
 using telrara.Executors;
-using telrara.Messages;
+using telrara.Info;
+using telrara.Model;
 using telrara.Objects;
-using welravo.Buses;
 using welravo.BaseClasses;
+using welravo.Info;
 using welravo.Maps;
 using welravo.Objects.Protection;
 using welravo.Objects.Results;
@@ -167,6 +167,13 @@ namespace welravo.Objects
         //----------------------------
         #region IObject
         //----------------------------
+
+        static CFactory()
+        {
+            //Объекты нового проекта: предприятие и его диспетчеры (каждый находит своего предка в castToParent)
+            foreach (var className in new[] { nameof(CFactory), nameof(CMapTerritoryManager), nameof(Zones.CZonesManager), nameof(CProtectionManager) })
+                CModel.addDefaultObjectClassName(className);
+        }
 
         public CFactory()
         {
@@ -346,7 +353,7 @@ namespace welravo.Objects
             p032_City.IsVisible = false;
             addProperty(p032_City);
 
-            onPropertyChangedMessageDelegate = MessageBus.subscribeToMessage(MessageTypes.AfterPropertyChanged, onPropertyChanged);
+            onPropertyChangedMessageDelegate = MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, onPropertyChanged);
 
             getProperty("Url").IsVisible = false;
         }
@@ -358,7 +365,6 @@ namespace welravo.Objects
         public override void afterLoad()
         {
             base.afterLoad();
-            MessageBus.sendQuery(QueryTypes.FunctionParameters);
             var urlProperty = getProperty("Url");
             if (urlProperty != null)
             {
@@ -372,7 +378,7 @@ namespace welravo.Objects
                 return;
             if (IsMapExist())
             {
-                var query = new CQuery(QueryTypes.CreateObjectByClassName, "ClassName", "CMapTerritory");
+                var query = new CQuery((int)QueryCode.CREATE_OBJECT, "ClassName", "CMapTerritory");
                 MessageBus.sendQuery(query);
                 var territory = query.getParameter("Object", (IMapTerritory)null);
                 if (territory != null)
@@ -398,7 +404,7 @@ namespace welravo.Objects
         {
             ClearEntity();
 
-            MessageBus.unsubscribeFromMessage(MessageTypes.AfterPropertyChanged, onPropertyChangedMessageDelegate);
+            MessageBus.unsubscribeFromMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, onPropertyChangedMessageDelegate);
 
             base.Destroy();
 
@@ -431,7 +437,7 @@ namespace welravo.Objects
             if (arg is IProperty p && p.isAffectsTheResult)
             {
                 Clear();
-                MessageBus.sendMessage(MessageTypes.MapUpdate);
+                MessageBus.sendMessage((int)WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_RECREATE_ALL_ENTITIES);
             }
         }
 

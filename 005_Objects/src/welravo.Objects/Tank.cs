@@ -1,11 +1,10 @@
 using telrara.Buses;
 using telrara.Helpers;
 using telrara.Objects;
-using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using welravo.BaseClasses;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using welravo.Objects.Properties;
 using System;
 using System.Collections.Generic;

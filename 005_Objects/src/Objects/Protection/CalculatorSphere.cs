@@ -25,16 +25,16 @@ namespace welravo.Objects.Protection
                 Caption = zoneType.ZoneCaption();
                 switch (zoneType)
                 {
-                    case ZoneType.II:
+                    case ZoneType.r20:
                         R = 20;
                         break;
-                    case ZoneType.III:
+                    case ZoneType.r30:
                         R = 30;
                         break;
-                    case ZoneType.Ii:
+                    case ZoneType.r45:
                         R = 45;
                         break;
-                    case ZoneType.Iii:
+                    case ZoneType.r60:
                         R = 60;
                         break;
                     default:
@@ -64,7 +64,7 @@ namespace welravo.Objects.Protection
 
             public async Task<List<Mesh>> Calculate(SingleProgress progress, CancellationToken cancellationToken)
             {
-                progress.Caption = Caption + ": " + Properties.Resources.PreparingTheCalculationMesh;
+                progress.Caption = Caption + ": " + welravo.Properties.Resources.PreparingTheCalculationMesh;
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
@@ -83,28 +83,28 @@ namespace welravo.Objects.Protection
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
-                progress.Caption = Caption + ": " + Properties.Resources.CalculationOfSingleLightningRods + "...";
+                progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfSingleLightningRods + "...";
                 ProcessSingleProtectors(progress, cancellationToken);
                 progress.Inc(protectorsCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
-                progress.Caption = Caption + ": " + Properties.Resources.CalculationOfDoubleLightningRods + "...";
+                progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfDoubleLightningRods + "...";
                 ProcessDoubleProtectors(progress, cancellationToken);
                 progress.Inc(protectorsDoubleCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
-                progress.Caption = Caption + ": " + Properties.Resources.CalculationOfTripleLightningRods + "...";
+                progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfTripleLightningRods + "...";
                 ProcessTripleRods(rods, progress, cancellationToken);
                 progress.Inc(tripleCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
-                progress.Caption = Caption + ": " + Properties.Resources.BuildingProtectionZone + "...";
+                progress.Caption = Caption + ": " + welravo.Properties.Resources.BuildingProtectionZone + "...";
                 RemoveUnprotectedPoints();
                 CorrectGridProtectorsZones();
 
@@ -941,7 +941,7 @@ namespace welravo.Objects.Protection
             SingleProgress parentProgress,
             CancellationToken cancellationToken, ICollection<ZoneType> selectedZoneTypes)
         {
-            var zoneTypes = new[] { ZoneType.II, ZoneType.III, ZoneType.Ii, ZoneType.Iii }
+            var zoneTypes = new[] { ZoneType.r20, ZoneType.r30, ZoneType.r45, ZoneType.r60 }
                 .Where(selectedZoneTypes.Contains).ToArray();
             if (!zoneTypes.Any())
                 return;

@@ -3,7 +3,6 @@ using telrara.Objects;
 using telrara.Utils;
 using devDept.Geometry;
 using welravo.BaseClasses.Results;
-using welravo.Functions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,7 +85,7 @@ namespace welravo.Objects.Results
                 setName(getDefaultName());
                 UpdateEntities();
             };
-            heightProperty.OnChangedByUser = (_) => MessageBus.sendMessage(Buses.MessageTypes.UpdateSection);
+            heightProperty.OnChangedByUser = (_) => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
             addProperty(heightProperty);
         }
 

@@ -1,5 +1,4 @@
 using telrara.Objects;
-using telrara.Objects.base_types;
 using telrara.Buses;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot;
@@ -42,7 +41,7 @@ namespace welravo.Objects.Results
 
             var lineWeight = new CDoubleProperty("LineWeight", this, nameof(_LineWeight))
             {
-                DisplayName = Properties.Resources.LineWeight,
+                DisplayName = welravo.Properties.Resources.LineWeight,
                 Category = "00_Identification",
                 Order = 3,
                 OnChange = (_) => UpdateLineWeight(),
@@ -181,7 +180,7 @@ namespace welravo.Objects.Results
 
                     if (sectionContours.Any())
                     {
-                        var contourName = $"{zoneType.ZoneCaption()}. {BlockNameSuffix}. {Properties.Resources.IsSectionsOutlines}".Replace(',', '.');
+                        var contourName = $"{zoneType.ZoneCaption()}. {BlockNameSuffix}. {welravo.Properties.Resources.IsSectionsOutlines}".Replace(',', '.');
                         var block = new Block(contourName);
                         block.Entities.AddRange(sectionContours);
                         var blockReference = new BlockReference(contourName)

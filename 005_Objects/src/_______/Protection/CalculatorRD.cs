@@ -15,8 +15,8 @@ namespace welravo.Objects.Protection
         {
             myZoneTypes = new welravo.BaseClasses.Protection.ZoneType[]
             {
-                welravo.BaseClasses.Protection.ZoneType.Zone2,
-                welravo.BaseClasses.Protection.ZoneType.Zone3
+                welravo.BaseClasses.Protection.ZoneType.rdA,
+                welravo.BaseClasses.Protection.ZoneType.rdB
             };
         }
         #endregion
@@ -30,7 +30,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.Zone2:
+                case welravo.BaseClasses.Protection.ZoneType.rdA:
                     H0 = welravo.CalcHelperDLL.CalcM(0.85, h);
                     R0 = (1.1 - 0.002 * h) * h;
 
@@ -42,7 +42,7 @@ namespace welravo.Objects.Protection
 
                     return;
 
-                case welravo.BaseClasses.Protection.ZoneType.Zone3:
+                case welravo.BaseClasses.Protection.ZoneType.rdB:
                     H0 = 0.92 * h;
                     R0 = 1.5 * h;
 
@@ -72,7 +72,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.Zone2:
+                case welravo.BaseClasses.Protection.ZoneType.rdA:
                     if (L <= h)
                     {
                         hc = h0;
@@ -120,7 +120,7 @@ namespace welravo.Objects.Protection
                     return false;
 
 
-                case welravo.BaseClasses.Protection.ZoneType.Zone3:
+                case welravo.BaseClasses.Protection.ZoneType.rdB:
                     if (L <= h)
                     {
                         hc = h0;
@@ -164,7 +164,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.Zone2:
+                case welravo.BaseClasses.Protection.ZoneType.rdA:
                     H0 = 0.85 * h;
                     R0 = (1.35 - 0.0025 * h) * h;
 
@@ -176,7 +176,7 @@ namespace welravo.Objects.Protection
 
                     return;
 
-                case welravo.BaseClasses.Protection.ZoneType.Zone3:
+                case welravo.BaseClasses.Protection.ZoneType.rdB:
                     H0 = 0.92 * h;
                     R0 = 1.7 * h;
 
@@ -206,7 +206,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.Zone2:
+                case welravo.BaseClasses.Protection.ZoneType.rdA:
                     if (L <= h)
                     {
                         hc = h0;
@@ -255,7 +255,7 @@ namespace welravo.Objects.Protection
 
                     return false;
 
-                case welravo.BaseClasses.Protection.ZoneType.Zone3:
+                case welravo.BaseClasses.Protection.ZoneType.rdB:
                     if (L <= h)
                     {
                         hc = h0;

@@ -1,12 +1,11 @@
 using telrara.Buses;
 using telrara.Helpers;
 using telrara.Objects;
-using telrara.Objects.Custom;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.Objects.Properties;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using welravo.BaseClasses.Protection;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +16,7 @@ using Entity = devDept.Eyeshot.Entities.Entity;
 
 namespace welravo.Objects;
 
-public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObject
+public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObject, IObjectWithGridProtector
 {
     #region Parameters
 

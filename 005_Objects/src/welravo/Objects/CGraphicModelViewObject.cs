@@ -1,5 +1,4 @@
 using telrara.Objects;
-using telrara.Objects.Custom;
 using devDept.Eyeshot;
 using devDept.Geometry;
 using devDept.Graphics;

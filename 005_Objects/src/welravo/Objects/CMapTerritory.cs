@@ -1,7 +1,6 @@
 using telrara.Buses;
 using telrara.Helpers;
 using telrara.Objects;
-using telrara.Objects.Custom;
 using welravo.BaseClasses;
 using welravo.Maps;
 using welravo.Properties;

@@ -52,7 +52,7 @@ namespace welravo.Objects
             depth.MinValue = 0.1;
             depth.MaxValue = 10;
             depth.OnChange = (_) => UpdateEntities();
-            depth.OnChangedByUser = (_) => MessageBus.sendMessage((int)EMessage.mrefreshPropertyList);
+            depth.OnChangedByUser = (_) => MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             addProperty(depth);
 
             _Color = Utils.GetObjectColorARGB(this);

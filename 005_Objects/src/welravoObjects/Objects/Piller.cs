@@ -4,7 +4,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.Objects.Properties;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -44,7 +44,7 @@ namespace welravo.Objects
             color.Order = 3;
             color.WidthEditField = 200;
             color.OnChange = (_) => UpdateEntities();
-            color.OnChangedByUser = (_) => telrara.Buses.MessageBus.sendMessage((int)EMessage.mrefreshPropertyList);
+            color.OnChangedByUser = (_) => telrara.Buses.MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             addProperty(color);
             _Color = Utils.GetObjectColorARGB(this);
 
@@ -58,7 +58,7 @@ namespace welravo.Objects
             orientation.OnChange = (_) => OnGeometryChange();
             addProperty(orientation);
 
-            var Height = new CDoubleProperty(nameof(Height), this, nameof(_Height));
+            var Height = new CDoubleProperty("Height", this, nameof(_Height));
             Height.Category = "10_Calc";
             Height.DisplayName = welravo.Properties.Resources.Height;
             Height.MinValue = 1;
@@ -68,7 +68,7 @@ namespace welravo.Objects
             Height.OnChangedByUser = (_) => 
             { 
                 OnGeometryChange(); 
-                telrara.Buses.MessageBus.sendMessage((int)EMessage.mrefreshPropertyList); 
+                telrara.Buses.MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW); 
             };
             addProperty(Height);
         }

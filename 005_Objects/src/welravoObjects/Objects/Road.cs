@@ -3,7 +3,7 @@ using welravo;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.Objects.Properties;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -60,7 +60,7 @@ namespace welravo.Objects
             width.MinValue = 1;
             width.MaxValue = 30;
             width.OnChange = (_) => UpdateEntities();
-            width.OnChangedByUser = (_) => MessageBus.sendMessage((int)EMessage.mrefreshPropertyList);
+            width.OnChangedByUser = (_) => MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             addProperty(width);
 
             var color = new CColorProperty("Color", this, nameof(_Color));

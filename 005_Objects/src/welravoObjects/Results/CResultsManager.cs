@@ -131,7 +131,7 @@ namespace welravo.Objects.Results
 
             if (factory.ReportIsIncludeCalculationRDA)
             {
-                createSectionsScreenshots(ZoneType.RDA);
+                createSectionsScreenshots(ZoneType.rdA);
             }
             progress.Inc(1);
 
@@ -139,7 +139,7 @@ namespace welravo.Objects.Results
 
             if (factory.ReportIsIncludeCalculationRDB)
             {
-                createSectionsScreenshots(ZoneType.RDB);
+                createSectionsScreenshots(ZoneType.rdB);
             }
             progress.Inc(1);
 
@@ -147,7 +147,7 @@ namespace welravo.Objects.Results
 
             if (factory.ReportIsIncludeCalculationSO9)
             {
-                createSectionsScreenshots(ZoneType.SO9);
+                createSectionsScreenshots(ZoneType.so9);
             }
             progress.Inc(1);
 
@@ -155,7 +155,7 @@ namespace welravo.Objects.Results
 
             if (factory.ReportIsIncludeCalculationSO99)
             {
-                createSectionsScreenshots(ZoneType.SO99);
+                createSectionsScreenshots(ZoneType.so99);
             }
             progress.Inc(1);
 
@@ -163,7 +163,7 @@ namespace welravo.Objects.Results
 
             if (factory.ReportIsIncludeCalculationSO999)
             {
-                createSectionsScreenshots(ZoneType.SO999);
+                createSectionsScreenshots(ZoneType.so999);
             }
             progress.Inc(1);
 
@@ -172,19 +172,19 @@ namespace welravo.Objects.Results
             var calculationSphereZoneTypes = new List<ZoneType>();
             if (factory.ReportIsIncludeCalculationSphere20)
             {
-                calculationSphereZoneTypes.Add(ZoneType.Sphere20);
+                calculationSphereZoneTypes.Add(ZoneType.r20);
             }
             if (factory.ReportIsIncludeCalculationSphere30)
             {
-                calculationSphereZoneTypes.Add(ZoneType.Sphere30);
+                calculationSphereZoneTypes.Add(ZoneType.r30);
             }
             if (factory.ReportIsIncludeCalculationSphere45)
             {
-                calculationSphereZoneTypes.Add(ZoneType.Sphere45);
+                calculationSphereZoneTypes.Add(ZoneType.r45);
             }
             if (factory.ReportIsIncludeCalculationSphere60)
             {
-                calculationSphereZoneTypes.Add(ZoneType.Sphere60);
+                calculationSphereZoneTypes.Add(ZoneType.r60);
             }
 
             if (calculationSphereZoneTypes.Any())

@@ -3,7 +3,6 @@ using telrara.Objects;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using welravo.BaseClasses;
-using welravo.BaseClasses.Objects;
 using welravo.BaseClasses.Results;
 using welravo.Properties;
 using System;
@@ -41,7 +40,7 @@ namespace welravo.Objects.Results
         {
             base.initialize();
 
-            addProperty(new CPoints3DProperty("Vertices", this, nameof(_Vertices)) { IsVisible = false, OnChange = (_) => { OnGeometryChange(); if (IsChangeNotificationEnabled) MessageBus.sendMessage(MessageBus.Type.MODEL_MODIFIED, null); }, });
+            addProperty(new CPoints3DProperty("Vertices", this, nameof(_Vertices)) { IsVisible = false, OnChange = (_) => { OnGeometryChange(); if (IsChangeNotificationEnabled) MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null); }, });
         }
 
 
@@ -142,7 +141,7 @@ namespace welravo.Objects.Results
             OnGeometryChange();
             if (IsChangeNotificationEnabled)
             {
-                MessageBus.sendMessage(MessageBus.Type.MODEL_MODIFIED, null);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
             }
         }
 

@@ -12,7 +12,7 @@ namespace welravo.Objects.Protection
     {
         public CalculatorSO()
         {
-            myZoneTypes = new ZoneType[]{ ZoneType.II, ZoneType.IIIa, ZoneType.IIIb };
+            myZoneTypes = new ZoneType[]{ ZoneType.so9, ZoneType.so99, ZoneType.so999 };
         }
 
         protected override void GetRodH0R0(double h, out double H0, out double R0, out StringBuilder report)
@@ -23,7 +23,7 @@ namespace welravo.Objects.Protection
             string H0_Str, R0_Str;
             switch (zoneType)
             {
-                case ZoneType.II:
+                case ZoneType.so9:
                     H0 = CalcHelperDLL.CalcM(0.85, h);
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = "$h_0 = 0{,}85 \\cdot h = 0{,}85 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + ".";
@@ -36,7 +36,7 @@ namespace welravo.Objects.Protection
                     report.AddParagraph(R0_Str);
                     break;
 
-                case ZoneType.IIIa:
+                case ZoneType.so99:
                     H0 = h <= 100 ? 0.8 * h : (0.8 - 0.001 * (h - 100)) * h;
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = h <= 100 ? "$h_0 = 0{,}8 \\cdot h = 0{,}8 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + "." :
@@ -51,7 +51,7 @@ namespace welravo.Objects.Protection
                     report.AddParagraph(R0_Str);
                     break;
 
-                case ZoneType.IIIb:
+                case ZoneType.so999:
                     H0 = h <= 30 ? 0.7 * h : (h <= 100 ? (0.7 - 0.000714 * (h - 30)) * h : (0.65 - 0.001 * (h - 100)) * h);
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = h <= 30 ? "$h_0 = 0{,}7 \\cdot h = 0{,}7 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + "." :
@@ -83,7 +83,7 @@ namespace welravo.Objects.Protection
             string Lmax_lbl, L1_lbl;
             switch (zoneType)
             {
-                case ZoneType.II:
+                case ZoneType.so9:
                     Lmax = h < 30 ? 5.75 * h : (h < 100 ? (5.75 - 0.00357 * (h - 30)) * h : 5.5 * h);
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = h < 30 ? "$L_{max} = 5{,}75 \\cdot h = 5{,}75 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
@@ -93,7 +93,7 @@ namespace welravo.Objects.Protection
                     L1_Str = L1.ToStringExToLatex("0.##");
                     L1_lbl = "$L_{c} = 2{,}5 \\cdot h = 2{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".";
                     break;
-                case ZoneType.IIIa:
+                case ZoneType.so99:
                     Lmax = h < 30 ? 4.75 * h : (h < 100 ? (4.75 - 0.00357 * (h - 30)) * h : 4.5 * h);
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = h < 30 ? "$L_{max} = 4{,}75 \\cdot h = 4{,}75 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
@@ -105,7 +105,7 @@ namespace welravo.Objects.Protection
                              (h < 100 ? "$L_c = (2{,}25 - 0{,}0107 \\cdot (h - 30)) \\cdot h = (2{,}25 - 0{,}0107 \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
                                        "$L_c = 1{,}5 \\cdot h = 1{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
-                case ZoneType.IIIb:
+                case ZoneType.so999:
                     Lmax = h < 30 ? 4.25 * h : (h < 100 ? (4.25 - 0.00357 * (h - 30)) * h : 4 * h);
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = h < 30 ? "$L_{max} = 4{,}25 \\cdot h = 4{,}25 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
@@ -157,7 +157,7 @@ namespace welravo.Objects.Protection
             string H0_Str, R0_Str;
             switch (zoneType)
             {
-                case ZoneType.II:
+                case ZoneType.so9:
                     H0 = 0.87 * h;
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = "$h_0 = 0{,}87 \\cdot h = 0{,}87 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + ".";
@@ -169,7 +169,7 @@ namespace welravo.Objects.Protection
                     report.AddParagraph(R0_Str);
                     break;
 
-                case ZoneType.IIIa:
+                case ZoneType.so99:
                     H0 = 0.8 * h;
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = "$h_0 = 0{,}8 \\cdot h = 0{,}8 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + ".";
@@ -183,7 +183,7 @@ namespace welravo.Objects.Protection
                     report.AddParagraph(R0_Str);
                     break;
 
-                case ZoneType.IIIb:
+                case ZoneType.so999:
                     H0 = h < 30 ? 0.75 * h : (h < 100 ? (0.75 - 0.00042800000000000005 * (h - 30)) * h : (0.72 - 0.001 * (h - 100)) * h);
                     H0_Str = H0.ToStringExToLatex("0.##");
                     H0_Str = h <= 30 ? "$h_0 = 0{,}75 \\cdot h = 0{,}75 \\cdot " + h_Str + " = " + H0_Str + "$~" + TelraraResources.muMeter + "." :
@@ -215,7 +215,7 @@ namespace welravo.Objects.Protection
             string Lmax_lbl, L1_lbl;
             switch (zoneType)
             {
-                case ZoneType.II:
+                case ZoneType.so9:
                     Lmax = 6 * h;
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = "$L_{max} = 6 \\cdot h = 6 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".";
@@ -224,7 +224,7 @@ namespace welravo.Objects.Protection
                     L1_Str = L1.ToStringExToLatex("0.##");
                     L1_lbl = "$L_{c} = 3 \\cdot h = 3 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".";
                     break;
-                case ZoneType.IIIa:
+                case ZoneType.so99:
                     Lmax = h < 100 ? 5 * h : (5 - 0.005 * (h - 100)) * h;
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = h < 100 ? "$L_{max} = 5 \\cdot h = 5 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
@@ -236,7 +236,7 @@ namespace welravo.Objects.Protection
                              (h < 100 ? "$L_c = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
                                         "$L_c = (2 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (2 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
-                case ZoneType.IIIb:
+                case ZoneType.so999:
                     Lmax = h < 30 ? 4.75 * h : (h < 100 ? (4.75 - 0.00357 * (h - 30)) * h : (4.5 - 0.005 * (h - 100)) * h);
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = h < 30 ? "$L_{max} = 4{,}75 \\cdot h = 4{,}75 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :

@@ -2,11 +2,12 @@ using telrara.Buses;
 using telrara.Helpers;
 using telrara.Objects;
 using devDept.Eyeshot.Entities;
+using Block = devDept.Eyeshot.Block;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.BaseClasses.Protection;
 using welravo.Objects.Properties;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -54,7 +55,7 @@ namespace welravo.Objects.Protection
                 {
                     OnGeometryChange();
                     if (IsChangeNotificationEnabled)
-                        MessageBus.sendMessage((int)BusMessageType.ChangeData, null);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
                 }
             };
             addProperty(pVertices);
@@ -77,7 +78,7 @@ namespace welravo.Objects.Protection
                 Order = 3,
                 WidthEditField = 200,
                 OnChange = _ => UpdateEntities(),
-                OnChangedByUser = _ => MessageBus.sendMessage((int)BusMessageType.ChangeData, null)
+                OnChangedByUser = _ => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(pColor);
             _Color = Utils.GetObjectColorARGB(this);

@@ -1,11 +1,12 @@
 using telrara.Helpers;
 using telrara.Objects;
 using devDept.Eyeshot.Entities;
+using Block = devDept.Eyeshot.Block;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.BaseClasses.Protection;
 using welravo.Objects.Properties;
-using welravo.Properties;
+using Resources = welravo.Properties.Resources;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -57,7 +58,7 @@ namespace welravo.Objects.Protection
                 Order = 3,
                 WidthEditField = 200,
                 OnChange = _ => UpdateEntities(),
-                OnChangedByUser = _ => telrara.Buses.MessageBus.sendMessage((int)BusMessageType.ChangeData, null)
+                OnChangedByUser = _ => telrara.Buses.MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(pColor);
             _Color = Utils.GetObjectColorARGB(this);

@@ -42,7 +42,7 @@ namespace welravo.Objects.Protection
                 OnChangedByUser = _ =>
                 {
                     OnGeometryChange();
-                    MessageBus.sendMessage((int)BusMessageType.ChangeData, null);
+                    MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
                 }
             };
             addProperty(pHeight);
@@ -54,7 +54,7 @@ namespace welravo.Objects.Protection
                     if (_label == null)
                         return;
                     UpdateLabel();
-                    MessageBus.sendMessage((int)BusMessageType.ChangeData, null);
+                    MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
                 };
         }
 

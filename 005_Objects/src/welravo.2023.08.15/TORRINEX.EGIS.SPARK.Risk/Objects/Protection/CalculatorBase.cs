@@ -38,7 +38,6 @@ using devDept.Geometry;
 
 
 
-using welravo.Objects.Workspace;
 
 
 
