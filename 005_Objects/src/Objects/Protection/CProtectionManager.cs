@@ -384,7 +384,7 @@ namespace welravo.Objects.Protection
         /// </summary>
         private void UpdateZoneEdges()
         {
-            var edgeStyle = ConfigBus.getParameter(EDGES_VISIBLE_PARAMETER, true) ? Mesh.edgeStyleType.Sharp : Mesh.edgeStyleType.None;
+            var edgeStyle = ConfigBus.getParameter(EDGES_VISIBLE_PARAMETER, true) ? Mesh.edgeStyleType.Smooth : Mesh.edgeStyleType.None;
 
             var meshes = _zoneEntities
                 .Where(zone => Zones.TryGetValue(zone.Key, out var zones) && zones.Any())
