@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Controls.Dialogs.ParallelProgressDialog;
+using telrara.Helpers;
 using telrara.Objects;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -262,6 +263,12 @@ namespace welravo.Objects.Protection
 
         public void UpdateEntities()
         {
+            if (!ThreadHelper.IsMainThread())
+            {
+                ThreadHelper.RunInMainThreadWait(UpdateEntities);
+                return;
+            }
+
             ClearEntity();
 
             foreach (var zoneType in Enum.GetValues(typeof(ZoneType)).OfType<ZoneType>())
@@ -291,6 +298,12 @@ namespace welravo.Objects.Protection
 
         public void ClearEntity()
         {
+            if (!ThreadHelper.IsMainThread())
+            {
+                ThreadHelper.RunInMainThreadWait(ClearEntity);
+                return;
+            }
+
             ClearSelectionEntity();
 
             foreach (var zone in _zoneEntities.Values)
@@ -319,6 +332,12 @@ namespace welravo.Objects.Protection
         /// </summary>
         public void SetSelectedEntity(bool selected)
         {
+            if (!ThreadHelper.IsMainThread())
+            {
+                ThreadHelper.RunInMainThreadWait(() => SetSelectedEntity(selected));
+                return;
+            }
+
             ClearSelectionEntity();
 
             var isRiskVisible = ConfigBus.getParameter("IsRiskVisible", false);
