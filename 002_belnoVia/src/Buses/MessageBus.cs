@@ -169,6 +169,22 @@ namespace telrara.Buses
         }
 
         /// <summary>
+        /// Отправить запрос на выполнение и получить его результат
+        /// </summary>
+        /// <param name="queryCode">Код запроса</param>
+        /// <param name="parameterName">Имя параметра запроса</param>
+        /// <param name="parameterValue">Значение параметра запроса</param>
+        /// <returns>Параметр запроса "Result"</returns>
+        public static T sendQuery<T>(int queryCode, string parameterName, object parameterValue)
+        {
+            CQuery query = new CQuery(queryCode, parameterName, parameterValue);
+
+            sendMessage((int)MessageCode.QUERY, query);
+
+            return query.getParameter<T>("Result");
+        }
+
+        /// <summary>
         /// Подписаться на сообщения заданного типа
         /// </summary>
         /// <param name="messageCode">Код сообщения</param>

@@ -224,7 +224,7 @@ namespace welravo.Views
                             {
                                 resultsManager.SetSelectedEntity(true);
                             }
-                            MessageBus.sendMessage(MessageType.InvalidateScene, this);
+                            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, this);
                         };
                         _activeZoneTypeControl.cbIsSectionsOutlines.Click += (sender, e) =>
                         {
@@ -233,7 +233,7 @@ namespace welravo.Views
                             {
                                 resultsManager.IsSectionsOutlines = _activeZoneTypeControl.cbIsSectionsOutlines.IsChecked ?? false;
                                 resultsManager.SetSelectedEntity(true);
-                                MessageBus.sendMessage(MessageType.InvalidateScene, this);
+                                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, this);
                             }
                         };
                     }

@@ -1,13 +1,11 @@
 using telrara.Buses;
-using telrara.Cad.Helpers;
 using telrara.Helpers;
+using telrara.Info;
 using telrara.Model;
 using telrara.Objects;
 using telrara.Utils.Tree;
 using devDept.Eyeshot.Entities;
-using welravo.AimsunControlEx;
 using welravo.BaseClasses;
-using welravo.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -30,7 +28,7 @@ namespace welravo.Views
             _isDragDropEnabled = false;
 
             addComponentName("trvObjects");
-            setCreateContextMenuQueryCode(MessageType.CreateContextMenuTrvObjects);
+            setCreateContextMenuQueryCode((int)Info.WelraVoQueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU);
             addClassName("CFactory");
             addClassName("CMapTerritoryManager");
             addClassName("CMapTerritory");
@@ -54,8 +52,8 @@ namespace welravo.Views
             addClassName("CHorizontalSection");
             addClassName("CVerticalSection");
 
-            MessageBus.subscribeToMessage(MessageType.ObjectPropertyValueChanged, OnObjectPropertyChanged);
-            MessageBus.subscribeToMessage(MessageType.SetCurrentObjectCorrectTreeView, OnSetCurrentObjectCorrectTreeView);
+            MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, OnObjectPropertyChanged);
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.SET_CURRENT_OBJECT_CORRECT_TREE_VIEW, OnSetCurrentObjectCorrectTreeView);
         }
 
         public override void linkWithControl(object control)
@@ -79,7 +77,7 @@ namespace welravo.Views
                         Entity eity = go.GetEntity();
                         if (eity != null)
                         {
-                            MessageBus.sendMessage(MessageType.ParticipantSelectedForModalWindow, eity);
+                            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, eity);
                         }
                     }
                 }
@@ -98,7 +96,7 @@ namespace welravo.Views
                 }
                 if (curObj != null)
                 {
-                    MessageBus.sendQuery<bool>(MessageType.SetSelectedTreeViewItem, "Object", curObj);
+                    MessageBus.sendQuery<bool>((int)QueryCode.SET_SELECTED_TREE_VIEW_ITEM, "Object", curObj);
                 }
             }
         }
@@ -111,7 +109,7 @@ namespace welravo.Views
                 || objprop.Name == "IsEnabled")
             {
                 this.update();
-                MessageBus.sendMessage(MessageType.Invalidate, null);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
             }
          
         }

@@ -189,7 +189,12 @@ namespace telrara.Info
 
         GET_UNDO_LIST = 37,
 
-        GET_REDO_LIST = 38
+        GET_REDO_LIST = 38,
+
+        /// <summary>
+        ///выделить объект в дереве объектов
+        /// </summary>
+        SET_SELECTED_TREE_VIEW_ITEM = 39
 
     }
 }

@@ -45,7 +45,7 @@ namespace welravo.Views
             {
                 ConfigBus.setParameter(EDGES_VISIBLE_PARAMETER, cbShowEdges.IsChecked.GetValueOrDefault());
                 _protectionManager.SetSelectedEntity(true);
-                MessageBus.sendMessage(MessageType.GraphicModelUpdate);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
             };
         }
 
@@ -71,7 +71,7 @@ namespace welravo.Views
             UpdateShowEdgesVisibility();
         }
 
-        private void UpdateShowEdgesVisibility() => spShowEdges.Visibility = _zoneControlsVisible && _protectionManager.ActiveZoneType < ZoneType.Active ? Visibility.Visible : Visibility.Collapsed;
+        private void UpdateShowEdgesVisibility() => spShowEdges.Visibility = _zoneControlsVisible && _protectionManager.ActiveZoneType <= ZoneType.r60 ? Visibility.Visible : Visibility.Collapsed;
 
         private void TextBoxKeyDown(object sender, KeyEventArgs e)
         {
@@ -111,7 +111,7 @@ namespace welravo.Views
 
             ConfigBus.setParameter(TRANSPARENCY_PARAMETER, value);
             _protectionManager.UpdateSolidZoneTransparency();
-            MessageBus.sendMessage(MessageType.GraphicModelUpdate);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
         }
 
         private double GetTransparency() => ConfigBus.getParameter<double>(TRANSPARENCY_PARAMETER, DEFAULT_TRANSPARENCY);

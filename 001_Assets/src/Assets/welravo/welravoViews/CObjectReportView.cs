@@ -25,7 +25,7 @@ namespace welravo.Views
             addComponentName("webBrowser");
             addComponentName("tabItemPreview");
 
-            MessageBus.subscribeToMessage(MessageType.ObjectUpdate, OnUpdateMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_OBJECT_REPORT, OnUpdateMessage);
         }
 
         public override bool isCreatable()
@@ -109,12 +109,12 @@ namespace welravo.Views
                         }
                         else
                         {
-                            var query = new CQuery((int)MessageType.CompileAndConvertLatexToHtml);
+                            var query = new CQuery((int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW);
                             query.setParameter("ReportingObject", repObj);
                             query.setParameter("LatexFileName", latexTempFile);
                             query.setParameter("HtmlFileName", htmlTempFile);
                             MessageBus.sendQuery(query);
-                            if (query.ResultCode == ResultCode.Completed)
+                            if (query.ResultCode == ResultCode.RESULT_SUCCESS)
                             {
                                 _webBrowser.Address = htmlTempFile;
                             }

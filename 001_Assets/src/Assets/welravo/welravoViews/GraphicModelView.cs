@@ -26,7 +26,7 @@ namespace welravo.Views
     public class GraphicModelView : CCursorView
     {
         //----------------------------------------------------------------------------------
-        protected Model? _viewport;
+        protected devDept.Eyeshot.Model? _viewport;
 
         private bool? _prevIs2DView;
 
@@ -41,18 +41,18 @@ namespace welravo.Views
 
             addComponentName("viewportLayout1");
 
-            MessageBus.subscribeToMessage(MessageType.ViewportRepaint, (o) => _viewport?.Invalidate());
-            MessageBus.subscribeToMessage(MessageType.GraphicModelUpdate, (o) => _viewport?.Invalidate());
-            MessageBus.subscribeToMessage(MessageType.GraphicModelUpdateUI, OnMessage);
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, (o) => _viewport?.Invalidate());
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, (o) => _viewport?.Invalidate());
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_RECREATE_ALL_ENTITIES, OnMessage);
 
-            MessageBus.subscribeToMessage(MessageType.View2D3DChanged, (o) => Update2D3DView());
-            MessageBus.subscribeToMessage(MessageType.CursorChanged, (o) => onCursorChanged());
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, (o) => Update2D3DView());
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_SELECTED_ENTITY, (o) => onCursorChanged());
 
-            MessageBus.subscribeToMessage(MessageType.StoreCameraView, (o) => StoreCameraView(o));
-            MessageBus.subscribeToMessage(MessageType.RestoreCameraView, (o) => RestoreCameraView(o));
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_SAVE_STARTED, (o) => StoreCameraView(o));
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_OPEN_FINISHED, (o) => RestoreCameraView(o));
 
-            MessageBus.subscribeToMessage(MessageType.LookAtEntity, (o) => LookAtEntity(o));
-            MessageBus.subscribeToMessage(MessageType.UpdateProtectorLabelsVisibility, (o) => UpdateProtectorLabelsVisibility());
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, (o) => LookAtEntity(o));
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_PROTECTOR_LABELS, (o) => UpdateProtectorLabelsVisibility());
         }
 
         //---------------------------------------------------------------------------
@@ -97,9 +97,9 @@ namespace welravo.Views
         //---------------------------------------------------------------------------
         public override void linkWithControl(object control)
         {
-            if (control is Model)
+            if (control is devDept.Eyeshot.Model)
             {
-                _viewport = control as Model;
+                _viewport = control as devDept.Eyeshot.Model;
             }
         }
         protected void OnMessage(Object obj)
@@ -221,7 +221,7 @@ namespace welravo.Views
             if (!repObjs.Any())
             {
                 // if the view object doesn't exist yet, create it
-                CQuery query = new CQuery((int)MessageType.CreateObject);
+                CQuery query = new CQuery((int)QueryCode.CREATE_OBJECT);
                 query.setParameter("ClassName", "CGraphicModelViewObject");
                 MessageBus.sendQuery(query);
                 repObj = query.getParameter<IObject>("Object") as IGraphicModelViewObject;
@@ -262,7 +262,7 @@ namespace welravo.Views
                 _viewport!.RestoreView(camera);
                 _viewport.AdjustNearAndFarPlanes();
                 _viewport.Invalidate();
-                MessageBus.sendMessage(MessageType.UpdateInstrumentMode, "Is2DViewInstrument");
+                MessageBus.sendMessage((int)MessageCode.UPDATE_INSTRUMENTS, "Is2DViewInstrument");
             }
         }
 
