@@ -14,6 +14,9 @@ namespace CefSharp
 	public static class WebBrowserExtensions
 	{
 		public static void SetZoomLevel(this Wpf.ChromiumWebBrowser browser, double zoomLevel) { browser.ZoomLevel = zoomLevel; }
+
+		/// <summary>Выполнить скрипт на странице; страница не показывается, выполнять нечего</summary>
+		public static void ExecuteScriptAsync(this Wpf.ChromiumWebBrowser browser, string script) { }
 	}
 }
 

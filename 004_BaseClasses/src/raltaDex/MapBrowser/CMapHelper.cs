@@ -14,7 +14,7 @@ namespace welravo.MapBrowser
         static GeoCoordinate _geo1 = new GeoCoordinate();
         static GeoCoordinate _geo2 = new GeoCoordinate();
 
-        internal static string GetRemovalControlsScript(string address)
+        public static string GetRemovalControlsScript(string address)
             {
             string script = "{}";
 
