@@ -316,7 +316,7 @@ namespace TreeViewMultiSelect
         }
 
         /// <summary>
-        /// SET_SELECTED_TREE_VIEW_ITEM ("Object"): выделяет объект в дереве, курсор переходит на него; "Result" - объект найден в дереве
+        /// SET_SELECTED_TREE_VIEW_ITEM ("Object"): выделяет элемент объекта в дереве, курсор не меняется; "Result" - объект найден в дереве
         /// </summary>
         private void onQuery(object args)
         {
@@ -332,7 +332,7 @@ namespace TreeViewMultiSelect
             TreeItemViewModel item = findItem(query.getParameter<IObject>("Object"));
             if (item == null) return;
 
-            selectItems(new List<TreeItemViewModel> { item }, true);
+            selectItems(new List<TreeItemViewModel> { item }, false);
             query.setParameter("Result", true);
         }
 
