@@ -10,6 +10,7 @@ using telrara.Info;
 using telrara.Instruments;
 using telrara.Model;
 using telrara.Modules;
+using telrara.Objects;
 using telrara.Views;
 
 namespace telrara.Controllers
@@ -66,6 +67,7 @@ namespace telrara.Controllers
             _model = CreateModel();
             ParameterBus.setParameter("Model", _model);
 
+            CObjectFactory.addModuleFolder("exepath");
             loadingExecutors();
             MessageBus.subscribeToMessage((int)MessageCode.QUERY, onQuery);
             MessageBus.subscribeToMessage((int)MessageCode.FOCUS_CLEAR, args => System.Windows.Input.Keyboard.ClearFocus());
