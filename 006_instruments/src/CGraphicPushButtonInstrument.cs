@@ -14,6 +14,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using devDept.Geometry;
 using devDept.Graphics;
+using MouseButton = System.Windows.Input.MouseButton;
 using welravo.BaseClasses.Graphic;
 using welravo.Controls;
 
@@ -109,7 +110,7 @@ namespace welravo.Instruments
                 }
             }
             OnSelectInstrument?.Invoke(this, false);
-            MessageBus.sendMessage((int)CMessage.EMessages.ActiveInstrumentWasChange);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
         }
 
         public virtual void Cancel()

@@ -20,7 +20,7 @@ namespace welravo.Instruments
 
         public override void select()
         {
-            MessageBus.sendQuery(new CQuery(CQuery.EMessages.Redo));
+            MessageBus.sendQuery(new CQuery((int)telrara.Info.QueryCode.REDO));
             UpdateState();
         }
 
@@ -42,7 +42,7 @@ namespace welravo.Instruments
         private bool GetIsEnabled()
         {
             bool isEnabled = true;
-            CQuery query = new CQuery(CQuery.EMessages.GetListForRedo);
+            CQuery query = new CQuery((int)telrara.Info.QueryCode.GET_REDO_LIST);
             MessageBus.sendQuery(query);
             var redoList = query.getParameter<List<string>>("List", new List<string>());
             if (redoList.Count == 0)

@@ -4,8 +4,6 @@ using telrara.Executors;
 using telrara.Instruments;
 using telrara.Model;
 using telrara.Objects;
-using welravo.Data.Objects;
-using welravo.Exceptions;
 using welravo.Model;
 
 namespace welravo.Instruments
@@ -36,8 +34,8 @@ namespace welravo.Instruments
                 mainWindow.Close();
                 return;
             }
-            MessageBus.sendMessage((int)CMessage.EMessages.ShowWaitProcessCursor);
-            MessageBus.sendQuery(new CQuery(CQuery.EMessages.CreateReport));
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.SHOW_WAIT_PROCESS_CURSOR);
+            MessageBus.sendQuery(new CQuery((int)Info.WelraVoQueryCode.SHOW_REPORT_SETTINGS_DIALOG));
         }
     }
 }

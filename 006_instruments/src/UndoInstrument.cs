@@ -20,7 +20,7 @@ namespace welravo.Instruments
 
         public override void select()
         {
-            MessageBus.sendQuery(new CQuery(CQuery.EMessages.Undo));
+            MessageBus.sendQuery(new CQuery((int)telrara.Info.QueryCode.UNDO));
             UpdateState();
         }
 
@@ -36,7 +36,7 @@ namespace welravo.Instruments
         private bool GetIsEnabled()
         {
             bool isEnabled = true;
-            CQuery query = new CQuery(CQuery.EMessages.GetListForUndo);
+            CQuery query = new CQuery((int)telrara.Info.QueryCode.GET_UNDO_LIST);
             MessageBus.sendQuery(query);
             var undoList = query.getParameter<List<string>>("List", new List<string>());
             if (undoList.Count == 0)

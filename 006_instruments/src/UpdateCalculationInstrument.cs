@@ -21,10 +21,10 @@ namespace welravo.Instruments
         public override void select()
         {
             base.select();
-            MessageBus.sendMessage((int)CMessage.EMessages.ShowWaitProcessCursor);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.SHOW_WAIT_PROCESS_CURSOR);
             using (var lock_obj = CLockCursor.Lock(_model.Cursor))
             {
-                MessageBus.sendQuery((int)CQuery.EMessages.UpdateCalculations);
+                MessageBus.sendQuery((int)Info.WelraVoQueryCode.UPDATE_CALCULATION);
             }
         }
     }

@@ -99,7 +99,7 @@ namespace welravo.Instruments
         {
             if (!_is_draw_overlay || _viewportLayout == null) return;
 
-            if (_viewportLayout.CurrentSnapType == WelraVoEyeshot.WelraVoEyeshotViewportLayout.ESnapType.Verticies)
+            if (_viewportLayout.CurrentSnapType == WelraVoEyeshot.WelraVoEyeshotViewportLayout.ESnapType.Objects)
             {
                 DrawSnapPoint(current);
             }

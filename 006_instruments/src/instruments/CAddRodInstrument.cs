@@ -102,7 +102,7 @@ namespace welravo.Instruments
                 }
                 _created_objects.Clear();
             }
-            MessageBus.sendMessage(MessageManager.BaseMessageType.NEED_UPDATE_MODEL);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_ALL_VIEWS);
             RepeatInstrument();
         }
 

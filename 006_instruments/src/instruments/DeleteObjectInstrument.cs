@@ -78,7 +78,7 @@ namespace welravo.Instruments
 
                 if (objectsToDelete2.Count == 1)
                 {
-                    CQuery query = new CQuery(EQuery.DeleteObject);
+                    CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
                     query.setParameter("Object", objectsToDelete2[0]);
                     query.setParameter("IsShowQueryDialog", true);
@@ -90,7 +90,7 @@ namespace welravo.Instruments
                 {
                     objectsToDelete2.Sort((IObject x, IObject y) => { return x.getName().CompareTo(y.getName()); });
 
-                    CQuery query = new CQuery(EQuery.DeleteObject);
+                    CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
                     query.setParameter("Objects", objectsToDelete2);
                     query.setParameter("IsShowQueryDialog", true);
@@ -101,8 +101,8 @@ namespace welravo.Instruments
 
             _model.getFirstObject<welravo.BaseClasses.IFactory>().Clear();
 
-            MessageBus.sendMessage(EMessage.UpdateState);
-            MessageBus.sendMessage(EMessage.PropertyChanged);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
         }
 
         protected override telrara.Objects.IObject castToParent(telrara.Objects.IObject obj)

@@ -40,7 +40,7 @@ namespace welravo.Instruments
             {
                 Owner = ParameterBus.getParameter<System.Windows.Window>("MainWindow"),
                 Filter = (obj) => obj is IOrderedObject || obj is IBuilding || obj is ITank || obj is ISparkProtector,                
-                SelectObjectAction = (obj) => { MessageBus.sendQuery(EQuery.SelectObject, "Object", obj); }
+                SelectObjectAction = (obj) => { MessageBus.sendQuery((int)telrara.Info.QueryCode.SET_CURRENT_OBJECT, "Object", obj); }
             };
 
             

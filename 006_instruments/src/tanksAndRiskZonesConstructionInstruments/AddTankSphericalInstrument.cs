@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 
 namespace welravo.Instruments
 {
@@ -96,7 +97,7 @@ namespace welravo.Instruments
                     transactionModel.SetMemento(_created_objects);
                 _created_objects.Clear();
             }
-            MessageBus.sendMessage(EMessage.PropertyChanged);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             RepeatInstrument();
         }
         public override void Cancel()
@@ -209,7 +210,7 @@ namespace welravo.Instruments
                     transactionModel.SetMemento(_created_objects);
                 _created_objects.Clear();
             }
-            MessageBus.sendMessage(EMessage.PropertyChanged);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             RepeatInstrument();
         }
         public override void Cancel()
@@ -322,7 +323,7 @@ namespace welravo.Instruments
                     transactionModel.SetMemento(_created_objects);
                 _created_objects.Clear();
             }
-            MessageBus.sendMessage(EMessage.PropertyChanged);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
             RepeatInstrument();
         }
         public override void Cancel()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 using telrara.Buses;
 using telrara.Executors;
 using telrara.Objects;
@@ -72,7 +73,7 @@ namespace welravo.Instruments
                 {
                     if (objs.Count == 1)
                     {
-                        CQuery query = new CQuery(CQuery.EMessages.SelectObject);
+                        CQuery query = new CQuery((int)telrara.Info.QueryCode.SET_CURRENT_OBJECT);
                         query.setParameter("Object", objs[0]);
                         MessageBus.sendQuery(query);
                     }

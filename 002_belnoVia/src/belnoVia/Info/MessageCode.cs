@@ -172,5 +172,13 @@ namespace telrara.Info
         /// Сохранение объекта разрешено
         /// </summary>
         OBJECT_SAVE_ALLOWED = 37,
+        /// <summary>
+        /// Показать курсор ожидания на время длительной операции
+        /// </summary>
+        SHOW_WAIT_PROCESS_CURSOR = 38,
+        /// <summary>
+        /// Сохранить состояние приложения после изменения геометрии объекта
+        /// </summary>
+        APP_SAVE_STATE = 39,
     }
 }

@@ -212,7 +212,7 @@ namespace welravo
             return true;
         }
 
-        public static List<Point3D> GetUniqPoints(List<Point3D> vertices)
+        public static List<Point3D> GetUniqPoints(this List<Point3D> vertices)
         {
             if (IsUniqPoints(vertices))
                 return vertices;

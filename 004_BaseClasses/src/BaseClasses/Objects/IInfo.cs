@@ -55,6 +55,7 @@ namespace welravo.Info
         UPDATE_SELECTED_COLOR_OBJECT,
         APPLY_OBJECT_COLORS_TO_ALL_OBJECTS,
         CHANGE_POLYLINE_LENGTH,
+        GET_POPUP_MENU_ITEMS,
         Last
     }
 }

@@ -36,7 +36,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
                 ZoneColors.Add(new ColorInfo(zt.ToString(), ColorHelper.ToColorWMC(zoneArgbColor)) { DisplayColorName = zt.ZoneCaption() });
             }
         }
-        internal void SaveZoneColors()
+        public void SaveZoneColors()
         {
             foreach (var zci in ZoneColors)
             {
@@ -45,7 +45,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
                 ConfigBus.setParameter("ZoneColor_" + zci.ColorName, intColor);
             }
         }
-        internal void ResetZoneColorsToDefaultValues()
+        public void ResetZoneColorsToDefaultValues()
         {
             foreach (var zci in ZoneColors)
             {
@@ -57,7 +57,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
         [NotSerializingConfigProperty]
         public SolidColorBrush SelectedObjectColorBrush { get; } 
 
-        internal void ResetSelectedObjectColorToDefaultValue()
+        public void ResetSelectedObjectColorToDefaultValue()
         {
             SelectedObjectColor = Color.Lime.ToArgb();
             SelectedObjectColorBrush.Color = ColorHelper.ToColorWMC(SelectedObjectColor);
@@ -74,7 +74,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
             }
         }
 
-        internal void ResetObjectColorsToDefaultValues()
+        public void ResetObjectColorsToDefaultValues()
         {
             if (ObjectColors == null) ObjectColors = new CObjectColorList();
             foreach (var kvp in GetDefaultObjectColors())

@@ -16,6 +16,7 @@ using devDept.Eyeshot;
 
 namespace welravo.Instruments
 {
+    using Model = devDept.Eyeshot.Model;
     public class CScreenshotInstrument : CPushButtonInstrument
     {        
         protected Model _viewportLayout = null;
@@ -88,7 +89,7 @@ namespace welravo.Instruments
 
                     string lastfolderscreenshot = new System.IO.FileInfo(str).DirectoryName;
                     ParameterBus.setParameter("LastFolderScreenshot", lastfolderscreenshot);
-                    MessageBus.sendMessage(EMessage.UpdateState);
+                    MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
 
                     if (ConfigBus.getParameter("OpenFolderAfterCreateScreenshot", false))
                     {

@@ -1,6 +1,5 @@
 using telrara.Buses;
 using telrara.Instruments;
-using welravo.Data.Objects;
 
 namespace welravo.Instruments.Graphic
 {
@@ -17,7 +16,7 @@ namespace welravo.Instruments.Graphic
 
         public override void select()
         {
-            MessageBus.sendMessage((int)CMessage.EMessages.ParameterWasChanged);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_GRID_CHANGE);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace welravo.Instruments.Graphic
         
         public override void select()
         {
-            MessageBus.sendMessage((int)CMessage.EMessages.ActiveInstrumentWasChange);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.CURSOR_CHANGED);
         }
     }
 }

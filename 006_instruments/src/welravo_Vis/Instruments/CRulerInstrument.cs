@@ -1,6 +1,7 @@
 using telrara.Objects;
 using telrara.Instruments;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 
 using devDept.Geometry;
 using devDept.Eyeshot.Translators;
@@ -10,7 +11,6 @@ using devDept.Graphics;
 using devDept.Eyeshot;
 using System.Collections.Generic;
 using System.Drawing;
-using welravo.Data.Objects;
 using telrara.Buses;
 using welravo.Instruments;
 using System.Windows.Controls.Primitives;

@@ -14,10 +14,10 @@ using welravo.Properties;
 using System.Linq;
 using System.Collections.Generic;
 using telrara.Helpers;
-using welravo.Controls.TimeFilter;
 using welravo;
 using System.Drawing;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 
 namespace welravo.Instruments.Graphic.Editing
 {
@@ -286,7 +286,7 @@ namespace welravo.Instruments.Graphic.Editing
                                 _vertices[i] = mouseLocation;
                                 _object.Vertices[i] = mouseLocation;
                             }
-                            MessageBus.sendQuery((int)welravo.Query.GetPopupMenuItems, "Object", _object);
+                            MessageBus.sendQuery((int)welravo.Info.WelraVoQueryCode.GET_POPUP_MENU_ITEMS, "Object", _object);
 
                             if (_object != null)
                             {
@@ -331,7 +331,7 @@ namespace welravo.Instruments.Graphic.Editing
             }
             _edit_vertex_index = -1;
 
-            MessageBus.sendMessage((int)Globals.SystemComands.APP_SAVE_STATE, null);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.APP_SAVE_STATE, null);
         }
 
         public override void OnDoubleClick(MouseButton button, Point3D e)

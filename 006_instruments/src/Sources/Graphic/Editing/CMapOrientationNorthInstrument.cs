@@ -10,6 +10,7 @@ using welravo.Properties;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 using System.Windows.Media;
 
 namespace welravo.Instruments.Graphic.Editing

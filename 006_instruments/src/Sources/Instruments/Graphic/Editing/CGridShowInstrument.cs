@@ -18,7 +18,7 @@ namespace welravo.Instruments.Graphic.Editing
 
         public override void select()
         {
-            MessageBus.sendMessage((int)Messages.GRAPHIC_UPDATE, null);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_GRID_CHANGE, null);
         }
     }
 }
