@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using telrara.Executors;
 using telrara.Buses;
 using telrara.Objects;
-using telrara.Settings;
 
 using welravo.BaseClasses.Protection;
 using System.Windows;
@@ -14,7 +13,6 @@ using telrara.Model;
 using welravo.BaseClasses;
 
 using telrara.Controls.Dialogs;
-using welravo.BaseClasses.Risks;
 using telrara.Controls;
 
 namespace welravo.Instruments

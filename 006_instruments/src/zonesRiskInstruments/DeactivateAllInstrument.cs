@@ -7,7 +7,6 @@ using welravo.BaseClasses;
 using welravo;
 
 using telrara.Controls.Dialogs;
-using welravo.BaseClasses.Risks;
 using telrara.Controls;
 using telrara.Objects;
 

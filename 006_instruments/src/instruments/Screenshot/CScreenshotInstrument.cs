@@ -5,10 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using telrara.Buses;
-using telrara.Drawers;
 using telrara.Instruments;
 using telrara.Objects;
-using telrara.Settings;
 
 using welravo;
 

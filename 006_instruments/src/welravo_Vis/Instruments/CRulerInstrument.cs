@@ -4,7 +4,6 @@ using System.Windows.Input;
 using MouseButton = System.Windows.Input.MouseButton;
 
 using devDept.Geometry;
-using devDept.Eyeshot.Translators;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using devDept.Graphics;
