@@ -27,7 +27,7 @@ namespace welravo.Controls
     /// <summary>
     /// Окно WPF как владелец диалога Windows Forms
     /// </summary>
-    internal sealed class Win32Window : IWin32Window
+    internal sealed class Win32Window : System.Windows.Forms.IWin32Window
     {
         public Win32Window(Window window)
         {
