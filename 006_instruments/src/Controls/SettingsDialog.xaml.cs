@@ -121,6 +121,9 @@ namespace welravo.Controls
 
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
+            // поле ввода, в котором остался фокус (OK по Enter), передает значение
+            btnOk.Focus();
+
             _configBusBuffer.Save();
             _configBusBuffer.Colors.SaveZoneColors();
 
