@@ -5,10 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using telrara.Buses;
-using telrara.Drawers;
 using telrara.Instruments;
 using telrara.Objects;
-using telrara.Settings;
 
 using welravo;
 
@@ -16,6 +14,7 @@ using devDept.Eyeshot;
 
 namespace welravo.Instruments
 {
+    using Model = devDept.Eyeshot.Model;
     public class CScreenshotInstrument : CPushButtonInstrument
     {        
         protected Model _viewportLayout = null;
@@ -88,7 +87,7 @@ namespace welravo.Instruments
 
                     string lastfolderscreenshot = new System.IO.FileInfo(str).DirectoryName;
                     ParameterBus.setParameter("LastFolderScreenshot", lastfolderscreenshot);
-                    MessageBus.sendMessage(EMessage.UpdateState);
+                    MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
 
                     if (ConfigBus.getParameter("OpenFolderAfterCreateScreenshot", false))
                     {
