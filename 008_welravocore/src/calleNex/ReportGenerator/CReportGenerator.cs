@@ -109,12 +109,12 @@ namespace welravo.Executors.ReportGenerator
 
                 if (factory.ReportIsIncludeCalculationRDA)
                 {
-                    protectionZonesTypes.Add(ZoneType.RDA);
+                    protectionZonesTypes.Add(ZoneType.rdA);
                 }
 
                 if (factory.ReportIsIncludeCalculationRDB)
                 {
-                    protectionZonesTypes.Add(ZoneType.RDB);
+                    protectionZonesTypes.Add(ZoneType.rdB);
                 }
 
                 if (protectionZonesTypes.Any())
@@ -161,17 +161,17 @@ namespace welravo.Executors.ReportGenerator
 
                 if (factory.ReportIsIncludeCalculationSO9)
                 {
-                    soZonesTypes.Add(ZoneType.So9);
+                    soZonesTypes.Add(ZoneType.so9);
                 }
 
                 if (factory.ReportIsIncludeCalculationSO99)
                 {
-                    soZonesTypes.Add(ZoneType.So99);
+                    soZonesTypes.Add(ZoneType.so99);
                 }
 
                 if (factory.ReportIsIncludeCalculationSO999)
                 {
-                    soZonesTypes.Add(ZoneType.So999);
+                    soZonesTypes.Add(ZoneType.so999);
                 }
 
                 if (soZonesTypes.Any())
@@ -218,22 +218,22 @@ namespace welravo.Executors.ReportGenerator
 
                 if (factory.ReportIsIncludeCalculationSphere20)
                 {
-                    sphereZonesTypes.Add(ZoneType.Sphere20);
+                    sphereZonesTypes.Add(ZoneType.r20);
                 }
 
                 if (factory.ReportIsIncludeCalculationSphere30)
                 {
-                    sphereZonesTypes.Add(ZoneType.Sphere30);
+                    sphereZonesTypes.Add(ZoneType.r30);
                 }
 
                 if (factory.ReportIsIncludeCalculationSphere45)
                 {
-                    sphereZonesTypes.Add(ZoneType.Sphere45);
+                    sphereZonesTypes.Add(ZoneType.r45);
                 }
 
                 if (factory.ReportIsIncludeCalculationSphere60)
                 {
-                    sphereZonesTypes.Add(ZoneType.Sphere60);
+                    sphereZonesTypes.Add(ZoneType.r60);
                 }
 
                 if (sphereZonesTypes.Any())

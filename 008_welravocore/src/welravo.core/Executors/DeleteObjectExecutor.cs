@@ -6,10 +6,9 @@ using telrara.Executors;
 using telrara.Objects;
 using telrara.Properties;
 using welravo.BaseClasses;
-using welravo.Enums;
 using welravo.Executors;
-using welravo.MementoPattern;
-using welravo.MementoPattern.Commands;
+using MementoPattern;
+using MementoPattern.Commands;
 using System.Linq;
 using telrara.Model;
 using System.Windows;
@@ -119,7 +118,7 @@ namespace welravo.Executors
                 ITransactionModel modelUndo = _model as ITransactionModel;
                 if (!(modelUndo is null))
                 {
-                    using (modelUndo.Transaction())
+                    using (CStartTransactionModel.Transaction(modelUndo))
                     {
                         //Visuals
                         List<IObject> mainParents = _model.GetRemovingObjects(objectsForDelete);

@@ -1,12 +1,10 @@
 using telrara.Executors;
-using telrara.Logs;
 using telrara.Model;
 using telrara.Objects;
 using devDept.Geometry;
 using welravo.BaseClasses;
-using welravo.Enums;
-using welravo.MementoPattern;
-using welravo.MementoPattern.Commands;
+using MementoPattern;
+using MementoPattern.Commands;
 using welravo.Objects;
 using System.Collections.Generic;
 using System.Windows;

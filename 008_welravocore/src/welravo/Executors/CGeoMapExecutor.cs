@@ -4,17 +4,14 @@ using telrara.Objects;
 using telrara.Properties;
 using welravo.BaseClasses;
 using welravo.Controls.Dialogs;
-using welravo.Enums;
-using welravo.Executors.LaTeX;
 using welravo.Maps;
-using welravo.MementoPattern;
-using welravo.MementoPattern.Commands;
+using MementoPattern;
+using MementoPattern.Commands;
 using System.Collections.Generic;
 using System.Windows;
 using System.IO.Packaging;
 using System.Windows.Controls;
 using telrara.Helpers;
-using welravo.BaseClasses.Libraries;
 using telrara.Buses;
 using telrara.Controls.Dialogs.ParallelProgressDialog;
 using telrara.Controls.Dialogs;
@@ -42,7 +39,7 @@ namespace welravo.Executors
         private void GetMapCoordinates(IQuery query)
         {
             IMapInterface geo = null;
-            query.ResultCode = ResultCode.FAILED;
+            query.ResultCode = ResultCode.RESULT_FAILURE;
             List<IObject> list = _model.getAllObjects();
             foreach (var obj in list)
             {
@@ -56,7 +53,7 @@ namespace welravo.Executors
             if (geo == null)
                 return;
             
-            query.ResultCode = ResultCode.SUCCESS;
+            query.ResultCode = ResultCode.RESULT_SUCCESS;
             query.setParameter("Longitude", geo.Longitude);
             query.setParameter("Latitude", geo.Latitude);
         }

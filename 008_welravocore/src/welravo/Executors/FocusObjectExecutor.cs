@@ -1,6 +1,5 @@
 using telrara.Objects;
 using welravo.BaseClasses;
-using telrara.PropertyGridElements;
 using telrara.Executors;
 using telrara.Model;
 using telrara.Info;

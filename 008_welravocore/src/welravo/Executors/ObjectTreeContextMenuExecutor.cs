@@ -10,10 +10,7 @@ using telrara.Helpers;
 using System.Windows.Media;
 using System.Windows.Ink;
 using System;
-using welravo.Enums;
 using telrara.Buses;
-using telrara.Actions.Basic;
-using telrara.Actions;
 
 namespace welravo.Executors
 {

@@ -1,9 +1,6 @@
 using welravo.BaseClasses;
-using welravo.BaseClasses.Libraries;
 using welravo.Controls.Dialogs;
-using welravo.Executors.LaTeX;
 using welravo.Executors.ReportGenerator;
-using welravo.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -22,7 +19,6 @@ using telrara.Objects;
 using devDept.Eyeshot.Entities;
 using telrara.Model;
 
-using welravo.Enums;
 using telrara.Controls.Dialogs.ParallelProgressDialog;
 
 namespace welravo.Executors
@@ -103,13 +99,13 @@ namespace welravo.Executors
                             progress.Inc(1);
                             if(cancelSource.IsCancellationRequested) return;
 
-                            progress.Caption = Properties.Resources.ReportConvertingToDocx;
+                            progress.Caption = welravo.Properties.Resources.ReportConvertingToDocx;
                             string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
                             if (!LaTeX.CLatexExtentions.ConvertToDocx(texFilename, templateDir, docFilename)) return;
                             progress.Inc(1);
                             if (cancelSource.IsCancellationRequested) return;
 
-                            progress.Caption = Properties.Resources.SavingFile;
+                            progress.Caption = welravo.Properties.Resources.SavingFile;
                             if (!TryToCopyFile(docFilename, fileName)) return;
                             progress.Inc(1);
                         }
@@ -246,7 +242,7 @@ namespace welravo.Executors
             string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
             if(string.IsNullOrWhiteSpace(text) || !LaTeX.CLatexExtentions.ConvertToHtml(text, templateDir, htmlFileName))
             {
-                query.ResultCode = telrara.Info.ResultCode.FAILED;
+                query.ResultCode = telrara.Info.ResultCode.RESULT_FAILURE;
                 return;
             }
             try
@@ -259,7 +255,7 @@ namespace welravo.Executors
             catch (Exception)
             { }
 
-            query.ResultCode = telrara.Info.ResultCode.SUCCESS;
+            query.ResultCode = telrara.Info.ResultCode.RESULT_SUCCESS;
         }
     }
 }
