@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using telrara.Executors;
 using telrara.Buses;
 using telrara.Objects;
-using telrara.Settings;
 
 using welravo.BaseClasses.Protection;
 using System.Windows;
@@ -14,7 +13,6 @@ using telrara.Model;
 using welravo.BaseClasses;
 
 using telrara.Controls.Dialogs;
-using welravo.BaseClasses.Risks;
 using telrara.Controls;
 
 namespace welravo.Instruments
@@ -78,7 +76,7 @@ namespace welravo.Instruments
 
                 if (objectsToDelete2.Count == 1)
                 {
-                    CQuery query = new CQuery(EQuery.DeleteObject);
+                    CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
                     query.setParameter("Object", objectsToDelete2[0]);
                     query.setParameter("IsShowQueryDialog", true);
@@ -90,7 +88,7 @@ namespace welravo.Instruments
                 {
                     objectsToDelete2.Sort((IObject x, IObject y) => { return x.getName().CompareTo(y.getName()); });
 
-                    CQuery query = new CQuery(EQuery.DeleteObject);
+                    CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
                     query.setParameter("Objects", objectsToDelete2);
                     query.setParameter("IsShowQueryDialog", true);
@@ -101,8 +99,8 @@ namespace welravo.Instruments
 
             _model.getFirstObject<welravo.BaseClasses.IFactory>().Clear();
 
-            MessageBus.sendMessage(EMessage.UpdateState);
-            MessageBus.sendMessage(EMessage.PropertyChanged);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW);
         }
 
         protected override telrara.Objects.IObject castToParent(telrara.Objects.IObject obj)

@@ -1,16 +1,15 @@
 using telrara.Objects;
 using telrara.Instruments;
 using System.Windows.Input;
+using MouseButton = System.Windows.Input.MouseButton;
 
 using devDept.Geometry;
-using devDept.Eyeshot.Translators;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using devDept.Graphics;
 using devDept.Eyeshot;
 using System.Collections.Generic;
 using System.Drawing;
-using welravo.Data.Objects;
 using telrara.Buses;
 using welravo.Instruments;
 using System.Windows.Controls.Primitives;
