@@ -35,6 +35,7 @@ namespace TreeViewMultiSelect
         private int _createContextMenuQueryCode;
         private List<TreeItemViewModel> _items = new List<TreeItemViewModel>();
         private bool _isSelectionUpdating;
+        private bool _isCursorUpdatePending;
         private Point? _dragStartPoint;
         private TreeItemViewModel _dragItem;
         private TreeItemViewModel _markedItem;
@@ -264,11 +265,23 @@ namespace TreeViewMultiSelect
         }
 
         /// <summary>
-        /// Выделение в дереве изменено пользователем: курсор - выделенный объект или группа выделенных объектов
+        /// Выделение в дереве изменено пользователем: курсор меняется после обработки изменения
+        /// (выделение нельзя менять, пока коллекция оповещает о его изменении)
         /// </summary>
         private void onTrvSelectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (_isSelectionUpdating) return;
+            if (_isSelectionUpdating || _isCursorUpdatePending) return;
+
+            _isCursorUpdatePending = true;
+            _trv.Dispatcher.BeginInvoke(new Action(setCursorToSelection), Array.Empty<object>());
+        }
+
+        /// <summary>
+        /// Курсор - выделенный объект или группа выделенных объектов
+        /// </summary>
+        private void setCursorToSelection()
+        {
+            _isCursorUpdatePending = false;
 
             List<IObject> objects = _trv.SelectedItems.OfType<TreeItemViewModel>().Select(item => item.Tag).ToList();
             if (objects.Count == 0) return;
