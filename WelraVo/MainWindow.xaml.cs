@@ -1,4 +1,6 @@
 using System.Windows;
+using telrara.Buses;
+using welravo.Info;
 using welravo;
 using welravo.Controls.Dialogs;
 
@@ -15,6 +17,11 @@ namespace WelraVo
         {
             InitializeComponent();
             _controller = new CWelraVoMainController(this);
+        }
+
+        private void mnuExportModel_Click(object sender, RoutedEventArgs e)
+        {
+            MessageBus.sendQuery((int)WelraVoQueryCode.EYESHOTVIEWPORTLAYOUT_EXPORT_MODEL);
         }
 
         private void mnuAbout_Click(object sender, RoutedEventArgs e)

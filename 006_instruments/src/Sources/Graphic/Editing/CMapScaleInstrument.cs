@@ -62,7 +62,7 @@ namespace welravo.Instruments.Graphic.Editing
                     if (gr_obj != null)
                     {
                         double scale = d.Scale / len;
-                        gr_obj.ChangeScale(scale);
+                        telrara.Buses.MessageBus.sendQuery((int)welravo.Info.WelraVoQueryCode.GEOMETRY_CHANGE, "scale", scale);
                     }
                 }
 
