@@ -24,6 +24,13 @@ namespace WelraVo
             MessageBus.sendQuery((int)WelraVoQueryCode.EYESHOTVIEWPORTLAYOUT_EXPORT_MODEL);
         }
 
+        private void tabMain_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            // вкладка отчёта по объекту показывает отчёт, когда её открывают
+            if (e.Source == tabMain && tabMain.SelectedItem == tabItemPreview)
+                MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_OBJECT_REPORT);
+        }
+
         private void mnuAbout_Click(object sender, RoutedEventArgs e)
         {
             new AboutDialog().ShowDialog();

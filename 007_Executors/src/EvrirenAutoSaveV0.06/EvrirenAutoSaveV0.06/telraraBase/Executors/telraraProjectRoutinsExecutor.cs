@@ -171,6 +171,7 @@ namespace telrara.Executors
         {
             
             Action<string, bool> saveAction = this.saveProjectAction;
+            Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_SAVE_STARTED);
             Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
 
             saveAction.BeginInvoke(fileName, IsAutoSaveProject, onSaveCallback, null);
