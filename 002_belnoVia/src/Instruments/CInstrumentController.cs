@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using telrara.Buses;
+using telrara.Controllers;
 using telrara.Executors;
 using telrara.Info;
 using telrara.Model;
@@ -31,10 +30,8 @@ namespace telrara.Instruments
         private void loadingInstruments()
         {
             CModuleEnumerator<IInstrument> enumerator = new CModuleEnumerator<IInstrument>();
-            string exePath = Path.GetDirectoryName(Assembly.GetEntryAssembly()?.Location ?? typeof(CInstrumentController).Assembly.Location);
-
             LogBus.Logger.Info("Loading Instruments");
-            enumerator.scanFolder(exePath, _instruments);
+            enumerator.scanFolder(CMainController.ExePath, _instruments);
             LogBus.Logger.Info($"Instruments added: {_instruments.Count}");
         }
 
