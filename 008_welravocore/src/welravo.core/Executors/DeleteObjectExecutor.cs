@@ -171,6 +171,8 @@ namespace welravo.Executors
             {
                 SetCursorAfterObjectIsDeleted();
             }
+
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_ALL_VIEWS);
         }
 
         protected virtual void SetCursorAfterObjectIsDeleted()

@@ -38,11 +38,11 @@ namespace telrara.Executors
                 Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, removeAllObjectsQuery);
                 Buses.MessageBus.sendQuery((int)Info.QueryCode.CREATE_DEFAULT_OBJECTS);
 
-                Buses.ParameterBus.setParameter("IsModelChanged", false);
                 this._model.Cursor.Object = this._model.getFirstObject<IObject>();
 
                 //Выполняем все сервисные операции
                 Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_OPEN_FINISHED);
+                Buses.ParameterBus.setParameter("IsModelChanged", false);
 
                 //Обновляем заголовок
                 Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS);
