@@ -76,6 +76,7 @@ namespace welravo.Maps
         public virtual void ChangeScale(double scale)
         {
             MetersPerPixel *= scale;
+            Translate *= scale;
             UpdateEntities();
         }
 
@@ -135,7 +136,7 @@ namespace welravo.Maps
 
 
                 var T = new Translation(Translate+new Vector3D(0.0f, 0.0f, GetTranslateZ())) *
-                        new Rotation(Rotation, Vector3D.AxisZ)
+                        new Rotation(Rotation * Math.PI / 180, Vector3D.AxisZ)
                         * new Translation(new Vector3D(locTX, locTY, 0.0f));
 
                 _picture_entity = new Picture(Plane.XY, width, height, _MapBitmap,true);

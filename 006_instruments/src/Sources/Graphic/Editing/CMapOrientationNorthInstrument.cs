@@ -1,3 +1,4 @@
+using telrara.Helpers;
 using telrara.Model;
 using telrara.Objects;
 using devDept.Eyeshot;
@@ -55,7 +56,15 @@ namespace welravo.Instruments.Graphic.Editing
                 {
                     Vector2D vector = new Vector2D(_points[0], _points[1]);
                     vector.Normalize();
-                    map.Rotation = -Utility.RadToDeg(Vector2D.AngleBetween(Vector2D.AxisY, vector));
+                    if (_model is ITransactionModel model)
+                    {
+                        using (CStartTransactionModel.Transaction(model))
+                        {
+                            CPropertyHelper.SetMemento(getCurrentObject().getProperty("Rotation"));
+                            map.Rotation += -Utility.RadToDeg(Vector2D.AngleBetween(Vector2D.AxisY, vector));
+                        }
+                    }
+                    (map as IGraphicObject)?.UpdateEntities();
                 }
 
                 Deactivate();
