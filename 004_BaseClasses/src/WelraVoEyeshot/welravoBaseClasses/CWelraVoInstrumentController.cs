@@ -23,6 +23,8 @@ namespace welravo
 			_selected_instrument = GetDefaultInstrument();
 			MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.CANCEL_INSTRUMENT,
 				(obj) => GraphicInstrument_OnSelectInstrument(GetDefaultInstrument(), true));
+			MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.CREATE_OBJECT_INSTRUMENT,
+				(obj) => (_graphic_instruments.Find(i => i.GetType().Name == obj as string) as IInstrument)?.select());
 		}
 
 		static IGraphicObjectInstrument instrument_DefaultInstrument;
