@@ -1,0 +1,12 @@
+using cydetra.Views;
+
+namespace welravo.Views
+{
+    internal class CProgressWelraVoView : CProgressView
+    {
+        public override bool isCreatable()
+        {
+            return true;
+        }
+    }
+}
