@@ -19,6 +19,8 @@ namespace welravo
 				, "welravoBaseClasses.dll", "welravoExecutors.dll", "welravoInstruments.dll", "welravoObjects.dll", "welravoViews.dll" });
 
 			base.initialize(mainWindow);
+			// сетка берёт шаг, видимость и привязку из загруженных настроек
+			MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_GRID_CHANGE);
 
 			UpdateAutoSave();
 		}
