@@ -7,7 +7,6 @@ namespace WelraVo.Tests.BaseClasses
     /// <summary>
     /// Настройки сетки в Settings.xml: после загрузки сетка (EYESHOTVIEWPORTLAYOUT_GRID_CHANGE) читает сохранённые значения
     /// </summary>
-    [Collection("ConfigBus")]
     public class GridSettingsTests
     {
         [Fact]
