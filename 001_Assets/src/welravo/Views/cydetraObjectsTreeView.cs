@@ -224,7 +224,7 @@ namespace welravo.Views
             {
                 IOrderedObject orderedChild = obj as IOrderedObject;
                 IOrderedObject dest_orderedChild = destinationObject as IOrderedObject;
-                if (orderedChild != null && destinationObject != null)
+                if (orderedChild != null && dest_orderedChild != null)
                 {
                     List<IOrderedObject> orderList = obj.getParent().getChildsCast<IOrderedObject>();
                     orderList.Sort(
