@@ -46,7 +46,7 @@ namespace welravo.Executors
 
             var newPropL = (double)propL.getValueAsObject();
             var k = newPropL / vertLength;
-            var scaling = new Scaling(polyline.Vertices[0], k, k, 1);
+            var scaling = new Scaling(polyline.Vertices[0], k, k, IsZ0 ? 1 : k);
             for (int i = 0; i < polyline.Vertices.Count; i++)
             {
                 polyline.Vertices[i] = scaling * polyline.Vertices[i];

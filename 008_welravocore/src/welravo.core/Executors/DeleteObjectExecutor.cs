@@ -30,6 +30,7 @@ namespace welravo.Executors
             if (query == null)
                 return;
 
+            nextCursorObject = null;
             List<IObject> objectsForDelete = query.getParameter<List<IObject>>("Objects");
             if (objectsForDelete is null)
             {

@@ -155,11 +155,12 @@ namespace welravo.Executors
             }
 
             ConfigBusBuffer configBusBuffer = new ConfigBusBuffer();
-            xml_file_stream = xml_file_stream.Replace("ReportOrganizationName", configBusBuffer.Report.ReportOrganizationName).Replace("ReportApprovePost", configBusBuffer.Report.ReportApprovePost).Replace("ReportApproveName", configBusBuffer.Report.ReportApproveName)
-                .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", configBusBuffer.StoredInProject.FactoryName).Replace("FactoryAddress", configBusBuffer.StoredInProject.FactoryAddress)
-                .Replace("ReportCoordinatorPost", configBusBuffer.StoredInProject.ReportCoordinatorPost).Replace("ReportCoordinatorName", configBusBuffer.StoredInProject.ReportCoordinatorName)
-                .Replace("ReportAuthorPost", configBusBuffer.Report.ReportAuthorPost).Replace("ReportAuthorName", configBusBuffer.Report.ReportAuthorName)
-                .Replace("ReportCity", configBusBuffer.Report.ReportCity);
+            Func<string, string> xml = System.Security.SecurityElement.Escape;
+            xml_file_stream = xml_file_stream.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
+                .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", xml(configBusBuffer.StoredInProject.FactoryName)).Replace("FactoryAddress", xml(configBusBuffer.StoredInProject.FactoryAddress))
+                .Replace("ReportCoordinatorPost", xml(configBusBuffer.StoredInProject.ReportCoordinatorPost)).Replace("ReportCoordinatorName", xml(configBusBuffer.StoredInProject.ReportCoordinatorName))
+                .Replace("ReportAuthorPost", xml(configBusBuffer.Report.ReportAuthorPost)).Replace("ReportAuthorName", xml(configBusBuffer.Report.ReportAuthorName))
+                .Replace("ReportCity", xml(configBusBuffer.Report.ReportCity));
 
             using (Package package = Package.Open(tempReportTemplatePath, FileMode.Open, FileAccess.ReadWrite))
             {
