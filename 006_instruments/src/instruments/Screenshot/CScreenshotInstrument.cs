@@ -84,6 +84,7 @@ namespace welravo.Instruments
                     ParameterBus.setParameter("IsScreenshot", false);
 
                     bm.Save(str);
+                    bm.Dispose();
 
                     string lastfolderscreenshot = new System.IO.FileInfo(str).DirectoryName;
                     ParameterBus.setParameter("LastFolderScreenshot", lastfolderscreenshot);
@@ -148,8 +149,8 @@ namespace welravo.Instruments
 
                     if (i < 100000)
                     {
-                        Bitmap bm = _viewportLayout.RenderToBitmap(new RectangleF(0, 0, (float)_viewportLayout.ActualWidth, (float)_viewportLayout.ActualHeight), new System.Drawing.Size(1920, 1080), 1, true, true);
-                        bm.Save(str);
+                        using (Bitmap bm = _viewportLayout.RenderToBitmap(new RectangleF(0, 0, (float)_viewportLayout.ActualWidth, (float)_viewportLayout.ActualHeight), new System.Drawing.Size(1920, 1080), 1, true, true))
+                            bm.Save(str);
                     }
                     else
                     {

@@ -78,7 +78,8 @@ namespace welravo.Instruments.Graphic
                 if (_count < 2)
                 {
                     str = welravo.Properties.Resources.SpecifyThePoint;
-                    _viewportLayout.DrawTextOutlined((int)point.X, (int)point.Y, str, new System.Drawing.Font("Tahoma", 12.0f), System.Drawing.Color.Red, System.Drawing.Color.White, 2.0f, System.Drawing.ContentAlignment.BottomLeft);
+                    using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                        _viewportLayout.DrawTextOutlined((int)point.X, (int)point.Y, str, font, System.Drawing.Color.Red, System.Drawing.Color.White, 2.0f, System.Drawing.ContentAlignment.BottomLeft);
                 }
             }
             if (_count == 0) return;
@@ -93,7 +94,8 @@ namespace welravo.Instruments.Graphic
             var v = new devDept.Geometry.Vector3D(_points[0], _points[1]);
             point = _viewportLayout.WorldToScreen(_points[0] + v * 0.5);
             str = v.Length.ToString("F2")+"m";
-            _viewportLayout.DrawTextOutlined((int)point.X, (int)point.Y, str, new System.Drawing.Font("Tahoma", 12.0f), Color.Red, Color.White, 2.0f, System.Drawing.ContentAlignment.BottomLeft);
+            using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                _viewportLayout.DrawTextOutlined((int)point.X, (int)point.Y, str, font, Color.Red, Color.White, 2.0f, System.Drawing.ContentAlignment.BottomLeft);
         }
     }
 }

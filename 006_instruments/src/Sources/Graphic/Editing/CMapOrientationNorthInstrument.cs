@@ -76,8 +76,9 @@ namespace welravo.Instruments.Graphic.Editing
             {
                 Point3D mouse_screen = _viewportLayout.WorldToScreen(mouseLocation);
                 string txt = Resources.SetTheNorthDirectionWithTwoPoints + (_count + 1);
-                _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
-                    txt, new System.Drawing.Font("Tahoma", 12.0f), System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
+                using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                    _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
+                        txt, font, System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
             }
 
             if (_count == 0)

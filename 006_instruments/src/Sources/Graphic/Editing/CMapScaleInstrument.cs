@@ -59,7 +59,7 @@ namespace welravo.Instruments.Graphic.Editing
                     Vector3D v = new Vector3D(_points[0], _points[1]);
                     double len = v.Length;
                     CMapBitmap gr_obj = getCurrentObject() as CMapBitmap;
-                    if (gr_obj != null)
+                    if (gr_obj != null && len > 0)
                     {
                         double scale = d.Scale / len;
                         telrara.Buses.MessageBus.sendQuery((int)welravo.Info.WelraVoQueryCode.GEOMETRY_CHANGE, "scale", scale);
@@ -91,8 +91,9 @@ namespace welravo.Instruments.Graphic.Editing
                     txt = Resources.SetTheScaleInMeters;
                 }
                     
-                _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
-                    txt, new System.Drawing.Font("Tahoma", 12.0f), System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
+                using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                    _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
+                        txt, font, System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
             }
 
             if (_count == 0)
@@ -110,8 +111,9 @@ namespace welravo.Instruments.Graphic.Editing
             Vector3D v = new Vector3D(_points[0], _points[1]);
             Point3D p = _viewportLayout.WorldToScreen(_points[0] + v * 0.5);
             string s = v.Length.ToString("F2") + "unit (" + v.Length.ToString("F2") + "m)";
-            _viewportLayout.DrawTextOutlined((int)p.X, (int)p.Y,
-                s, new System.Drawing.Font("Tahoma", 12.0f), System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
+            using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                _viewportLayout.DrawTextOutlined((int)p.X, (int)p.Y,
+                    s, font, System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
         }
 
         protected override IObject castToParent(IObject obj)

@@ -92,8 +92,9 @@ namespace welravo.Instruments.Graphic.Editing
                     txt = Resources.SetTheScaleInMeters;
                 }
 
-                _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
-                    txt, new System.Drawing.Font("Tahoma", 12.0f), System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
+                using (var font = new System.Drawing.Font("Tahoma", 12.0f))
+                    _viewportLayout.DrawTextOutlined((int)mouse_screen.X, (int)mouse_screen.Y,
+                        txt, font, System.Drawing.Color.Red, System.Drawing.Color.White, 2, System.Drawing.ContentAlignment.BottomLeft);
             }
 
             if (_count == 0)
