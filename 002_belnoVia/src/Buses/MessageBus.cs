@@ -106,7 +106,17 @@ namespace telrara.Buses
             }
             foreach (MessageHandleDelegate singleHandler in handler.GetInvocationList())
             {
-                singleHandler.BeginInvoke(message, null, null);
+                singleHandler.BeginInvoke(message, result =>
+                {
+                    try
+                    {
+                        singleHandler.EndInvoke(result);
+                    }
+                    catch (Exception exc)
+                    {
+                        LogBus.Logger.Error(exc.ToString());
+                    }
+                }, null);
             }
         }
 

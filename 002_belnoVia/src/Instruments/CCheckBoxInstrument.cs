@@ -68,6 +68,7 @@ namespace telrara.Instruments
 
                             _linkedButton.ToolTip = toolTip;
 
+                            _linkedButton.IsChecked = isChecked;
                         }
                     }
                 }
@@ -93,6 +94,8 @@ namespace telrara.Instruments
 
         public override void setEnabled(bool isEnabled)
         {
+            base.setEnabled(isEnabled);
+
             if (ThreadHelper.IsMainThread())
             {
                 if (_linkedCheckBox != null)

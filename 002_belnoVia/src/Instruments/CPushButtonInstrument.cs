@@ -12,6 +12,7 @@ namespace telrara.Instruments
     {
         private readonly List<ButtonBase> _linkedButtons = new List<ButtonBase>();
         private readonly List<MenuItem> _linkedMenuItems = new List<MenuItem>();
+        private ToggleButton _clickedToggleButton;
 
         /// <summary>
         /// Первая связанная кнопка
@@ -27,7 +28,12 @@ namespace telrara.Instruments
                 if (LinkedButton == null)
                     LinkedButton = button;
                 _linkedButtons.Add(button);
-                button.Click += (sender, e) => select();
+                button.Click += (sender, e) =>
+                {
+                    _clickedToggleButton = sender as ToggleButton;
+                    select();
+                    _clickedToggleButton = null;
+                };
 
                 string toolTip = Properties.Resources.ResourceManager.GetString(_toolTipText) ?? _toolTipText;
                 if (!string.IsNullOrWhiteSpace(_hotKeyToolTip))
@@ -50,13 +56,13 @@ namespace telrara.Instruments
         }
 
         /// <summary>
-        /// Выбор инструмента: кнопка-переключатель возвращается в прежнее состояние (щелчок её уже переключил)
+        /// Выбор инструмента: кнопка-переключатель, щелчком по которой он выбран, возвращается в прежнее состояние (щелчок её уже переключил)
         /// </summary>
         public override void select()
         {
             base.select();
 
-            if (LinkedButton is ToggleButton toggleButton)
+            if (_clickedToggleButton is ToggleButton toggleButton)
                 toggleButton.IsChecked = !toggleButton.IsChecked.GetValueOrDefault(false);
         }
 

@@ -148,6 +148,7 @@ namespace telrara.Model
             lock (_objects)
             {
                 List<IObject> removingObjects = GetRemovingObjects(objects);
+                breakLinkPropertyLinks(removingObjects);
 
                 for (int i = 0; i < removingObjects.Count; ++i)
                 {
@@ -165,7 +166,6 @@ namespace telrara.Model
                     }
                 }
 
-                breakLinkPropertyLinks(removingObjects);
                 breakHierarchicalLinks(removingObjects);
 
                 for (int i = 0; i < removingObjects.Count; ++i)
@@ -649,6 +649,8 @@ namespace telrara.Model
                 // Timerスタート
                 _timerAutoSaveProject.Start();
             }
+            else
+                _is_paused = false;
         }
 
         public void PauseTimeAutoSaveProject()

@@ -45,7 +45,7 @@ namespace telrara.Project
                 writer.WriteLine( "Section: " + sectionKVP.Key );
 
                 List<IDataRecord> section = sectionKVP.Value;
-                for( int i = 0; i < section.Count; ++i )
+                for( int i = 0; section != null && i < section.Count; ++i )
                 {
                     serializeDataRecord( writer, section[i]);
 

@@ -41,7 +41,7 @@ namespace telrara.Project
                 sectionElement.Add(sectionAttribute);
 
                 List<IDataRecord> section = sectionKVP.Value;
-                for (int i = 0; i < section.Count; ++i)
+                for (int i = 0; section != null && i < section.Count; ++i)
                 {
                     XElement recordElement = serializeDataRecord(section[i]);
                     sectionElement.Add(recordElement);
@@ -163,7 +163,8 @@ namespace telrara.Project
             if (relativeTimeElement == null)
                 return null;
             double restime;
-            CCommonFunctions.TryStrToDouble(relativeTimeElement.Value, out restime);
+            if (!CCommonFunctions.TryStrToDouble(relativeTimeElement.Value, out restime))
+                return null;
             record.RelativeTime = restime;
 
             var quantityElements = recordElement.Elements("Quantity");
@@ -178,7 +179,8 @@ namespace telrara.Project
                     record.ParameterName = quantityAttribute.Value;
 
                     double value;
-                    CCommonFunctions.TryStrToDouble (quantityElement.Value, out value);
+                    if (!CCommonFunctions.TryStrToDouble (quantityElement.Value, out value))
+                        return null;
                     record.Value = value;
                 }
             }

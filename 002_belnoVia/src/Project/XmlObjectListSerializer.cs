@@ -101,7 +101,7 @@ namespace telrara.Project
                 {
                     serializeObject(objects[i], writer);
 
-                    int progress = (int)(((float)i / (float)totalObjects) * 100);
+                    int progress = (int)(((float)(i + 1) / (float)totalObjects) * 100);
                     if (lastProgress != progress && progressCallback != null)
                     {
                         progressCallback(progress);

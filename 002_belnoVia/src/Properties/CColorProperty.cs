@@ -21,7 +21,9 @@ namespace telrara.Objects
                 return false;
             }
 
-            var val = int.Parse(str, System.Globalization.NumberStyles.HexNumber);
+            int val;
+            if (!int.TryParse(str, System.Globalization.NumberStyles.HexNumber, null, out val))
+                return false;
             return setValue(val);
         }
     }

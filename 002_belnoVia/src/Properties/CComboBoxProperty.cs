@@ -56,7 +56,7 @@ namespace telrara.Objects
                     var value = Convert.ToInt32(valueStr);
                     resultValue = new KeyValuePair<string, int>(keyStr, value);
 
-                    if (!Items.ContainsKey(keyStr))
+                    if (keyStr == null || !Items.ContainsKey(keyStr))
                     {
                         var v = Items.FirstOrDefault(x => x.Value == value);
                         resultValue = v;

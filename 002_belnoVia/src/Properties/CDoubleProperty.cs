@@ -23,11 +23,13 @@ namespace telrara.Objects
             }
             else if (Format.Contains('e') || str.IndexOf("·10") > 0 || str.IndexOf("*10") > 0)
             {
-                TryParseScientific(str, out value);
+                if (!TryParseScientific(str, out value))
+                    return false;
             }
             else
             {
-                TryParse(str, out value);
+                if (!TryParse(str, out value))
+                    return false;
             }
 
             return setValue(value);

@@ -162,7 +162,8 @@ namespace telrara.Views
                 {
                 }
                 
-                return propertyControl;
+                if (propertyControl != null)
+                    return propertyControl;
             }
 
             if (property.ValueType == typeof(bool)) return new BoolPropertyEditor();

@@ -41,7 +41,7 @@ namespace telrara.Objects
         public bool setValueWithoutCheck(object value)
         {
             if (value == null)
-                return setValue(default(T));
+                return base.setValue(default(T));
             else if (value is T)
             {
                 var val = (T)value;

@@ -228,6 +228,9 @@ namespace telrara.Objects
                 }
             }
 
+            if (val != null && !(val is T))
+                return false; // у типа нет своего Parse(string): строку не преобразовать
+
             return setValue(val);
         }
 

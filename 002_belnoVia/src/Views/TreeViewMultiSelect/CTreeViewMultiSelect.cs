@@ -69,6 +69,8 @@ namespace TreeViewMultiSelect
             _trv.AllowDrop = true;
             _trv.DragOver += onTrvDragOver;
             _trv.Drop += onTrvDrop;
+            _trv.AddHandler(UIElement.DropEvent, new DragEventHandler((sender, e) => setMarkedItem(null)), true);
+            _trv.DragLeave += (sender, e) => setMarkedItem(null);
 
             if (_createContextMenuQueryCode != 0)
             {

@@ -253,7 +253,7 @@ namespace telrara.Project
             if (partNames == null)
                 return;
 
-            using (var package = (ZipPackage)Package.Open(packageFileName, FileMode.Open, FileAccess.ReadWrite))
+            using (var package = (ZipPackage)Package.Open(packageFileName, FileMode.Open, FileAccess.Read))
             {
                 for (int i = 0; i < partNames.Length && i < fileNames.Length; ++i)
                 {

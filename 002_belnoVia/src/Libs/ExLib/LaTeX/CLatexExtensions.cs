@@ -162,6 +162,7 @@ namespace LaTeX
 				process.StartInfo.RedirectStandardOutput = true;
 
 				process.Start();
+				System.Threading.Tasks.Task<string> error_reader = process.StandardError.ReadToEndAsync();
 
 				{
 					StreamWriter input_encoder = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
@@ -173,7 +174,7 @@ namespace LaTeX
 
 				process.WaitForExit();
 
-				string error = process.StandardError.ReadToEnd();
+				string error = error_reader.Result;
 				if (!string.IsNullOrWhiteSpace(error))
 				{
 					MessageBox.Show(error, "Ошибка преобразования файла", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -210,6 +211,7 @@ namespace LaTeX
 				process.StartInfo.RedirectStandardOutput = true;
 
 				process.Start();
+				System.Threading.Tasks.Task<string> error_reader = process.StandardError.ReadToEndAsync();
 				{
 					StreamWriter input_encoder = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
 					input_encoder.Write(latex);
@@ -220,7 +222,7 @@ namespace LaTeX
 
 				process.WaitForExit();
 
-				string error = process.StandardError.ReadToEnd();
+				string error = error_reader.Result;
 				if (!string.IsNullOrWhiteSpace(error))
 				{
 					MessageBox.Show(error, "Ошибка преобразования файла", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -259,9 +261,9 @@ namespace LaTeX
 					process.StartInfo.RedirectStandardError = true;
 
 					process.Start();
+					string error = process.StandardError.ReadToEnd();
 					process.WaitForExit();
 
-					string error = process.StandardError.ReadToEnd();
 					if (!string.IsNullOrWhiteSpace(error))
 					{
 						MessageBox.Show(error, Resources.ReportCreationError, MessageBoxButton.OK, MessageBoxImage.Hand);

@@ -158,7 +158,7 @@ namespace telrara.Controls
                 if (!(_linkedProperty is CDoublePropertyWithCalc property))
                     return;
 
-                TbValue.IsEnabled = !value;
+                TbValue.IsEnabled = !value && !_linkedProperty.IsReadOnly;
 
                 property.IsCalculated = value;
             }

@@ -81,6 +81,7 @@ namespace telrara.Controls.Dialogs
         private void FindObjects()
         {
             ResultObjects.Clear();
+            lbResult.Items.Refresh();
             lbResult.SelectedIndex = -1;
             string searchPattern = IsCaseSensitive ? tbSearchText.Text : tbSearchText.Text.ToLower();
             if (string.IsNullOrWhiteSpace(searchPattern))
