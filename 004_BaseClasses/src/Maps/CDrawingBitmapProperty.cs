@@ -43,8 +43,8 @@ namespace welravo.Maps
 			if (str.Length > 0)
 			{
 				var imgData = Convert.FromBase64String(str);
-				using (var ms = new MemoryStream(imgData))
-					value = new Bitmap(ms);
+				// поток остаётся открытым, пока жив Bitmap (GDI+ читает из него при сохранении и рисовании)
+				value = new Bitmap(new MemoryStream(imgData));
 			}
 
 			return setValue(value);

@@ -46,7 +46,7 @@ namespace welravo.Maps
             
             MapBitmapProperty = new CDrawingBitmapProperty("MapBitmap", this, "_MapBitmap");
             MapBitmapProperty.IsVisible = false;
-            ParameterUrl.setOnChange(MapBitmapPropertyChange);
+            MapBitmapProperty.setOnChange(MapBitmapPropertyChange);
             addProperty(MapBitmapProperty);
             
             addProperty(new CDoubleProperty("Latitude",this,"_latitude"){IsVisible=false});

@@ -351,14 +351,18 @@ namespace WelraVoEyeshot
 		public double GetScale(double length_meters)
 		{
 			double diff = double.MaxValue;
+			double scale = scales[0];
 			double length_km = length_meters / 1000;
 			foreach (var s in scales)
 			{
 				if (diff > Math.Abs(s - length_km))
-					diff = s;
+				{
+					diff = Math.Abs(s - length_km);
+					scale = s;
+				}
 			}
 
-			return diff * 1000;
+			return scale * 1000;
 		}
 
 		public string GetScaleString(double length_meters)
@@ -419,7 +423,8 @@ namespace WelraVoEyeshot
 
 				var drawpoint = start + part * length_pixel / 2 * GetScaleLineDirection();
 
-				DrawTextOutlined((int)drawpoint.X, (int)drawpoint.Y, scaleText, new Font("Tahoma", 12),
+				using (var font = new Font("Tahoma", 12))
+					DrawTextOutlined((int)drawpoint.X, (int)drawpoint.Y, scaleText, font,
 											System.Drawing.Color.Black, System.Drawing.Color.White, 2, ContentAlignment.BottomCenter);
 			}
 		}

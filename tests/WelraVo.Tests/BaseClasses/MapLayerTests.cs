@@ -25,6 +25,21 @@ namespace WelraVo.Tests.BaseClasses
         }
 
         [Fact]
+        public void RowsOfTheImageCountFromTheTopDown()
+        {
+            // точка привязки выше центра картинки; строки пикселей идут сверху вниз
+            var layer = new CMapLayer(new Rectangle(0, 0, 512, 512), new Mapping(256, 100, 37.6173, 55.7558), 15);
+
+            double[] mapped = { 256, 100 };
+            layer.GetLonLat(mapped);
+            Assert.Equal(55.7558, mapped[1], 6);
+
+            double[] top = { 256, 0 };
+            layer.GetLonLat(top);
+            Assert.True(top[1] > mapped[1]);
+        }
+
+        [Fact]
         public void GroundResolutionShrinksTowardsThePoles()
         {
             Assert.Equal(156543.03392, CMapLayer.GroundResolution(0, 0), 4);

@@ -403,15 +403,16 @@ namespace welravo
 
                         progress.Inc(1);
                     }
-                    else if (entity is BlockReference blockReference2 && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector) && settings.IsIncludeProtectors)
+                    else if (entity is BlockReference blockReference2 && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector))
                     {
-                        Add(layerNameProtectors, blockReference2.GetEntities(Model.Blocks));
+                        if (settings.IsIncludeProtectors)
+                            Add(layerNameProtectors, blockReference2.GetEntities(Model.Blocks));
 
                         progress.Inc(1);
                     }
-                    else if (entity.EntityData is ZoneType && settings.IsIncludeSections)
+                    else if (entity.EntityData is ZoneType)
                     {
-                        if (entity is BlockReference blockReference3)
+                        if (entity is BlockReference blockReference3 && settings.IsIncludeSections)
                             sectionsBlocks.Add(new KeyValuePair<string, IList<Entity>>(blockReference3.BlockName, blockReference3.GetEntities(Model.Blocks)));
 
                         progress.Inc(1);

@@ -147,11 +147,8 @@ namespace welravo
             // Переносим double в int
             var levelsInt = legendRanges.Select(lr => (int)Math.Round(lr.MaxLevel * tenPowN)).ToList();
 
-            // Ищем одинаковые значения уровней, если такие есть - объединяем (удаление следующего)
-            for (int i = levelsInt.Count - 1; i >= 1; --i) {
-                if (levelsInt[i] == levelsInt[i - 1])
-                    levelsInt.RemoveAt(i - 1);
-            }
+            // Одинаковые значения уровней не удаляются: диапазон нулевой ширины получает 0 пикселей,
+            // и число полос остаётся равным числу диапазонов (цвета в GetColorTable не сдвигаются)
 
             // Если сто-то не так - ошибка расчета - выдаем дефолтное значение
             if (levelsInt.Count == 1)

@@ -90,7 +90,7 @@ namespace welravo
 
         public void OnKeyUp(System.Windows.Input.KeyEventArgs e)
         {
-            IGraphicObjectInstrument currentInstrument = GetCurrentInstrument(Control.MouseButtons, (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl) ? Keys.Control : Keys.None);
+            IGraphicObjectInstrument currentInstrument = GetCurrentInstrument(Control.MouseButtons, (e.Key == Key.LeftShift || e.Key == Key.RightShift) ? Keys.Shift : (e.SystemKey == Key.LeftAlt || e.SystemKey == Key.RightAlt) ? Keys.Alt : Keys.None);
             if (currentInstrument == null) return;
             currentInstrument.OnKeyUp(e);
         }
@@ -129,6 +129,7 @@ namespace welravo
             if (!ThreadHelper.IsMainThread())
             {
                 ThreadHelper.RunInMainThreadWait(() => OnMouseMove(mouseEvent, mouseLocaton));
+                return;
             }
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument();
             if (currentInstrument == null) return;

@@ -155,7 +155,7 @@ namespace welravo.GEO
             for (int i = 0; i < xy.Length; i += 2)
                 {
                 xy[i] = (xy[i] - ImageRectangle.X) * extent.Width / ImageRectangle.Width + extent.MinX;
-                xy[i + 1] = (xy[i + 1] - ImageRectangle.Y) * extent.Height / ImageRectangle.Height + extent.MinY;
+                xy[i + 1] = extent.MaxY - (xy[i + 1] - ImageRectangle.Y) * extent.Height / ImageRectangle.Height;
             }
         }
         }

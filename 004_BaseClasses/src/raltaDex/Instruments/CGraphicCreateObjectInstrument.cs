@@ -67,7 +67,7 @@ namespace welravo.Instruments
                 toggle_button.IsChecked = false;
                 }
 
-            OnSelectInstrument(this, false);
+            OnSelectInstrument?.Invoke(this, false);
             }
 
         public bool IsDefaultInstrument => false;

@@ -250,6 +250,7 @@ namespace welravo.Instruments
                 _viewportLayout.DrawTextOutlined(txt_point.X, txt_point.Y, text, txt_font,
                                                  System.Drawing.Color.Black,
                                                  System.Drawing.Color.White, 1, System.Drawing.ContentAlignment.BottomLeft);
+                txt_font.Dispose();
 
                 EyeShotTextHelper.MarkLines(_viewportLayout, pp);
                 EyeShotTextHelper.MarkLines(_viewportLayout, new List<Point3D>

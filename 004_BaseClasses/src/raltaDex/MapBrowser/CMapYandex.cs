@@ -25,9 +25,9 @@ namespace welravo.MapBrowser
             latitude = longitude = 0;
             z = 0;
 
-            var p = url.Split(new[] {'=', ',', '&'});
+            var p = url.Substring(url.IndexOf('?') + 1).Split(new[] {'=', ',', '&'});
 
-            var ll = Array.FindIndex(p, s => s == "?ll");
+            var ll = Array.FindIndex(p, s => s == "ll");
 
             if(ll < 0)
                 {

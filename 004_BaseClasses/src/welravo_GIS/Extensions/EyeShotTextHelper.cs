@@ -20,6 +20,7 @@ namespace welravo
                 int hx = (int)hp_s.X, hy = (int)hp_s.Y;
                 model.DrawTextOutlined(hx, hy, text, font, Color.Black, Color.White, 1, ContentAlignment.MiddleCenter);
             }
+            font.Dispose();
         }
     }
 }

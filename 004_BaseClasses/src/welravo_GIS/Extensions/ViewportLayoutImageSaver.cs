@@ -146,6 +146,7 @@ namespace welravo
                             EncoderParameters myEncoderParameters;
                             CreateInfoParameters(out myImageCodecInfo, out myEncoderParameters);
                             image.Save(filename, myImageCodecInfo, myEncoderParameters);
+                            myEncoderParameters.Dispose();
                         }
                         else
                             image.Save(filename, format);

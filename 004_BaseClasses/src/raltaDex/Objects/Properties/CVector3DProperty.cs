@@ -44,7 +44,10 @@ namespace welravo.Objects.Properties
                 {
                     Vector3D value = new Vector3D();
 
-                    string[] comps = point.Split(' ');
+                    string[] comps = point.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+
+                    if (comps.Length < 3)
+                        return false;
 
                     double x;
 

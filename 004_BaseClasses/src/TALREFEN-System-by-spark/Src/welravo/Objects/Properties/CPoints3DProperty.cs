@@ -51,8 +51,9 @@ namespace welravo.Objects.Properties
                 {
                     Point3D point = new Point3D();
 
-                    string[] pointComponents = item.Split(' ');
+                    string[] pointComponents = item.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
                     double val;
+                    if (pointComponents.Length < 3) return false;
                     if (!CCommonFunctions.TryStrToDouble(pointComponents[0], out val)) return false;
                     point.X = val;
                     if (!CCommonFunctions.TryStrToDouble(pointComponents[1], out val)) return false;
