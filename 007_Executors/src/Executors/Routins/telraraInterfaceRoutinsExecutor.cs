@@ -105,14 +105,16 @@ namespace telrara.Executors
 
             if (uiElement is DataGridColumn dataGridColumn)
             {
-                dataGridColumn.Header = localizeElementString(dataGridColumn.Header as string);
+                if (dataGridColumn.Header is string columnHeader)
+                    dataGridColumn.Header = localizeElementString(columnHeader);
             }
 
             if (uiElement is Control uiControl && uiControl is not TextBox)
             {
                 if (uiElement is HeaderedItemsControl uiHeaderedControl)
                 {
-                    uiHeaderedControl.Header = localizeElementString(uiHeaderedControl.Header as string);
+                    if (uiHeaderedControl.Header is string header)
+                        uiHeaderedControl.Header = localizeElementString(header);
                 }
 
                 if (uiElement is ContentControl uiContentControl && uiContentControl is not TabItem)
@@ -135,15 +137,16 @@ namespace telrara.Executors
 
                 if(uiElement is HeaderedContentControl uiHeaderedContentControl)
                 {
-                    uiHeaderedContentControl.Header = localizeElementString(uiHeaderedContentControl.Header as string);
+                    if (uiHeaderedContentControl.Header is string header)
+                        uiHeaderedContentControl.Header = localizeElementString(header);
                 }
             }
 
             if (uiElement is FrameworkElement uiElementAsFrameworkElement)
             {
-                if (uiElementAsFrameworkElement.ToolTip != null)
+                if (uiElementAsFrameworkElement.ToolTip is string toolTip)
                 {
-                    uiElementAsFrameworkElement.ToolTip = localizeElementString(uiElementAsFrameworkElement.ToolTip.ToString());
+                    uiElementAsFrameworkElement.ToolTip = localizeElementString(toolTip);
                 }
             }
 

@@ -454,7 +454,7 @@ namespace telrara.Executors
 
                     //Обновляем информацию о проекте
                     FileInfo fi = new FileInfo(fileName);
-                    string projectName = fi.Name.Substring(0, fi.Name.IndexOf(fi.Extension));
+                    string projectName = System.IO.Path.GetFileNameWithoutExtension(fi.Name);
                     Buses.ParameterBus.setParameter("ProjectFileName", fileName);
                     Buses.ParameterBus.setParameter("ProjectName", projectName);
                     Buses.ParameterBus.setParameter("IsModelChanged", false);
@@ -539,7 +539,7 @@ namespace telrara.Executors
                 {
                     Buses.ParameterBus.setParameter("IsModelChanged", false);
                     this.updateProgress("LoadingProject", 100);
-                    System.Windows.MessageBox.Show("ProgramVersionError");
+                    System.Windows.MessageBox.Show(telraraBaseExecutors.Properties.Resources.ProgramVersionError);
                     return;
                 }
 
@@ -558,7 +558,7 @@ namespace telrara.Executors
 
                 //Обновляем информацию о проекте
                 FileInfo fi = new FileInfo(fileName);
-                string projectName = fi.Name.Substring(0, fi.Name.IndexOf(fi.Extension));
+                string projectName = System.IO.Path.GetFileNameWithoutExtension(fi.Name);
                 Buses.ParameterBus.setParameter("ProjectFileName", fileName);
                 Buses.ParameterBus.setParameter("ProjectName", projectName);
                 Buses.ParameterBus.setParameter("IsModelChanged", false);

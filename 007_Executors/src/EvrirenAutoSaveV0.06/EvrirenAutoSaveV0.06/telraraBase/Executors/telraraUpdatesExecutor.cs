@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Text;
 
 namespace telrara.Executors
@@ -33,10 +34,10 @@ namespace telrara.Executors
                 System.Net.HttpWebRequest request = System.Net.WebRequest.Create(connectionString) as System.Net.HttpWebRequest;
                 request.UserAgent = programShortName;
 
-                System.Net.HttpWebResponse response = request.GetResponse() as System.Net.HttpWebResponse;
-                System.IO.Stream stream = response.GetResponseStream();
+                using System.Net.HttpWebResponse response = request.GetResponse() as System.Net.HttpWebResponse;
+                using System.IO.Stream stream = response.GetResponseStream();
 
-                System.IO.StreamReader sr = new System.IO.StreamReader(stream);
+                using System.IO.StreamReader sr = new System.IO.StreamReader(stream);
                 string data = "";
 
                 int lineIndex = 0;
@@ -120,12 +121,13 @@ namespace telrara.Executors
             //Пользователь указал "Да"
             //Запускаем загрузку
             Action<string> updatesDownloadAction = this.downloadUpdates;
-            updatesDownloadAction.BeginInvoke(updatesUrl, onDownloadFinished, updatesUrl);
             Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
+            updatesDownloadAction.BeginInvoke(updatesUrl, onDownloadFinished, updatesUrl);
         }
 
         private void onDownloadFinished(IAsyncResult result)
         {
+            ((Action<string>)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
             Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_END);
 
             string updatesUrl = result.AsyncState as string;
@@ -145,9 +147,9 @@ namespace telrara.Executors
             string downloadPath = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(url);
             try
             {
-                System.Net.WebResponse response =  
+                using System.Net.WebResponse response =  
                 System.Net.WebRequest.Create(url).GetResponse();
-                System.IO.Stream stream = response.GetResponseStream();
+                using System.IO.Stream stream = response.GetResponseStream();
                 long fileSize = response.ContentLength;
 
                 const int BUFFER_SIZE = 1024;
@@ -173,7 +175,8 @@ namespace telrara.Executors
             }
             catch(Exception ex)
             {
-                
+                //Недокачанный файл не должен запуститься как установщик
+                System.IO.File.Delete(downloadPath);
             }
         }
 
@@ -202,6 +205,13 @@ namespace telrara.Executors
                 return;
             }
 
+            //Запускаем только установщик с действительной цифровой подписью
+            if (!isSignatureValid(fileName))
+            {
+                System.Windows.MessageBox.Show(string.Format(telraraBaseExecutors.Properties.Resources.UpdateSignatureError, fileName));
+                return;
+            }
+
             System.Diagnostics.Process.Start(fileName);
             //Работу программы завершаем
             mainWindow.Close();
@@ -219,6 +229,58 @@ namespace telrara.Executors
                 progressInfo.Timeout = 0;
 
             Buses.MessageBus.sendMessage((int)Info.MessageCode.SHOW_PROGRESS, progressInfo);
+        }
+
+        /// <summary>
+        /// Проверяет цифровую подпись Authenticode файла (WinVerifyTrust)
+        /// </summary>
+        private static bool isSignatureValid(string fileName)
+        {
+            WinTrustFileInfo fileInfo = new WinTrustFileInfo { cbStruct = Marshal.SizeOf(typeof(WinTrustFileInfo)), pcwszFilePath = fileName };
+            IntPtr pFile = Marshal.AllocHGlobal(fileInfo.cbStruct);
+            Marshal.StructureToPtr(fileInfo, pFile, false);
+            try
+            {
+                //WTD_UI_NONE, WTD_REVOKE_NONE, WTD_CHOICE_FILE
+                WinTrustData data = new WinTrustData { cbStruct = Marshal.SizeOf(typeof(WinTrustData)), dwUIChoice = 2, dwUnionChoice = 1, pFile = pFile };
+                return WinVerifyTrust(IntPtr.Zero, WINTRUST_ACTION_GENERIC_VERIFY_V2, ref data) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(pFile, typeof(WinTrustFileInfo));
+                Marshal.FreeHGlobal(pFile);
+            }
+        }
+
+        private static readonly Guid WINTRUST_ACTION_GENERIC_VERIFY_V2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+
+        [DllImport("wintrust.dll", CharSet = CharSet.Unicode)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, ref WinTrustData pWVTData);
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WinTrustFileInfo
+        {
+            public int cbStruct;
+            public string pcwszFilePath;
+            public IntPtr hFile;
+            public IntPtr pgKnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WinTrustData
+        {
+            public int cbStruct;
+            public IntPtr pPolicyCallbackData;
+            public IntPtr pSIPClientData;
+            public int dwUIChoice;
+            public int fdwRevocationChecks;
+            public int dwUnionChoice;
+            public IntPtr pFile;
+            public int dwStateAction;
+            public IntPtr hWVTStateData;
+            public IntPtr pwszURLReference;
+            public int dwProvFlags;
+            public int dwUIContext;
         }
 
     }
