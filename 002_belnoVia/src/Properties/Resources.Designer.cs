@@ -561,6 +561,15 @@ namespace telrara.Properties {
         }
         
         /// <summary>
+        ///   Ищет локализованную строку, похожую на Проект создан в более новой версии программы. Обновите программу, чтобы открыть его.
+        /// </summary>
+        public static string ProgramVersionError {
+            get {
+                return ResourceManager.GetString("ProgramVersionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Ищет локализованную строку, похожую на Повторить.
         /// </summary>
         public static string Redo {
@@ -737,6 +746,15 @@ namespace telrara.Properties {
         public static string UpdateCalculation {
             get {
                 return ResourceManager.GetString("UpdateCalculation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Файл обновления {0} не имеет действительной цифровой подписи и не будет запущен.
+        /// </summary>
+        public static string UpdateSignatureError {
+            get {
+                return ResourceManager.GetString("UpdateSignatureError", resourceCulture);
             }
         }
         

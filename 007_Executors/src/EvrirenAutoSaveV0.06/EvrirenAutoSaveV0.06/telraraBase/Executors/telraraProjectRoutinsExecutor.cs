@@ -539,7 +539,7 @@ namespace telrara.Executors
                 {
                     Buses.ParameterBus.setParameter("IsModelChanged", false);
                     this.updateProgress("LoadingProject", 100);
-                    System.Windows.MessageBox.Show(telraraBaseExecutors.Properties.Resources.ProgramVersionError);
+                    System.Windows.MessageBox.Show(Properties.Resources.ProgramVersionError);
                     return;
                 }
 

@@ -208,7 +208,7 @@ namespace telrara.Executors
             //Запускаем только установщик с действительной цифровой подписью
             if (!isSignatureValid(fileName))
             {
-                System.Windows.MessageBox.Show(string.Format(telraraBaseExecutors.Properties.Resources.UpdateSignatureError, fileName));
+                System.Windows.MessageBox.Show(string.Format(Properties.Resources.UpdateSignatureError, fileName));
                 return;
             }
 
