@@ -247,7 +247,7 @@ namespace welravo.Objects
         public double L
         {
             get => _L;
-            set => _L = value;
+            set => setPropertyValue(nameof(L), value);
         }
         #endregion Properties exposed
 
@@ -362,7 +362,7 @@ namespace welravo.Objects
         public double H
         {
             get => _H;
-            set => _H = value;
+            set => setPropertyValue(nameof(H), value);
         }
         #endregion Properties exposed
 

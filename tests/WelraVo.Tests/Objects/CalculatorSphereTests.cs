@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using devDept.Geometry;
 using welravo.BaseClasses.Protection;
+using welravo.Objects;
 using welravo.Objects.Protection;
 using Xunit;
 
@@ -20,12 +21,12 @@ namespace WelraVo.Tests.Objects
             public Rod(double x, double y, double h) { _Location = new Point3D(x, y, 0); _Height = h; }
         }
 
-        // расстояние до молниеотвода минус R и начальная точка: закрытые члены CalculatorSphere.ZoneParameters
-        private static (Newton.FuncToZero, (double, double, double)) Sphere(ZoneType zone, Rod rod)
+        // расстояние до молниезащиты минус R и начальная точка: закрытые члены CalculatorSphere.ZoneParameters
+        private static (Newton.FuncToZero, (double, double, double)) Sphere(ZoneType zone, ISparkProtector protector)
         {
             var type = typeof(CalculatorSphere).GetNestedType("ZoneParameters", BindingFlags.NonPublic);
-            var zp = Activator.CreateInstance(type, new object[] { zone, new List<ISparkProtector> { rod } });
-            object Call(string name) => type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(zp, new object[] { rod });
+            var zp = Activator.CreateInstance(type, new object[] { zone, new List<ISparkProtector> { protector } });
+            object Call(string name) => type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(zp, new object[] { protector });
             return ((Newton.FuncToZero)Call("GetFuncToZero"), ((double, double, double))Call("GetInitPointForSingle"));
         }
 
@@ -61,6 +62,27 @@ namespace WelraVo.Tests.Objects
             // корень есть, но условие его отвергает
             Assert.False(Newton.TrySolve(init, new[] { f, Level(20) }, (x, y, z) => z > 25, out var point));
             Assert.Equal(20, point.z, 0.1);
+        }
+
+        private class Building : CBuilding
+        {
+            public Building(double level, double height, double side)
+            {
+                _Level = level;
+                _Height = height;
+                _Vertices = new List<Point3D> { new(0, 0, 0), new(side, 0, 0), new(side, side, 0), new(0, side, 0) };
+                afterLoad(); // многоугольник крыши
+            }
+        }
+
+        [Fact]
+        public void SphereTouchesGridRoofOfRaisedBuildingWhereItIsDrawn()
+        {
+            // здание 10 м на отметке 5 м: крыша с сеткой на высоте 15 м
+            var (f, _) = Sphere(ZoneType.r20, new Building(5, 10, 10));
+
+            Assert.Equal(0, f(5, 5, 35, out _, out _, out _), 9);    // шар лежит на крыше
+            Assert.Equal(0, f(5, -20, 15, out _, out _, out _), 9);  // шар касается края крыши сбоку
         }
 
         [Fact]

@@ -185,7 +185,7 @@ namespace welravo.Objects.Protection
             var cursor = _model.Cursor.Object;
             var zoneType = ActiveZoneType;
 
-            var isRiskVisible = ConfigBus.getParameter("IsRiskVisible", true);
+            var isRiskVisible = ConfigBus.getParameter("IsRiskVisible", false);
             var isReportScreenShot2D = ConfigBus.getParameter("IsReportScreenShot2D", false);
             ConfigBus.setParameter("IsRiskVisible", true);
 

@@ -85,21 +85,18 @@ namespace welravo.Objects.Protection
 
                 progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfSingleLightningRods + "...";
                 ProcessSingleProtectors(progress, cancellationToken);
-                progress.Inc(protectorsCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
                 progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfDoubleLightningRods + "...";
                 ProcessDoubleProtectors(progress, cancellationToken);
-                progress.Inc(protectorsDoubleCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;
 
                 progress.Caption = Caption + ": " + welravo.Properties.Resources.CalculationOfTripleLightningRods + "...";
                 ProcessTripleRods(rods, progress, cancellationToken);
-                progress.Inc(tripleCount);
 
                 if (cancellationToken.IsCancellationRequested)
                     return null;

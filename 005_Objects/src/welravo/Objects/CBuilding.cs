@@ -84,6 +84,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
             OnChange = delegate
             {
                 OnGeometryChange();
+                UpdatePropertiesCondition();
             },
             OnChangedByUser = delegate
             {
@@ -207,7 +208,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
             if (_Segments == null)
             {
                 Point3D[] verticesT = Vertices
-                    .Select(v => new Point3D(v.X, v.Y, Height)).ToArray();
+                    .Select(v => new Point3D(v.X, v.Y, Level + Height)).ToArray();
                 Point3D vertexLast = verticesT.Last();
 
                 _Segments = verticesT.Select(v2 =>
@@ -234,6 +235,9 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
     #endregion
 
     #region IObjectWithGridProtector
+
+    // Для расчета зон крыша с сеткой стоит там же, где нарисована: на отметке Level + Height
+    double ISparkProtector.Height => Level + Height;
 
     public void OnGeometryChange()
     {
@@ -262,7 +266,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
 
     public override void UpdatePropertiesCondition(bool bWithChilds = false)
     {
-        getProperty("IsFacetsProtected").IsVisible = IsGridEnabled && Height > 20;
+        getProperty("IsFacetsProtected").IsVisible = IsGridEnabled && Level + Height > 20;
         if (IsChangeNotificationEnabled) MessageBus.sendMessage(13, this);
     }
 
@@ -292,7 +296,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
 
     public void GetSnapPoints(List<Point3D> snapPoints)
     {
-        _Vertices.ForEach(v => snapPoints.Add(new Point3D(v.X, v.Y, _Height)));
+        _Vertices.ForEach(v => snapPoints.Add(new Point3D(v.X, v.Y, _Level + _Height)));
     }
 
     public void ClearEntity()

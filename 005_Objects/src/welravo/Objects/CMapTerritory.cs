@@ -60,7 +60,7 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
                     if (_picture_entity != null)
                     {
                         bool mapVisibility = ConfigBus.getParameter("MapVisible", true);
-                        _picture_entity.Visible = _IsEnabled;
+                        _picture_entity.Visible = mapVisibility && _IsEnabled;
                         MessageBus.sendMessage(4099);
                     }
                 }
@@ -82,7 +82,9 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
             {
                 _MapBitmap.Save(memory, ImageFormat.Png);
                 memory.Seek(0, SeekOrigin.Begin);
-                oo.setPropertyValue("MapBitmap", new Bitmap(memory));
+                // рисунок из потока читает поток и после загрузки: копия держит свои точки
+                using (Bitmap image = new(memory))
+                    oo.setPropertyValue("MapBitmap", new Bitmap(image));
             }
         }
         oo.IsChangeNotificationEnabled = true;

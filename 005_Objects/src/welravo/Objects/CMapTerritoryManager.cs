@@ -34,8 +34,8 @@ public class CMapTerritoryManager : CObject, IMapTerritoryManager
         base.afterSetParent();
         getParent().sortChild((x, y) =>
         {
-            if (x is IMapTerritoryManager) return -1;
-            if (y is IMapTerritoryManager) return -1;
+            if (x is IMapTerritoryManager) return y is IMapTerritoryManager ? 0 : -1;
+            if (y is IMapTerritoryManager) return 1;
             return 0;
         });
     }

@@ -85,7 +85,7 @@ namespace welravo.Objects
         public override object Clone()
         {
             var c = base.Clone();
-            _Vertices = _Vertices.CloneListContent();
+            ((CLine)c)._Vertices = _Vertices?.CloneListContent();
             return c;
         }
 
@@ -122,7 +122,7 @@ namespace welravo.Objects
             };
         }
 
-        public void GetSnapPoints(List<Point3D> snapPoints) => snapPoints.AddRange(_Vertices);
+        public void GetSnapPoints(List<Point3D> snapPoints) => _Vertices?.ForEach(snapPoints.Add);
 
         public void UpdateEntities() => RecreateEntity();
 

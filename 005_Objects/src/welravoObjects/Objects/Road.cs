@@ -129,7 +129,7 @@ namespace welravo.Objects
         public override object Clone()
         {
             var c = base.Clone();
-            _Vertices = _Vertices.CloneListContent();
+            ((CRoad)c)._Vertices = _Vertices?.CloneListContent();
             return c;
         }
 

@@ -123,7 +123,8 @@ namespace welravo.Objects.Results
 
             var zoneType = protectionManager.ActiveZoneType;
 
-            var isRiskVisible = ConfigBus.getParameter("IsRiskVisible", true);
+            var isRiskVisible = ConfigBus.getParameter("IsRiskVisible", false);
+            var isReportScreenShot2D = ConfigBus.getParameter("IsReportScreenShot2D", false);
             ConfigBus.setParameter("IsRiskVisible", true);
             ConfigBus.setParameter("IsReportScreenShot2D", true);
 
@@ -135,7 +136,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { return; }
+            if (cancellationToken.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationRDB)
             {
@@ -143,7 +144,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { return; }
+            if (cancellationToken.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO9)
             {
@@ -151,7 +152,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { return; }
+            if (cancellationToken.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO99)
             {
@@ -159,7 +160,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { return; }
+            if (cancellationToken.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO999)
             {
@@ -167,7 +168,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { return; }
+            if (cancellationToken.IsCancellationRequested) { goto restore; }
 
             var calculationSphereZoneTypes = new List<ZoneType>();
             if (factory.ReportIsIncludeCalculationSphere20)
@@ -194,7 +195,7 @@ namespace welravo.Objects.Results
                     createSectionsScreenshots(item);
                     progress.Inc(1);
 
-                    if (cancellationToken.IsCancellationRequested) { return; }
+                    if (cancellationToken.IsCancellationRequested) { goto restore; }
                 }
             }
 
@@ -204,6 +205,9 @@ namespace welravo.Objects.Results
                 progress.Inc(remainder);
             }
 
+            // и после отмены: вернуть настройки, тип зоны и курсор, какими они были до снимков
+            restore:
+            ConfigBus.setParameter("IsReportScreenShot2D", isReportScreenShot2D);
             ConfigBus.setParameter("IsRiskVisible", isRiskVisible);
             protectionManager.ActiveZoneType = zoneType;
             _model.Cursor.Object = cursor;

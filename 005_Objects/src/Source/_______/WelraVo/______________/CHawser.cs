@@ -181,7 +181,7 @@ namespace welravo.Objects.Protection
                 var col = Mesh.CreateCone(d, d2, Height + addZ, 8);
                 col.LightWeight = true;
                 col.LineWeight = float.NaN;
-                col.ColorMethod = colorMethodType.byLayer;
+                col.ColorMethod = colorMethodType.byEntity;
                 col.Color = Color;
                 col.Translate(pos.X, pos.Y, 0);
                 col.EntityData = this;
@@ -192,7 +192,7 @@ namespace welravo.Objects.Protection
                 {
                     LineWeight = 2,
                     LineWeightMethod = colorMethodType.byLayer,
-                    ColorMethod = colorMethodType.byLayer,
+                    ColorMethod = colorMethodType.byEntity,
                     Color = Color,
                     EntityData = this
                 };
@@ -207,7 +207,7 @@ namespace welravo.Objects.Protection
             {
                 LineWeight = 2,
                 LineWeightMethod = colorMethodType.byLayer,
-                ColorMethod = colorMethodType.byLayer,
+                ColorMethod = colorMethodType.byEntity,
                 Color = Color,
                 EntityData = this
             };

@@ -135,7 +135,7 @@ namespace welravo.Objects.Protection
             var col = Mesh.CreateCone(Height / 50d, d, Height, 8);
             col.LightWeight = true;
             col.LineWeight = float.NaN;
-            col.ColorMethod = colorMethodType.byLayer;
+            col.ColorMethod = colorMethodType.byEntity;
             col.Color = Color;
             col.Rotate(_Orientation, Vector3D.AxisZ);
             col.Translate(Location.X, Location.Y, 0);
@@ -147,7 +147,7 @@ namespace welravo.Objects.Protection
             {
                 LineWeight = 2,
                 LineWeightMethod = colorMethodType.byLayer,
-                ColorMethod = colorMethodType.byLayer,
+                ColorMethod = colorMethodType.byEntity,
                 Color = Color,
                 EntityData = this
             };
