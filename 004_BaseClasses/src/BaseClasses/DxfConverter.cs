@@ -333,11 +333,12 @@ namespace welravo.BaseClasses
         /// <param name="arc">Arc</param>
         /// <param name="scale">Scale</param>
         /// <returns>DXF</returns>
-        public static netDxf.Entities.Line ToDxf(Arc arc, double scale = 1.0)
+        public static Polyline3D ToDxf(Arc arc, double scale = 1.0)
         {
-            var startPoint = new Vector3(arc.StartPoint.X * scale, arc.StartPoint.Y * scale, arc.StartPoint.Z * scale);
-            var endPoint = new Vector3(arc.EndPoint.X * scale, arc.EndPoint.Y * scale, arc.EndPoint.Z * scale);
-            var dxfLine = new netDxf.Entities.Line(startPoint, endPoint)
+            // дуга в пространстве - ломаная из 32 участков по её точкам
+            var vertices = Enumerable.Range(0, 33).Select(i => arc.PointAt(arc.Domain.Min + arc.Domain.Length * i / 32))
+                .Select(x => new Vector3(x.X * scale, x.Y * scale, x.Z * scale));
+            var dxfLine = new Polyline3D(vertices)
             {
                 Color = new AciColor(arc.Color),
             };

@@ -324,16 +324,29 @@ namespace devDept.Eyeshot.Entities
 			EndPoint = (Point3D)EndPoint.Clone();
 		}
 
-		double Span()
+		/// <summary>The point at angle <paramref name="t"/> of the domain, turned from StartPoint towards the middle point.</summary>
+		public Point3D PointAt(double t)
+		{
+			var center = Center(out Vector3D n);
+			return center == null ? (Point3D)StartPoint.Clone() : new Rotation(t, center, center + n) * StartPoint;
+		}
+
+		// circumcentre of the three points and the normal of their plane (start, middle, end counterclockwise about it); null when collinear
+		Point3D Center(out Vector3D n)
 		{
 			var ab = Vector3D.Subtract(middle, StartPoint);
 			var ac = Vector3D.Subtract(EndPoint, StartPoint);
-			var n = Vector3D.Cross(ab, ac);
+			n = Vector3D.Cross(ab, ac);
 			double n2 = Vector3D.Dot(n, n);
-			if (n2 == 0) return 0; // collinear: no arc
-			// circumcentre of the three points
+			if (n2 == 0) return null;
 			var toCenter = (Vector3D.Cross(n, ab) * Vector3D.Dot(ac, ac) + Vector3D.Cross(ac, n) * Vector3D.Dot(ab, ab)) / (2 * n2);
-			var center = StartPoint + toCenter;
+			return StartPoint + toCenter;
+		}
+
+		double Span()
+		{
+			var center = Center(out _);
+			if (center == null) return 0; // collinear: no arc
 			Vector3D a = Vector3D.Subtract(StartPoint, center), m = Vector3D.Subtract(middle, center), c = Vector3D.Subtract(EndPoint, center);
 			double ac0 = Vector3D.AngleBetween(a, c);
 			return Math.Abs(Vector3D.AngleBetween(a, m) + Vector3D.AngleBetween(m, c) - ac0) < 1e-9 ? ac0 : 2 * Math.PI - ac0;

@@ -194,7 +194,7 @@ namespace devDept.Geometry
 	{
 		public Interval(double min, double max) { Min = min; Max = max; }
 
-		internal double Min { get; }
+		public double Min { get; }
 		internal double Max { get; }
 		public double Length => Max - Min;
 	}

@@ -54,6 +54,20 @@ namespace WelraVo.Tests.BaseClasses
         }
 
         [Fact]
+        public void ArcKeepsItsCurveInSpace()
+        {
+            // провис троса: дуга в вертикальной плоскости
+            var arc = new Arc(new Point3D(0, 0, 10), new Point3D(5, 0, 9), new Point3D(10, 0, 10), false);
+
+            var polyline = Assert.IsType<netDxf.Entities.Polyline3D>(DxfConverter.ToDxf(new Entity[] { arc }).Single());
+
+            Vector3 first = polyline.Vertexes.First(), middle = polyline.Vertexes[polyline.Vertexes.Count / 2], last = polyline.Vertexes.Last();
+            Assert.Equal((0, 10), (first.X, first.Z));
+            Assert.Equal((5, 0, 9), (System.Math.Round(middle.X, 9), middle.Y, System.Math.Round(middle.Z, 9)));
+            Assert.Equal((10, 10), (System.Math.Round(last.X, 9), System.Math.Round(last.Z, 9)));
+        }
+
+        [Fact]
         public void PlanEntitiesBecomeFlatPolylines()
         {
             List<netDxf.Entities.EntityObject> dxf = DxfConverter.ToDxf(new Entity[] { new Circle(new Point3D(5, 5, 0), 2), new Line(new Point3D(0, 0, 3), new Point3D(4, 0, 3)) }, 1, true);
