@@ -1,6 +1,6 @@
 /*
  * CalcHelper: the native helper library of WelraVo (CalcHelper.dll on Windows), called through
- * P/Invoke by welravo.CalcHelperDLL (004_BaseClasses/src/welravo_GIS/CalcHelperDLL.cs).
+ * P/Invoke by welravo.CalcHelperDLL (welravoBaseClasses/CalcHelperDLL.cs).
  * Each export matches a [DllImport("CalcHelper.dll")] declaration there: C calling convention,
  * __stdcall on 32-bit Windows (the default of DllImport there), undecorated names (CalcHelper.def).
  *
