@@ -6,13 +6,10 @@ namespace telrara.Executors
 {
     public class telraraNewProjectExecutor : CExecutor
     {
-        private const int NEW_PROJECT_OPERATION = 2;
-        private const int EXECUTE_QUERY_MESSAGE = 1;
-
         public override void initialize()
         {
             base.initialize();
-            this.addOperationCode(NEW_PROJECT_OPERATION);
+            this.addOperationCode((int)Info.QueryCode.NEW_PROJECT);
         }
 
         public override void execute(IQuery query)
@@ -28,14 +25,14 @@ namespace telrara.Executors
 
                 //Закрываем проект
                 IQuery closeProjectQuery = new CQuery((int)Info.QueryCode.CLEAR_MODEL);
-                Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, closeProjectQuery);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.QUERY, closeProjectQuery);
 
                 //Очищаем данные
                 IQuery clearTablesQuery = new CQuery((int)Info.QueryCode.REMOVE_ALL_RECORDS);
-                Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, clearTablesQuery);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.QUERY, clearTablesQuery);
 
                 IQuery removeAllObjectsQuery = new CQuery((int)Info.QueryCode.CLEAR_MODEL);
-                Buses.MessageBus.sendMessage(EXECUTE_QUERY_MESSAGE, removeAllObjectsQuery);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.QUERY, removeAllObjectsQuery);
                 Buses.MessageBus.sendQuery((int)Info.QueryCode.CREATE_DEFAULT_OBJECTS);
 
                 this._model.Cursor.Object = this._model.getFirstObject<IObject>();
