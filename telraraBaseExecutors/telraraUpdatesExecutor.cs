@@ -17,8 +17,8 @@ namespace telrara.Executors
             if (query == null)
                 return;
 
-            string connectionString = query.getParameter("url", "");
-            if (string.IsNullOrWhiteSpace(connectionString))
+            string versionListUrl = query.getParameter("url", "");
+            if (string.IsNullOrWhiteSpace(versionListUrl))
                 return;
 
             string updatesUrl = query.getParameter("UpdatesUrl", "");
@@ -31,7 +31,7 @@ namespace telrara.Executors
 
             try
             {
-                System.Net.HttpWebRequest request = System.Net.WebRequest.Create(connectionString) as System.Net.HttpWebRequest;
+                System.Net.HttpWebRequest request = System.Net.WebRequest.Create(versionListUrl) as System.Net.HttpWebRequest;
                 request.UserAgent = programShortName;
 
                 using System.Net.HttpWebResponse response = request.GetResponse() as System.Net.HttpWebResponse;
