@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using telrara.Model;
 using System.Windows;
-using System.Security.AccessControl;
 using Microsoft.Win32;
 
 namespace telrara.Executors
@@ -100,10 +99,10 @@ namespace telrara.Executors
             {
                 if (objClassName.IndexOf('|') > 0)
                 {
-                    string[] ls = objClassName.Split('|');
-                    if (ls.All(c => Model.getFirstObjectByClassName(c) is null))
+                    string[] alternativeClassNames = objClassName.Split('|');
+                    if (alternativeClassNames.All(c => Model.getFirstObjectByClassName(c) is null))
                     {
-                        CreateDefaultObject(ls[0]);
+                        CreateDefaultObject(alternativeClassNames[0]);
                     }
                 }
                 else
