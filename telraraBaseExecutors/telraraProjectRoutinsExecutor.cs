@@ -55,7 +55,7 @@ namespace telrara.Executors
         }
 
         /// <summary>
-        /// Сохраняет проект under current file name, if necessary just call SaveAsProject
+        /// Сохраняет проект под текущим именем, при необходимости вызывает SaveAsProject
         /// </summary>
         /// <param name="query"></param>
         private void saveProject(IQuery query)
@@ -71,8 +71,8 @@ namespace telrara.Executors
 
             try
             {
-                bool IsAutoSaveProject = query.getParameter<bool>("IsAutoSaveProject", false);
-                saveProject(fileName, IsAutoSaveProject);
+                bool isAutoSaveProject = query.getParameter<bool>("IsAutoSaveProject", false);
+                saveProject(fileName, isAutoSaveProject);
             }
             catch (Exception ex)
             {
@@ -167,14 +167,14 @@ namespace telrara.Executors
         /// Сохраняет проект
         /// </summary>
         /// <param name="fileName">Полный путь и имя с расширением проекта</param>
-        private void saveProject(string fileName, bool IsAutoSaveProject)
+        private void saveProject(string fileName, bool isAutoSaveProject)
         {
             
             Action<string, bool> saveAction = this.saveProjectAction;
             Buses.MessageBus.sendMessage((int)Info.MessageCode.PROJECT_SAVE_STARTED);
             Buses.MessageBus.sendQuery((int)Info.QueryCode.SET_LONG_OPERATION_START);
 
-            saveAction.BeginInvoke(fileName, IsAutoSaveProject, onSaveCallback, null);
+            saveAction.BeginInvoke(fileName, isAutoSaveProject, onSaveCallback, null);
         }
 
         private void onSaveCallback(IAsyncResult result)
@@ -291,12 +291,12 @@ namespace telrara.Executors
         /// Сохраняет проект в соответствии с переданными параметрами
         /// </summary>
         /// <param name="fileName"></param>
-        private void saveProjectAction(string fileName, bool IsAutoSaveProject)
+        private void saveProjectAction(string fileName, bool isAutoSaveProject)
         {
             if (string.IsNullOrWhiteSpace(fileName))
                 return;
 
-            if (IsAutoSaveProject)
+            if (isAutoSaveProject)
                 fileName += ".backup";
 
             ProjectPackageManager packageManager = new ProjectPackageManager();
@@ -305,7 +305,7 @@ namespace telrara.Executors
                 //Показываем progress
                 this.updateProgress("SavingProject", 0);
 
-                //Получаем списокObject и сохраняем  его в основном архиве
+                //Получаем список объектов и сохраняем  его в основном архиве
                 List<IObject> objectList = this._model.getAllObjects();
                 String tempPath = System.IO.Path.GetTempPath();
                 string tempFile = tempPath + System.IO.Path.GetRandomFileName();
@@ -314,7 +314,7 @@ namespace telrara.Executors
                     ObjectListSerializer serializer = new XmlObjectListSerializer();
                     serializer.serialize(objectList, objFileStream, this.onSaveObjectsProgress);
 
-                    //Сохраняем в основном passage
+                    //Сохраняем в основном архиве
                     if (File.Exists(fileName))
                     {
                         safeSaveTryCount(() =>
@@ -340,7 +340,7 @@ namespace telrara.Executors
                     DataSerializer dataSerializer = new CSVDataSerializer();
                     dataSerializer.serialize(dataDictionary, fileStream, this.onSaveDataProgress);
 
-                    //Сохраняем в пассаж
+                    //Сохраняем в архив
                     safeSaveTryCount(() =>
                     {
                         packageManager.saveToPackageReplaceExisting(fileName, "/data.csv", fileStream);
@@ -349,12 +349,12 @@ namespace telrara.Executors
                 }
                 File.Delete(tempFileData);
                 //Сохраняем manifest
-                Dictionary<string, string> manifestATtr = getProjectInfo();
+                Dictionary<string, string> manifestAttr = getProjectInfo();
                 using (var manifestStream = new MemoryStream())
                 {
                     using (var sw = new StreamWriter(manifestStream))
                     {
-                        foreach (var attrPair in manifestATtr)
+                        foreach (var attrPair in manifestAttr)
                         {
                             sw.WriteLine($"{attrPair.Key} = {attrPair.Value}");
                         }
@@ -370,7 +370,7 @@ namespace telrara.Executors
                 //Собираем мусор, чтобы не засорять память большими массивами
                 GC.Collect();
 
-                //Получаем список PackageParts и сохраняем их в основную магистраль
+                //Получаем список PackageParts и сохраняем их в основном архиве
                 Dictionary<string, string> resources = new Dictionary<string, string>();
                 resources.Add("/objects.xml", "/objects.xml");
                 resources.Add("/data.csv", "/data.csv");
@@ -449,7 +449,7 @@ namespace telrara.Executors
                     packageManager.removeNonUsingParts(fileName, resources.Keys);
                 }, fileName);
 
-                if (!IsAutoSaveProject)
+                if (!isAutoSaveProject)
                 {
 
                     //Обновляем информацию о проекте
@@ -721,14 +721,12 @@ namespace telrara.Executors
         /// <returns></returns>
         private Dictionary<string, string> getProjectInfo()
         {
-            Dictionary<string, string> resultDictionary = new Dictionary<string, string>()
+            return new Dictionary<string, string>()
             {
                 { "ProgramVersion", Buses.ParameterBus.getParameter<string>("ProgramVersionString", "0.00")},
                 { "MinProgramVersion", Buses.ParameterBus.getParameter<string>("MinProgramVersionString", "0.00") },
                 { "MaxProgramVersion", Buses.ParameterBus.getParameter<string>("MaxProgramVersionString", "0.00") },
             };
-
-            return resultDictionary;
         }
 
         /// <summary>
