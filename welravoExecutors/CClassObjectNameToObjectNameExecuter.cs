@@ -7,7 +7,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4118);
+            addOperationCode((int)Info.WelraVoQueryCode.CLASS_OBJECT_NAME_TO_OBJECT_NAME);
 
             _objectFactory = new CObjectFactoryNoModel();
             _objectFactory.initialize();

@@ -24,7 +24,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4117);
+            addOperationCode((int)Info.WelraVoQueryCode.GET_MAP_COORDINATES);
         }
 
         public override void execute(IQuery query)
@@ -32,7 +32,7 @@ namespace welravo.Executors
             if (query == null)
                 return;
 
-            if (query.OperationCode == 4117)
+            if (query.OperationCode == (int)Info.WelraVoQueryCode.GET_MAP_COORDINATES)
                 GetMapCoordinates(query);
         }
 

@@ -8,7 +8,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4115);
+            addOperationCode((int)Info.WelraVoQueryCode.GEOMETRY_CHANGE);
         }
 
         public override void execute(telrara.Executors.IQuery query)
@@ -16,7 +16,7 @@ namespace welravo.Executors
             if (query == null)
                 return;
 
-            if (query.OperationCode == 4115)
+            if (query.OperationCode == (int)Info.WelraVoQueryCode.GEOMETRY_CHANGE)
                 OnScaleChanged(query);
         }
 
@@ -29,7 +29,7 @@ namespace welravo.Executors
                 double scale = query.getParameter<double>("scale");
                 obj.ChangeScale(scale);
             }
-            telrara.Buses.MessageBus.sendMessage(2, null);
+            telrara.Buses.MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_ALL_VIEWS, null);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4121);
+            addOperationCode((int)Info.WelraVoQueryCode.CHANGE_POLYLINE_LENGTH);
         }
 
         private bool IsZ0;

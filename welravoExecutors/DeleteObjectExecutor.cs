@@ -22,7 +22,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(13);
+            addOperationCode((int)telrara.Info.QueryCode.DELETE_OBJECT);
         }
 
         public override void execute(IQuery query)
@@ -73,7 +73,7 @@ namespace welravo.Executors
                 else
                 {
                     List<IObject> selectedObjects = new List<IObject>();
-                    MessageBus.sendMessage(20, selectedObjects);
+                    MessageBus.sendMessage((int)telrara.Info.MessageCode.GET_NEXT_OBJECT_IN_TREE_VIEW, selectedObjects);
 
                     objectsForDelete.Add(obj);
                     nextCursorObject = obj.getParent();
@@ -152,7 +152,7 @@ namespace welravo.Executors
                             {
                                 ICaretaker caretaker = new CCaretaker();
                                 caretaker.Memento = new CMemento(new CObjectReparentCommand(visual));
-                                MessageBus.sendMessage(33, caretaker);
+                                MessageBus.sendMessage((int)telrara.Info.MessageCode.SET_MEMENTO, caretaker);
 
                                 visual.setParent(parent);
                             }
@@ -161,7 +161,7 @@ namespace welravo.Executors
                         //Main
                         ICaretaker caretakerAdd = new CCaretaker();
                         caretakerAdd.Memento = new CMemento(new CCreateObjectCommand(mainParents));
-                        MessageBus.sendMessage(33, caretakerAdd);
+                        MessageBus.sendMessage((int)telrara.Info.MessageCode.SET_MEMENTO, caretakerAdd);
                     }
                 }
             }

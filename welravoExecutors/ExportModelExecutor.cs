@@ -16,7 +16,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4108);
+            addOperationCode((int)Info.WelraVoQueryCode.EYESHOTVIEWPORTLAYOUT_EXPORT_MODEL);
         }
 
         public override void execute(IQuery query)

@@ -20,7 +20,7 @@ namespace welravo.Executors
             if (entity is null)
                 return;
 
-            telrara.Buses.MessageBus.sendMessage(4105, entity);
+            telrara.Buses.MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, entity);
         }
     }
 }

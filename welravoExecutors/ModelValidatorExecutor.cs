@@ -42,7 +42,7 @@ namespace welravo.Executors
                 careTakerCreate.Memento = new CMemento(
                     new CCreateObjectCommand(validObjects).CreateUnexecuteCommand()
                     );
-                telrara.Buses.MessageBus.sendMessage(33, careTakerCreate);
+                telrara.Buses.MessageBus.sendMessage((int)telrara.Info.MessageCode.SET_MEMENTO, careTakerCreate);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4100);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU);
 
             string[] properties = 
             { 
@@ -57,7 +57,7 @@ namespace welravo.Executors
             if (query == null)
                 return;
 
-            if (query.OperationCode == 4100)
+            if (query.OperationCode == (int)Info.WelraVoQueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU)
                 createObjectTreeContextMenu(query);
         }
 

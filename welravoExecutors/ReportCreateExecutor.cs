@@ -28,10 +28,10 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4097);
-            addOperationCode(4098);
-            addOperationCode(4099);
-            addOperationCode(4106);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT_TITLEPAGE);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW);
+            addOperationCode((int)Info.WelraVoQueryCode.SHOW_REPORT_SETTINGS_DIALOG);
         }
 
         public override void execute(IQuery query)
@@ -41,19 +41,19 @@ namespace welravo.Executors
 
             switch (query.OperationCode)
             {
-                case 4097:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT:
                     createReport(query);
                     break;
 
-                case 4098:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT_TITLEPAGE:
                     CreateReportTitlePage(query);
                     break;
 
-                case 4099:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW:
                     CreateReportPreview(query);
                     break;
 
-                case 4106:
+                case (int)Info.WelraVoQueryCode.SHOW_REPORT_SETTINGS_DIALOG:
                     showReportSettingsDialog(query);
                     break;
             }
@@ -124,7 +124,7 @@ namespace welravo.Executors
                 if (cancelSource.IsCancellationRequested) return;
             }
 
-            MessageBus.sendMessage(4097, null);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.REPORT_CREATION_FINISHED, null);
                 TryToOpenFileQueryDialog(telrara.Properties.Resources.OpenReportQuery, fileName);
         }
 

@@ -13,7 +13,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4120);
+            addOperationCode((int)Info.WelraVoQueryCode.APPLY_OBJECT_COLORS_TO_ALL_OBJECTS);
         }
 
         public override void execute(IQuery query)
@@ -39,8 +39,8 @@ namespace welravo.Executors
                 }
             }
 
-            telrara.Buses.MessageBus.sendMessage(4102, null);
-            telrara.Buses.MessageBus.sendMessage(4099, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_REGEN_FIELDPOINTS, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
         }
     }
 }

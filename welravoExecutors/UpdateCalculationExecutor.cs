@@ -24,7 +24,7 @@ public class UpdateCalculationExecutor : CExecutor
     public override void initialize()
     {
         base.initialize();
-        addOperationCode(4107);
+        addOperationCode((int)Info.WelraVoQueryCode.UPDATE_CALCULATION);
     }
 
     public override async void execute(IQuery query)
@@ -51,7 +51,7 @@ public class UpdateCalculationExecutor : CExecutor
         {
             using (new AutoSaveDisabler(_model))
             {
-                if (query.OperationCode == 4107)
+                if (query.OperationCode == (int)Info.WelraVoQueryCode.UPDATE_CALCULATION)
                 {
                     using (ParallelProgressDialog.ShowDialog(Resources.CalculatingProgress, () => cts.Cancel()))
                     {
@@ -68,7 +68,7 @@ public class UpdateCalculationExecutor : CExecutor
         {
             cts.Cancel();
             MessageBox.Show(e.Message, telrara.Properties.Resources.CalculationError, MessageBoxButton.OK, MessageBoxImage.Error);
-            MessageBus.sendQuery(33, "Object", e.FaultObjects);
+            MessageBus.sendQuery((int)telrara.Info.QueryCode.FOCUS_OBJECT, "Object", e.FaultObjects);
         }
         catch (OperationCanceledException)
         {
@@ -139,7 +139,7 @@ public class UpdateCalculationExecutor : CExecutor
                     Height = 500
                 }.ShowDialog();
 
-                MessageBus.sendQuery(33, "Object", faultObjects);
+                MessageBus.sendQuery((int)telrara.Info.QueryCode.FOCUS_OBJECT, "Object", faultObjects);
             }
         }
         catch (Exception e)
@@ -155,11 +155,11 @@ public class UpdateCalculationExecutor : CExecutor
         else
         {
             ConfigBus.setParameter("IsRiskVisible", true);
-            MessageBus.sendMessage(10);
+            MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
         }
 
         _model.Cursor.Object = _model.getFirstObject<IProtectionManager>();
-        MessageBus.sendMessage(4104);
-        MessageBus.sendMessage(2);
+        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_SELECTED_ENTITY);
+        MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_ALL_VIEWS);
     }
 }
