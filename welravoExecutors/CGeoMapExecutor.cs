@@ -19,7 +19,7 @@ using telrara.Model;
 
 namespace welravo.Executors
 {
-    public class CGeoMapExecuton : CExecutor
+    public class CGeoMapExecutor : CExecutor
     {
         public override void initialize()
         {
