@@ -24,7 +24,7 @@ namespace welravo.Executors
             telrara.Objects.IObject obj = _objectFactory.createObject(className);
             if (!(obj is null))
             {
-                objectName = (obj as telrara.Objects.IObject).getDefaultName();
+                objectName = obj.getDefaultName();
             }
 
             query.setParameter("ObjectName", objectName);

@@ -44,8 +44,8 @@ namespace welravo.Executors
 
             double vertLength = GetLength(polyline.Vertices);
 
-            var newPropL = (double)propL.getValueAsObject();
-            var k = newPropL / vertLength;
+            var newLength = (double)propL.getValueAsObject();
+            var k = newLength / vertLength;
             var scaling = new Scaling(polyline.Vertices[0], k, k, IsZ0 ? 1 : k);
             for (int i = 0; i < polyline.Vertices.Count; i++)
             {

@@ -31,9 +31,9 @@ namespace welravo.Executors
         {
             ExportSettings exportSettings = new ExportSettings();
             exportSettings.Model = Model;
-            ExportSettingsDialog exportSettingsVM = new ExportSettingsDialog(exportSettings);
-            exportSettingsVM.Owner = Application.Current.MainWindow;
-            if (!exportSettingsVM.ShowDialog().GetValueOrDefault())
+            ExportSettingsDialog exportSettingsDialog = new ExportSettingsDialog(exportSettings);
+            exportSettingsDialog.Owner = Application.Current.MainWindow;
+            if (!exportSettingsDialog.ShowDialog().GetValueOrDefault())
                 return;
 
             SaveFileDialog dialog = new SaveFileDialog();
@@ -45,7 +45,7 @@ namespace welravo.Executors
             if (result != true)
                 return;
 
-            if (!EyeShotEntityHelper.ExportModel(dialog.FileName, exportSettingsVM.ExportSettings))
+            if (!EyeShotEntityHelper.ExportModel(dialog.FileName, exportSettingsDialog.ExportSettings))
                 return;
 
             if (MessageBox.Show(welravo.Properties.Resources.ExportCompleteOpenFolderQuery,

@@ -49,7 +49,7 @@ namespace welravo.Executors
             { 
                 "Header", "IsEnabled", "Tag", "Icon", "InputGestureText", "Visibility"
             };
-            _enum_PropertyInfos = typeof(MenuItem).GetProperties().Where(p => p.CanRead && p.CanWrite && !string.IsNullOrEmpty(Array.Find(properties, name => name == p.Name)));
+            _menuItemPropertyInfos = typeof(MenuItem).GetProperties().Where(p => p.CanRead && p.CanWrite && !string.IsNullOrEmpty(Array.Find(properties, name => name == p.Name)));
         }
 
         public override void execute(IQuery query)
@@ -61,7 +61,7 @@ namespace welravo.Executors
                 createObjectTreeContextMenu(query);
         }
 
-        private IEnumerable<System.Reflection.PropertyInfo> _enum_PropertyInfos;
+        private IEnumerable<System.Reflection.PropertyInfo> _menuItemPropertyInfos;
 
         private void createObjectTreeContextMenu(IQuery query)
         {
@@ -96,7 +96,7 @@ namespace welravo.Executors
                     MenuItem contextmenu_item = isEmptyMenu ? null : destItems.FindByHeader(mainmenu_item.Header.ToString());
                     if (!(contextmenu_item is null))
                     {
-                        PropertyInfo propertyInfoIsEnabled = _enum_PropertyInfos.First(item => item.Name == "IsEnabled");
+                        PropertyInfo propertyInfoIsEnabled = _menuItemPropertyInfos.First(item => item.Name == "IsEnabled");
                         if (!(propertyInfoIsEnabled is null))
                         {
                             object value = propertyInfoIsEnabled.GetValue(mainmenu_item);
@@ -106,7 +106,7 @@ namespace welravo.Executors
                     else
                     {
                         contextmenu_item = new MenuItem();
-                        foreach (var item in _enum_PropertyInfos)
+                        foreach (var item in _menuItemPropertyInfos)
                         {
                             object value = item.GetValue(mainmenu_item);
                             ICloneable cloneableValue = value as ICloneable;

@@ -62,11 +62,11 @@ namespace welravo.Executors
         private void showReportSettingsDialog(telrara.Executors.IQuery query)
         {
             var reportSettingsDialog = new ReportSettingsDialog();
-            var btnPrintUser = reportSettingsDialog.FindName("btnPrintReport") as Button;
-            if (!(btnPrintUser is null))
+            var btnPrintReport = reportSettingsDialog.FindName("btnPrintReport") as Button;
+            if (!(btnPrintReport is null))
             {
                 IFactory factory = _model.getFirstObject<IFactory>();
-                btnPrintUser.IsEnabled = !(factory is null) && factory.IsCalculated;
+                btnPrintReport.IsEnabled = !(factory is null) && factory.IsCalculated;
             }
 
             if (reportSettingsDialog.ShowDialog().GetValueOrDefault())
@@ -138,7 +138,7 @@ namespace welravo.Executors
             System.IO.File.Copy(templateFilename, tempReportTemplatePath, true);
 
             // convert section 
-            string xml_file_stream;
+            string documentXml;
             const string strPathDOCX_Xml = "/word/document.xml";
             Uri uri = new Uri(strPathDOCX_Xml, UriKind.Relative);
 
@@ -148,7 +148,7 @@ namespace welravo.Executors
                 {
                     using (StreamReader streamReader = new StreamReader(stream_xml))
                     {
-                        xml_file_stream = streamReader.ReadToEnd();
+                        documentXml = streamReader.ReadToEnd();
                     }
                     stream_xml.Close();
                 }
@@ -156,7 +156,7 @@ namespace welravo.Executors
 
             ConfigBusBuffer configBusBuffer = new ConfigBusBuffer();
             Func<string, string> xml = System.Security.SecurityElement.Escape;
-            xml_file_stream = xml_file_stream.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
+            documentXml = documentXml.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
                 .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", xml(configBusBuffer.StoredInProject.FactoryName)).Replace("FactoryAddress", xml(configBusBuffer.StoredInProject.FactoryAddress))
                 .Replace("ReportCoordinatorPost", xml(configBusBuffer.StoredInProject.ReportCoordinatorPost)).Replace("ReportCoordinatorName", xml(configBusBuffer.StoredInProject.ReportCoordinatorName))
                 .Replace("ReportAuthorPost", xml(configBusBuffer.Report.ReportAuthorPost)).Replace("ReportAuthorName", xml(configBusBuffer.Report.ReportAuthorName))
@@ -166,12 +166,12 @@ namespace welravo.Executors
             {
                 using (Stream stream_xml = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
                 {
-                    var informationPackage = Encoding.UTF8.GetBytes(xml_file_stream);
+                    var informationPackage = Encoding.UTF8.GetBytes(documentXml);
                     stream_xml.SetLength(informationPackage.Length);
 
                     using (StreamWriter streamWriter = new StreamWriter(stream_xml))
                     {
-                        streamWriter.Write(xml_file_stream);
+                        streamWriter.Write(documentXml);
                     }
                     stream_xml.Close();
                 }
