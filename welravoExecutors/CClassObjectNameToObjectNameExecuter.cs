@@ -7,7 +7,7 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4118);
+            addOperationCode((int)Info.WelraVoQueryCode.CLASS_OBJECT_NAME_TO_OBJECT_NAME);
 
             _objectFactory = new CObjectFactoryNoModel();
             _objectFactory.initialize();
@@ -24,7 +24,7 @@ namespace welravo.Executors
             telrara.Objects.IObject obj = _objectFactory.createObject(className);
             if (!(obj is null))
             {
-                objectName = (obj as telrara.Objects.IObject).getDefaultName();
+                objectName = obj.getDefaultName();
             }
 
             query.setParameter("ObjectName", objectName);

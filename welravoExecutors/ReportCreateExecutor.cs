@@ -28,10 +28,10 @@ namespace welravo.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(4097);
-            addOperationCode(4098);
-            addOperationCode(4099);
-            addOperationCode(4106);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT_TITLEPAGE);
+            addOperationCode((int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW);
+            addOperationCode((int)Info.WelraVoQueryCode.SHOW_REPORT_SETTINGS_DIALOG);
         }
 
         public override void execute(IQuery query)
@@ -41,19 +41,19 @@ namespace welravo.Executors
 
             switch (query.OperationCode)
             {
-                case 4097:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT:
                     createReport(query);
                     break;
 
-                case 4098:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT_TITLEPAGE:
                     CreateReportTitlePage(query);
                     break;
 
-                case 4099:
+                case (int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW:
                     CreateReportPreview(query);
                     break;
 
-                case 4106:
+                case (int)Info.WelraVoQueryCode.SHOW_REPORT_SETTINGS_DIALOG:
                     showReportSettingsDialog(query);
                     break;
             }
@@ -62,11 +62,11 @@ namespace welravo.Executors
         private void showReportSettingsDialog(telrara.Executors.IQuery query)
         {
             var reportSettingsDialog = new ReportSettingsDialog();
-            var btnPrintUser = reportSettingsDialog.FindName("btnPrintReport") as Button;
-            if (!(btnPrintUser is null))
+            var btnPrintReport = reportSettingsDialog.FindName("btnPrintReport") as Button;
+            if (!(btnPrintReport is null))
             {
                 IFactory factory = _model.getFirstObject<IFactory>();
-                btnPrintUser.IsEnabled = !(factory is null) && factory.IsCalculated;
+                btnPrintReport.IsEnabled = !(factory is null) && factory.IsCalculated;
             }
 
             if (reportSettingsDialog.ShowDialog().GetValueOrDefault())
@@ -124,7 +124,7 @@ namespace welravo.Executors
                 if (cancelSource.IsCancellationRequested) return;
             }
 
-            MessageBus.sendMessage(4097, null);
+            MessageBus.sendMessage((int)Info.WelraVoMessageCode.REPORT_CREATION_FINISHED, null);
                 TryToOpenFileQueryDialog(telrara.Properties.Resources.OpenReportQuery, fileName);
         }
 
@@ -138,7 +138,7 @@ namespace welravo.Executors
             System.IO.File.Copy(templateFilename, tempReportTemplatePath, true);
 
             // convert section 
-            string xml_file_stream;
+            string documentXml;
             const string strPathDOCX_Xml = "/word/document.xml";
             Uri uri = new Uri(strPathDOCX_Xml, UriKind.Relative);
 
@@ -148,7 +148,7 @@ namespace welravo.Executors
                 {
                     using (StreamReader streamReader = new StreamReader(stream_xml))
                     {
-                        xml_file_stream = streamReader.ReadToEnd();
+                        documentXml = streamReader.ReadToEnd();
                     }
                     stream_xml.Close();
                 }
@@ -156,7 +156,7 @@ namespace welravo.Executors
 
             ConfigBusBuffer configBusBuffer = new ConfigBusBuffer();
             Func<string, string> xml = System.Security.SecurityElement.Escape;
-            xml_file_stream = xml_file_stream.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
+            documentXml = documentXml.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
                 .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", xml(configBusBuffer.StoredInProject.FactoryName)).Replace("FactoryAddress", xml(configBusBuffer.StoredInProject.FactoryAddress))
                 .Replace("ReportCoordinatorPost", xml(configBusBuffer.StoredInProject.ReportCoordinatorPost)).Replace("ReportCoordinatorName", xml(configBusBuffer.StoredInProject.ReportCoordinatorName))
                 .Replace("ReportAuthorPost", xml(configBusBuffer.Report.ReportAuthorPost)).Replace("ReportAuthorName", xml(configBusBuffer.Report.ReportAuthorName))
@@ -166,12 +166,12 @@ namespace welravo.Executors
             {
                 using (Stream stream_xml = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
                 {
-                    var informationPackage = Encoding.UTF8.GetBytes(xml_file_stream);
+                    var informationPackage = Encoding.UTF8.GetBytes(documentXml);
                     stream_xml.SetLength(informationPackage.Length);
 
                     using (StreamWriter streamWriter = new StreamWriter(stream_xml))
                     {
-                        streamWriter.Write(xml_file_stream);
+                        streamWriter.Write(documentXml);
                     }
                     stream_xml.Close();
                 }
