@@ -16,7 +16,7 @@ using TreeViewMultiSelect.ViewModel;
 
 namespace welravo.Views
 {       // Implementation of a treeview control
-    public class cydetraObjectsTreeView : CTreeViewMultiSelect
+    public class ObjectsTreeView : CTreeViewMultiSelect
     {
 
         protected IComparer<CTreeItem> _objectComparer;
