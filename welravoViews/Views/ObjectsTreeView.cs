@@ -74,10 +74,10 @@ namespace welravo.Views
                 {
                     if (ti.Tag is IGraphicObject go)
                     {
-                        Entity eity = go.GetEntity();
-                        if (eity != null)
+                        Entity entity = go.GetEntity();
+                        if (entity != null)
                         {
-                            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, eity);
+                            MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, entity);
                         }
                     }
                 }
