@@ -104,7 +104,7 @@ namespace welravo.Views
         }
         protected void OnMessage(Object obj)
         {
-            update2();
+            RecreateAllEntities();
         }
         public override void update()
         {
@@ -152,11 +152,11 @@ namespace welravo.Views
             }
         }
 
-        public void update2()
+        public void RecreateAllEntities()
         {
             if (!_viewport!.Dispatcher.CheckAccess())
             {
-                ThreadHelper.RunInMainThreadWait(update2);
+                ThreadHelper.RunInMainThreadWait(RecreateAllEntities);
                 return;
             }
 
@@ -216,21 +216,21 @@ namespace welravo.Views
 
         private IGraphicModelViewObject? GetGraphicModelViewObject()
         {
-            IGraphicModelViewObject? repObj = null;
-            var repObjs = Model.getObjectsCast<IGraphicModelViewObject>();
-            if (!repObjs.Any())
+            IGraphicModelViewObject? viewObject = null;
+            var viewObjects = Model.getObjectsCast<IGraphicModelViewObject>();
+            if (!viewObjects.Any())
             {
                 // if the view object doesn't exist yet, create it
                 CQuery query = new CQuery((int)QueryCode.CREATE_OBJECT);
                 query.setParameter("ClassName", "CGraphicModelViewObject");
                 MessageBus.sendQuery(query);
-                repObj = query.getParameter<IObject>("Object") as IGraphicModelViewObject;
+                viewObject = query.getParameter<IObject>("Object") as IGraphicModelViewObject;
             }
-            else if (repObjs.Count == 1)
+            else if (viewObjects.Count == 1)
             {
-                repObj = repObjs[0];
+                viewObject = viewObjects[0];
             }
-            return repObj;
+            return viewObject;
         }
 
         private void StoreCameraView(object obj)
