@@ -39,15 +39,15 @@ namespace welravo.Views
         {
             if (property.EditorType != null)
             {
-                string[] t = property.EditorType.Split(',');
-                string classname_editor = t[1];
+                string[] typeSplits = property.EditorType.Split(',');
+                string classname_editor = typeSplits[1];
                
                 UIElement ui_element = null;
                 Type type = System.Type.GetType(classname_editor);
                 if (type == null)
                 {
-                    Assembly[] assems = AppDomain.CurrentDomain.GetAssemblies();
-                    foreach (var item in assems)
+                    Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                    foreach (var item in assemblies)
                     {
                         type = item.GetType(classname_editor);
                         if (type != null)
@@ -145,11 +145,11 @@ namespace welravo.Views
                 var ctrl = last_cat_panel as UserControl;
                 if (ctrl != null)
                 {
-                    object obj1 = ctrl.FindName("border");
+                    object borderObject = ctrl.FindName("border");
                     System.Windows.Controls.Border border = null;
-                    if (obj1 != null)
+                    if (borderObject != null)
                     {
-                        border = obj1 as System.Windows.Controls.Border;
+                        border = borderObject as System.Windows.Controls.Border;
                     }
 
                     if (border != null)
@@ -162,9 +162,9 @@ namespace welravo.Views
             {
                 if (_additionalPanel.Parent != _propertyBar)
                 {
-                    var parentg = _additionalPanel.Parent as System.Windows.Controls.Grid;
-                    if (parentg != null)
-                        parentg.Children.Remove(_additionalPanel);
+                    var parentGrid = _additionalPanel.Parent as System.Windows.Controls.Grid;
+                    if (parentGrid != null)
+                        parentGrid.Children.Remove(_additionalPanel);
                 }
 
                 _propertyBar.addCategoryPanel(_additionalPanel);
