@@ -253,7 +253,7 @@ namespace welravo.Instruments
             }
         }
 
-        #region Select Elemetns
+        #region Select Elements
         
         /// <summary>
         /// Метод выделения объекта.
@@ -271,16 +271,16 @@ namespace welravo.Instruments
             var objects = new List<telrara.Objects.IObject>();
             if (Math.Abs(screen_rect_point1.X - screen_rect_point2.X) > 1 && Math.Abs(screen_rect_point1.Y - screen_rect_point2.Y) > 1)
             {
-                int xmax = (int)System.Math.Min(screen_rect_point1.X, screen_rect_point2.X);
-                int xmin = (int)System.Math.Max(screen_rect_point1.X, screen_rect_point2.X);
-                int ymax = (int)System.Math.Min(screen_rect_point1.Y, screen_rect_point2.Y);
-                int ymin = (int)System.Math.Max(screen_rect_point1.Y, screen_rect_point2.Y);
-                Rectangle rect = new Rectangle(xmax, ymax, xmin - xmax, ymin - ymax);
+                int xmin = (int)System.Math.Min(screen_rect_point1.X, screen_rect_point2.X);
+                int xmax = (int)System.Math.Max(screen_rect_point1.X, screen_rect_point2.X);
+                int ymin = (int)System.Math.Min(screen_rect_point1.Y, screen_rect_point2.Y);
+                int ymax = (int)System.Math.Max(screen_rect_point1.Y, screen_rect_point2.Y);
+                Rectangle rect = new Rectangle(xmin, ymin, xmax - xmin, ymax - ymin);
 
                 int[] indexes = is_crossing ? viewportLayout.GetAllCrossingEntities(rect, true) : viewportLayout.GetAllEnclosedEntities(rect);
-                foreach (var indexe in indexes)
+                foreach (var index in indexes)
                 {
-                    var ent = viewportLayout.Entities[indexe];
+                    var ent = viewportLayout.Entities[index];
                     if (ent != null && ent.EntityData != null)
                     {
                         var obj = ent.EntityData as telrara.Objects.IObject;

@@ -114,7 +114,7 @@ namespace welravo.Instruments.Graphic.Editing
                     Rs.Add(new KeyValuePair<int, double>(i, v.Length));
             }
 
-            //sort by homing
+            //sort by distance
             Rs.Sort((KeyValuePair<int, double> x, KeyValuePair<int, double> y) => { return x.Value.CompareTo(y.Value); });
 
             if (Rs.Count > 0)
@@ -408,7 +408,7 @@ namespace welravo.Instruments.Graphic.Editing
             {
                 List<Entity> entity_list = new List<Entity>();
                 List<IObject> ObjectList = new List<IObject>();
-                List<IObject> ObjectList_Invisible = new List<IObject>();
+                List<IObject> visibleObjectList = new List<IObject>();
 
                 foreach (int i in entities)
                 {
@@ -421,7 +421,7 @@ namespace welravo.Instruments.Graphic.Editing
                         ObjectList.Add(o);
 
                         if (entity.Visible)
-                            ObjectList_Invisible.Add(o);
+                            visibleObjectList.Add(o);
                     }
                 }
 
@@ -439,16 +439,16 @@ namespace welravo.Instruments.Graphic.Editing
                     }
                 }
 
-                bool IsCurrentObjectVisible = false;
+                bool isCurrentObjectUnderCursor = false;
                 foreach (var o in ObjectList)
                 {
                     if (getCurrentObject() == o)
-                        IsCurrentObjectVisible = true;
+                        isCurrentObjectUnderCursor = true;
                 }
 
-                if (!IsCurrentObjectVisible)
+                if (!isCurrentObjectUnderCursor)
                 {
-                    foreach (var o in ObjectList_Invisible)
+                    foreach (var o in visibleObjectList)
                     {
                         if (getCurrentObject() != o &&
                             (!(o is IPointObject)))
