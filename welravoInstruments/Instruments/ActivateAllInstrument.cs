@@ -21,15 +21,15 @@ namespace welravo.Instruments
             base.select();
 
             var obj = getCurrentObject();
-            var objects = obj as telrara.Objects.CGroupObject;
+            var group = obj as telrara.Objects.CGroupObject;
             
-            foreach (var ObjectI in objects?.getObjects() ?? new IObject[] {obj})
+            foreach (var selectedObject in group?.getObjects() ?? new IObject[] {obj})
             {
-                var objectI = ObjectI as telrara.Objects.IDeactivatableObject;
-                if(objectI!=null)
-                    objectI.IsEnabled = true;
+                var deactivatable = selectedObject as telrara.Objects.IDeactivatableObject;
+                if(deactivatable!=null)
+                    deactivatable.IsEnabled = true;
 
-                ObjectI.GetAllChildsCast<IDeactivatableObject>().ForEach((o) => { o.IsEnabled = true; });
+                selectedObject.GetAllChildsCast<IDeactivatableObject>().ForEach((o) => { o.IsEnabled = true; });
             }
         }
     }

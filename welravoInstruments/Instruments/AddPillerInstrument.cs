@@ -42,9 +42,9 @@ namespace welravo.Instruments
             _created_objects = CreateObjects();
             if (!_CreatingCancelled)
             {
-                if (getCurrentObject() is IGraphicObject IObj)
+                if (getCurrentObject() is IGraphicObject graphicObject)
                 {
-                    _entity = IObj.GetEntity();
+                    _entity = graphicObject.GetEntity();
                     _is_draw_overlay = true;
                 }
                 else

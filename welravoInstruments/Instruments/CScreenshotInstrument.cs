@@ -107,7 +107,7 @@ namespace welravo.Instruments
             }
         }
 
-        public void select1()
+        public void SaveScreenshotToScreenshotFolder()
         {
             string screenshotfolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + "\\WelraVo";
             screenshotfolder = ConfigBus.getParameter("ScreenshotFolder", screenshotfolder);

@@ -26,15 +26,15 @@ namespace welravo.Instruments
            base.select();
 
             var obj = getCurrentObject();
-            var objects = obj as CGroupObject;
+            var group = obj as CGroupObject;
 
-            foreach (var ObjectI in objects?.getObjects() ?? new IObject[] { obj })
+            foreach (var selectedObject in group?.getObjects() ?? new IObject[] { obj })
             {
-                var objectI = ObjectI as IDeactivatableObject;
-                if (objectI != null)
-                    objectI.IsEnabled = false;
+                var deactivatable = selectedObject as IDeactivatableObject;
+                if (deactivatable != null)
+                    deactivatable.IsEnabled = false;
 
-                ObjectI.GetAllChildsCast<IDeactivatableObject>().ForEach((o) => { o.IsEnabled = false; });
+                selectedObject.GetAllChildsCast<IDeactivatableObject>().ForEach((o) => { o.IsEnabled = false; });
             }
         }
     }

@@ -56,7 +56,7 @@ namespace welravo.Instruments
                 else
                     objectsToDelete.Add(obj);
 
-                var objectsToDelete2 = new List<IObject>();
+                var rootObjectsToDelete = new List<IObject>();
                 foreach (var o in objectsToDelete)
                 {
                     bool delete_obj = true;
@@ -71,26 +71,26 @@ namespace welravo.Instruments
                         father = father.getParent();
                     }
                     if (delete_obj)
-                        objectsToDelete2.Add(o);
+                        rootObjectsToDelete.Add(o);
                 }
 
-                if (objectsToDelete2.Count == 1)
+                if (rootObjectsToDelete.Count == 1)
                 {
                     CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
-                    query.setParameter("Object", objectsToDelete2[0]);
+                    query.setParameter("Object", rootObjectsToDelete[0]);
                     query.setParameter("IsShowQueryDialog", true);
                     query.setParameter("IsChangeCursorAfterDeleting", true);
 
                     MessageBus.sendQuery(query);
                 }
-                else if (objectsToDelete2.Count > 1)
+                else if (rootObjectsToDelete.Count > 1)
                 {
-                    objectsToDelete2.Sort((IObject x, IObject y) => { return x.getName().CompareTo(y.getName()); });
+                    rootObjectsToDelete.Sort((IObject x, IObject y) => { return x.getName().CompareTo(y.getName()); });
 
                     CQuery query = new CQuery((int)telrara.Info.QueryCode.DELETE_OBJECT);
 
-                    query.setParameter("Objects", objectsToDelete2);
+                    query.setParameter("Objects", rootObjectsToDelete);
                     query.setParameter("IsShowQueryDialog", true);
                     query.setParameter("IsChangeCursorAfterDeleting", true);
 

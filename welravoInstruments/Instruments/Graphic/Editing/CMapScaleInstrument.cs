@@ -58,12 +58,12 @@ namespace welravo.Instruments.Graphic.Editing
                 {
                     Vector3D v = new Vector3D(_points[0], _points[1]);
                     double len = v.Length;
-                    CMapBitmap gr_obj = getCurrentObject() as CMapBitmap;
-                    if (gr_obj != null && len > 0)
+                    CMapBitmap mapBitmap = getCurrentObject() as CMapBitmap;
+                    if (mapBitmap != null && len > 0)
                     {
                         double scale = d.Scale / len;
                         telrara.Buses.MessageBus.sendQuery((int)welravo.Info.WelraVoQueryCode.GEOMETRY_CHANGE, "scale", scale);
-                        gr_obj.ChangeScale(scale);
+                        mapBitmap.ChangeScale(scale);
                     }
                 }
 

@@ -52,18 +52,18 @@ namespace welravo.Instruments.Graphic.Editing
 
             if (_count == 2)
             {
-                var tr = getCurrentObject() as IMapInterface;
-                if (tr != null)
+                var map = getCurrentObject() as IMapInterface;
+                if (map != null)
                 {
                     if (_model is ITransactionModel model)
                     {
                         using (CStartTransactionModel.Transaction(model))
                         {
                             CPropertyHelper.SetMemento(getCurrentObject().getProperty("Translate"));
-                            tr.Translate += (new Vector3D(_points[0], _points[1]));
+                            map.Translate += (new Vector3D(_points[0], _points[1]));
                         }
                     }
-                    var obj = tr as IGraphicObject;
+                    var obj = map as IGraphicObject;
                     if (obj != null)
                     {
                         obj.UpdateEntities();
