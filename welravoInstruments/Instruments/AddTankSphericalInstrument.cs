@@ -59,7 +59,7 @@ namespace welravo.Instruments
             {
                 if (point3D.Equals(pointObject.Location))
                 {
-                    ((IGraphicObject)pointObject).UpdateEntities();
+                    pointObject.UpdateEntities();
                     return;
                 }
                 pointObject.Location = point3D.Clone() as Point3D;
@@ -172,7 +172,7 @@ namespace welravo.Instruments
             {
                 if (point3D.Equals(pointObject.Location))
                 {
-                    ((IGraphicObject)pointObject).UpdateEntities();
+                    pointObject.UpdateEntities();
                     return;
                 }
                 pointObject.Location = point3D.Clone() as Point3D;
@@ -285,7 +285,7 @@ namespace welravo.Instruments
             {
                 if (point3D.Equals(pointObject.Location))
                 {
-                    ((IGraphicObject)pointObject).UpdateEntities();
+                    pointObject.UpdateEntities();
                     return;
                 }
                 pointObject.Location = point3D.Clone() as Point3D;

@@ -29,9 +29,7 @@ namespace welravo.Instruments
                 if (_button != null)
                 {
                     _button.Click += LinkedButtonClick;
-                    ToolBarButton toolBarButton = _button;
-                    string str = welravo.Properties.Resources.ResourceManager.GetString(_toolTipText) ?? _toolTipText;
-                    toolBarButton.ToolTipText = str;
+                    _button.ToolTipText = welravo.Properties.Resources.ResourceManager.GetString(_toolTipText) ?? _toolTipText;
                     if (!string.IsNullOrWhiteSpace(_hotKeyToolTip))
                         _button.ToolTipText = _button.ToolTipText + " (" + _hotKeyToolTip + ")";
                 }
