@@ -69,7 +69,7 @@ namespace welravo.Instruments
 
         private void DrawLineStrip(List<Point3D> points)
         {
-            System.Collections.Generic.List<Point3D> pts = new System.Collections.Generic.List<Point3D>();
+            List<Point3D> pts = new List<Point3D>();
 
             foreach (Point3D point in points)
             {

@@ -60,7 +60,7 @@ namespace welravo.Instruments.Graphic.Editing
                         using (CStartTransactionModel.Transaction(model))
                         {
                             CPropertyHelper.SetMemento(getCurrentObject().getProperty("Translate"));
-                            map.Translate += (new Vector3D(_points[0], _points[1]));
+                            map.Translate += new Vector3D(_points[0], _points[1]);
                         }
                     }
                     var obj = map as IGraphicObject;
