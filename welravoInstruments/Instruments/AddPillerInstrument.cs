@@ -1,34 +1,34 @@
-using devDept.Geometry;
 using telrara.Buses;
 using telrara.Instruments;
 using telrara.Model;
 using telrara.Objects;
+using devDept.Geometry;
 using welravo.BaseClasses;
-using welravo.BaseClasses.Protection;
+using welravo.BaseClasses.Graphic;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 
 namespace welravo.Instruments
 {
-    public class AddRodInstrument : CWelraVoDrawableCreateObjectInstrument
+    public class AddPillerInstrument : CWelraVoDrawableCreateObjectInstrument
     {
         private List<IObject> _created_objects;
         public override void initialize()
         {
             base.initialize();
 
-            addClassName("CRod");
+            addClassName("CPiller");
 
-            addComponentName("btnAddRod");
-            addComponentName("mnuAddRod");
+            addComponentName("btnAddPiller");
+            addComponentName("mnuAddPiller");
 
-            setToolTip("AddRod");
+            setToolTip("AddPiller");
         }
 
         protected override IObject castToParent(IObject obj)
         {
-            return _model.getFirstObject<IProtectionManager>();
+            return _model.getFirstObject<IZonesManager>();
         }
 
         protected override IObject findParent()
@@ -42,9 +42,9 @@ namespace welravo.Instruments
             _created_objects = CreateObjects();
             if (!_CreatingCancelled)
             {
-                if (getCurrentObject() is IGraphicObject IObj)
+                if (getCurrentObject() is IGraphicObject graphicObject)
                 {
-                    _entity = IObj.GetEntity();
+                    _entity = graphicObject.GetEntity();
                     _is_draw_overlay = true;
                 }
                 else
