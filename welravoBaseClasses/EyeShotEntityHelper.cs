@@ -288,8 +288,8 @@ namespace welravo
 
                                     progress.Caption = Resources.Export;
                                     var doc = new DxfDocument();
-                                    var inMeter = settings.SelectedUnits == 1;
-                                    var scale = inMeter ? 1000 : 1;
+                                    var inMillimeters = settings.SelectedUnits == (int)ExportUnits.Millimeters;
+                                    var scale = inMillimeters ? 1000 : 1;
 
                                     foreach (var keyValue in entitiesToExport)
                                     {
@@ -322,7 +322,7 @@ namespace welravo
                                         doc.Groups.Add(groups);
                                     }
 
-                                    doc.DrawingVariables.InsUnits = inMeter ? DrawingUnits.Millimeters : DrawingUnits.Meters;
+                                    doc.DrawingVariables.InsUnits = inMillimeters ? DrawingUnits.Millimeters : DrawingUnits.Meters;
                                     doc.Save(filename);
 
                                     progress.Inc(1);

@@ -26,7 +26,7 @@ namespace welravo
         public static IObject CreateObject(string className, IObject parent, string objectName = null) {
             lock (createObjectLocker) {
 
-                CQuery query = new CQuery(1, "ClassName", className);
+                CQuery query = new CQuery((int)telrara.Info.QueryCode.CREATE_OBJECT, "ClassName", className);
                 MessageBus.sendQuery(query);
                 IObject o = query.getParameter<IObject>("Object");
 

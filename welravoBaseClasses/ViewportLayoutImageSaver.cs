@@ -18,8 +18,6 @@ namespace welravo
 {
     public static class ViewportLayoutImageSaver
     {
-        private const int ToggleViewMode2D3DMessage = 4103;
-
         private class ViewportLayoutStateStorage : IDisposable
         {
             private readonly Camera _old_camera;
@@ -112,7 +110,7 @@ namespace welravo
                     bool original2D = ConfigBus.getParameter<bool>("Is2DView", false);
                     ConfigBus.setParameter("Is2DView", value2D);
                     if (value2D != original2D)
-                        MessageBus.sendMessage(ToggleViewMode2D3DMessage, null);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
 
                     if (!value2D)
                         viewportLayout.SetView(viewType.FrontTopLeftIso, false, false);
@@ -153,7 +151,7 @@ namespace welravo
                     }
                     ConfigBus.setParameter("Is2DView", original2D);
                     if (value2D != original2D)
-                        MessageBus.sendMessage(ToggleViewMode2D3DMessage, null);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
                 }
                 cursor.Object = prevSelectedObject;
             }

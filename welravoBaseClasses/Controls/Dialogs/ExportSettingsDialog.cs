@@ -11,7 +11,7 @@ namespace welravo.Controls.Dialogs
 		public IModel Model { get; set; } = null;
 		public bool IsExportCurrentView { get; set; } = true;
 		public bool IsExportSelectedZone { get; set; } = false;
-		public int SelectedZone { get; set; } = 3;
+		public int SelectedZone { get; set; } = (int)ZoneType.so99;
 		public bool Is2DDrawing { get; set; } = false;
 		public bool IsIncludeProtectionZone { get; set; } = true;
 		public bool IsIncludeSections { get; set; } = true;
@@ -20,6 +20,6 @@ namespace welravo.Controls.Dialogs
 		public bool IsVerticalSectionsOutlines { get; set; } = true;
 		public bool IsIncludeProtectors { get; set; } = true;
 		public bool IsIncludeObjects { get; set; } = true;
-		public int SelectedUnits { get; set; } = ConfigBus.getParameter<int>("DxfExportUnits", 1);  // 0 metre 1 mm
+		public int SelectedUnits { get; set; } = ConfigBus.getParameter<int>("DxfExportUnits", (int)ExportUnits.Millimeters);  // 0 metre 1 mm
 	}
 }

@@ -28,8 +28,8 @@ namespace welravo.Controls.Dialogs
 
 			// Refreshing names for data bindings support.
 			ZoneTypeNames = selectedCalculationZonesType.Select(x => new ComboBoxItem() {Content = x.ReliabilityString(), Tag = (int) x} ).ToList();
-			UnitsNames = new List<ComboBoxItem> {  new ComboBoxItem() { Content = welravo.Properties.Resources.ExportUnitsMeters, Tag = 0 },
-													new ComboBoxItem() { Content = welravo.Properties.Resources.ExportUnitsMillimeters, Tag = 1 } };
+			UnitsNames = new List<ComboBoxItem> {  new ComboBoxItem() { Content = welravo.Properties.Resources.ExportUnitsMeters, Tag = (int)ExportUnits.Meters },
+													new ComboBoxItem() { Content = welravo.Properties.Resources.ExportUnitsMillimeters, Tag = (int)ExportUnits.Millimeters } };
 
 			if (!selectedCalculationZonesType.Contains((ZoneType)ExportSettings.SelectedZone) && selectedCalculationZonesType.Any())
 				ExportSettings.SelectedZone = (int)selectedCalculationZonesType.First();
