@@ -27,20 +27,20 @@ namespace welravo
 				(obj) => (_graphic_instruments.Find(i => i.GetType().Name == obj as string) as IInstrument)?.select());
 		}
 
-		static IGraphicObjectInstrument instrument_DefaultInstrument;
+		static IGraphicObjectInstrument _default_instrument;
 
 		IGraphicObjectInstrument GetDefaultInstrument()
 		{
-			if(instrument_DefaultInstrument == null)
+			if(_default_instrument == null)
 			{
 				foreach (var instrument in _graphic_instruments)
 					if (instrument.IsDefaultInstrument)
 					{
-						instrument_DefaultInstrument = instrument;
+						_default_instrument = instrument;
 						return instrument;
 					}
 			}
-			return instrument_DefaultInstrument;
+			return _default_instrument;
 		}
 
         protected override void afteractivateInstruments()

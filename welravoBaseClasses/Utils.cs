@@ -532,10 +532,10 @@ namespace welravo
 
             var lp = new LinearPath(Plane.XY, vertices);
             var lp_left = lp.Offset(width / 2, Vector3D.AxisZ, 0.1, true).GetIndividualCurves();
-            var lrpth_left = lp_left.Select(c => c.StartPoint).Concat(new[] { lp_left.Last().EndPoint });
+            var points_left = lp_left.Select(c => c.StartPoint).Concat(new[] { lp_left.Last().EndPoint });
             var lp_right = new LinearPath(Plane.XY, vertices.Reverse().ToArray()).Offset(width / 2, Vector3D.AxisZ, 0.1, true).GetIndividualCurves();
-            var lrpth_right = lp_right.Select(c => c.StartPoint).Concat(new[] { lp_right.Last().EndPoint });
-            var concat = lrpth_left.Concat(lrpth_right);
+            var points_right = lp_right.Select(c => c.StartPoint).Concat(new[] { lp_right.Last().EndPoint });
+            var concat = points_left.Concat(points_right);
             if (Point2D.AreEqual(concat.First(), concat.Last(), 0.05))
                 concat = concat.Take(concat.Count() - 1);
 

@@ -44,7 +44,7 @@ namespace welravo.GEO
         {
         private Extent _extent;
 
-        public const double EarthRadiusKms = 6378137;
+        public const double EarthRadiusMeters = 6378137;
 
         public const double MinLongitude = -180.0, MinLatitude = -85.05112878,
                             MaxLongitude = 180.0, MaxLatitude = 85.05112878;
@@ -76,7 +76,7 @@ namespace welravo.GEO
         public static double GroundResolution(double latitude, double levelOfDetail)
         {
             latitude = Clamp(latitude, MinLatitude, MaxLatitude);
-            return Math.Cos(latitude * Math.PI / 180) * 2 * Math.PI * EarthRadiusKms / MapSize(levelOfDetail);
+            return Math.Cos(latitude * Math.PI / 180) * 2 * Math.PI * EarthRadiusMeters / MapSize(levelOfDetail);
         }
 
         public static double WebMercResolution(double latitude, double levelOfDetail)

@@ -285,7 +285,7 @@ namespace welravo.Instruments
             }
         }
 
-        protected void CheckNewObjectCorrect(List<IObject> a)
+        protected void CheckNewObjectCorrect(List<IObject> objects)
         {
 
         }

@@ -6,7 +6,7 @@ using mshtml;
 
 namespace welravo.MapBrowser
     {
-    public class CMapOpenStreetMap : IMapInterface
+    public class CMapOpenStreetMap : IMapBrowser
         {
         public bool ParseCoords(Uri uri, out double latitude, out double longitude, out double z)
             {

@@ -10,7 +10,7 @@ using mshtml;
 
 namespace welravo.MapBrowser
     {
-    public class CMapYandex : IMapInterface
+    public class CMapYandex : IMapBrowser
         {
         public bool ParseCoords(Uri uri, out double latitude, out double longitude, out double z)
             {

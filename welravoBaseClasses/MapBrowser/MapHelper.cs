@@ -26,9 +26,9 @@ namespace welravo.MapBrowser
             return script;
             }
 
-        static IMapInterface GetMap(string address)
+        static IMapBrowser GetMap(string address)
             {
-            IMapInterface map = null;
+            IMapBrowser map = null;
 
             if(address.Contains("yandex."))
                 {

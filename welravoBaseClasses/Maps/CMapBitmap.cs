@@ -148,7 +148,7 @@ namespace welravo.Maps
             }
         }
 
-        public void GetSnapPoints(List<Point3D> a)
+        public void GetSnapPoints(List<Point3D> snapPoints)
         {
         }
 

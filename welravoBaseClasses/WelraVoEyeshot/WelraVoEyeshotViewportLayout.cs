@@ -28,7 +28,7 @@ namespace WelraVoEyeshot
 		Plane _plane = Plane.XY;
 		Point3D p1 = Point3D.Origin, p2 = Point3D.Origin, p3 = Point3D.Origin;
 
-		CWelraVoInstrumentController _cnt = null;
+		CWelraVoInstrumentController _controller = null;
 
 		#endregion
 
@@ -53,8 +53,8 @@ namespace WelraVoEyeshot
 			Unlock("YOUR-EYESHOT-LICENSE-KEY");
 		}
 
-		public void SetController(CWelraVoInstrumentController cnt)
-		{ _cnt = cnt; }
+		public void SetController(CWelraVoInstrumentController controller)
+		{ _controller = controller; }
 
 		private bool _tool_bar_button_pushed = false;
 		private bool _is_toolbar_pan_zoom_rotate_pushed = false;
@@ -143,7 +143,7 @@ namespace WelraVoEyeshot
 		{
 			base.OnKeyUp(e);
 
-			_cnt.OnKeyUp(e);
+			_controller.OnKeyUp(e);
 		}
 
 		private void UpdateToolBarButtonPushed()
@@ -201,7 +201,7 @@ namespace WelraVoEyeshot
 
 
 				if (!_tool_bar_button_pushed)
-					_cnt.OnMouseMove(e, current);
+					_controller.OnMouseMove(e, current);
 			}
 
 			base.OnMouseMove(e);
@@ -279,7 +279,7 @@ namespace WelraVoEyeshot
 
 			if (!_tool_bar_button_pushed && !(GetToolBar()?.Contains(RenderContextUtility.ConvertPoint(GetMousePosition(e))) ?? false))
 			{
-				_cnt.OnMouseDown(e, e.ChangedButton, current);
+				_controller.OnMouseDown(e, e.ChangedButton, current);
 			}
 			else
 			{
@@ -298,7 +298,7 @@ namespace WelraVoEyeshot
 
 			if (!_tool_bar_button_pushed && !(GetToolBar()?.Contains(RenderContextUtility.ConvertPoint(GetMousePosition(e))) ?? false))
 			{
-				_cnt.OnMouseUp(e, e.ChangedButton, current);
+				_controller.OnMouseUp(e, e.ChangedButton, current);
 			}
 
 			UpdateToolBarButtonPushed();
@@ -314,7 +314,7 @@ namespace WelraVoEyeshot
 				var me = e as System.Windows.Forms.MouseEventArgs;
 				if (me != null)
 				{
-					if (!_cnt.IsDefaultInstrumentSelected())
+					if (!_controller.IsDefaultInstrumentSelected())
 					{
 
 						MouseButton button = MouseButton.Left;
@@ -323,10 +323,10 @@ namespace WelraVoEyeshot
 						else if (me.Button == MouseButtons.Middle)
 							button = MouseButton.Middle;
 
-						_cnt.OnDoubleClick(button, current);
+						_controller.OnDoubleClick(button, current);
 						return;
 					}
-					_cnt.OnDoubleClick(MouseButton.Left, current);
+					_controller.OnDoubleClick(MouseButton.Left, current);
 				}
 			}
 			base.OnDoubleClick(e);
@@ -339,7 +339,7 @@ namespace WelraVoEyeshot
 			DrawScaleLine();
 
 			if (!_tool_bar_button_pushed && !_is_toolbar_pan_zoom_rotate_pushed)
-				_cnt?.OnDrawOverlay(current);
+				_controller?.OnDrawOverlay(current);
 
 			base.renderContext.EnableXOR(true);
 			base.renderContext.SetState(depthStencilStateType.TestDisabled);

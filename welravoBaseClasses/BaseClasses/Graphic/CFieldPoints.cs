@@ -12,7 +12,7 @@ namespace welravo.BaseClasses.Graphic
 {
     public class CFieldPoints : IDisposable
     {
-        private const double FIELD_LEVEl_Z = 0.2;
+        private const double FIELD_LEVEL_Z = 0.2;
 
         class CFieldPointsComparer : IEqualityComparer<Point3D>
         {
@@ -118,7 +118,7 @@ namespace welravo.BaseClasses.Graphic
 
                 var values = baseMesh.Vertices.Select(v => v.Z).ToArray();
                 foreach (var point in baseMesh.Vertices)
-                    point.Z = FIELD_LEVEl_Z;
+                    point.Z = FIELD_LEVEL_Z;
 
                 var triangles = baseMesh.Triangles.Select(t => new RichTriangle(t.V1, t.V2, t.V3, t.V1, t.V2, t.V3)).ToArray();
 
@@ -142,7 +142,7 @@ namespace welravo.BaseClasses.Graphic
         void UpdateEntity_ByPoints()
         {
             var values = _list.Select(p=>p.Z).ToArray();
-            var points = _list.ConvertAll<Point3D>(p => new PointRGB(p.X, p.Y, FIELD_LEVEl_Z,Color.Black));
+            var points = _list.ConvertAll<Point3D>(p => new PointRGB(p.X, p.Y, FIELD_LEVEL_Z,Color.Black));
             var pointCloudTmp = new PointCloud(points,10);
             
             if (pointCloudTmp != null)
