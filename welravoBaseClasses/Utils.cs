@@ -43,8 +43,7 @@ namespace welravo
         }
 
         public static double Interpolate(double x, double x1, double x2, double y1, double y2) {
-            double result = CalcHelperDLL.Interpolate(x, x1, x2, y1, y2);
-            return result;
+            return CalcHelperDLL.Interpolate(x, x1, x2, y1, y2);
         }
 
         // Функция интерполяции вообще по любым точкам
@@ -425,8 +424,7 @@ namespace welravo
         }
 
         public static double GetProtectRate(double distanceToTestPoint, double distanceToFlame, double shieldHeight, double flameHeight) {
-            double result = CalcHelperDLL.GetProtectRate(distanceToTestPoint, distanceToFlame, shieldHeight, flameHeight);
-            return result;
+            return CalcHelperDLL.GetProtectRate(distanceToTestPoint, distanceToFlame, shieldHeight, flameHeight);
         }
 
         public class PointsEnumerable : IEnumerable<Point2D>
@@ -581,8 +579,7 @@ namespace welravo
             if (double.IsNaN(Pr) || Pr <= 0)
                 return 0;
 
-            double result = CalcHelperDLL.Qd(Pr);
-            return result;
+            return CalcHelperDLL.Qd(Pr);
         }
 
         public static List<Point3D> WorldToScreen(devDept.Eyeshot.Model viewportLayout, List<Point3D> points) {
@@ -630,9 +627,7 @@ namespace welravo
         }
 
         public static Point3D GetEntityLocation(Entity entity) {
-            var pt = entity.BoxMin == null ? new Point3D() : (entity.BoxMin + entity.BoxMax) / 2;
-
-            return pt;
+            return entity.BoxMin == null ? new Point3D() : (entity.BoxMin + entity.BoxMax) / 2;
         }
 
         public static bool HasFolderWritePermission(string destDir) {
@@ -721,7 +716,7 @@ namespace welravo
 
                 res = new List<Point3D>();
                 foreach (var p in points) {
-                    res.Add((Transformation)tr * p);
+                    res.Add(tr * p);
                 }
 
                 curArea = Utility.PolygonArea(res);
@@ -739,7 +734,7 @@ namespace welravo
 
                 res = new List<Point3D>();
                 foreach (var p in points) {
-                    res.Add((Transformation)tr * p);
+                    res.Add(tr * p);
                 }
 
                 curArea = Utility.PolygonArea(res);
@@ -754,7 +749,7 @@ namespace welravo
 
                 res = new List<Point3D>();
                 foreach (var p in points) {
-                    res.Add((Transformation)tr * p);
+                    res.Add(tr * p);
                 }
 
                 curArea = Utility.PolygonArea(res);
@@ -846,9 +841,7 @@ namespace welravo
                                      .Where(x => x % 2 == 0)
                                      .Select(x => Convert.ToByte(hex.Substring(x, 2), 16))
                                      .ToArray();
-            double value = BitConverter.ToDouble(bytes, 0);
-
-            return value;
+            return BitConverter.ToDouble(bytes, 0);
         }
     }
 }

@@ -65,8 +65,7 @@ namespace welravo
                 ThreadHelper.DoEvents();
                 viewportLayout.ZoomFit(entities, false);
                 viewportLayout.Invalidate();
-                Bitmap image = viewportLayout.RenderToBitmap(new Rectangle(0, 0, (int)width, (int)height), 1.0, true, true);
-                result = image;
+                result = viewportLayout.RenderToBitmap(new Rectangle(0, 0, (int)width, (int)height), 1.0, true, true);
             }
             return result;
         }

@@ -275,8 +275,7 @@ namespace welravo.Instruments
 
                 if (LinkedButton != null && LinkedButton.IsEnabled)
                 {
-                    var l = GetType().Name;
-                    MessageBus.sendMessage((int)Info.WelraVoMessageCode.CREATE_OBJECT_INSTRUMENT, l);
+                    MessageBus.sendMessage((int)Info.WelraVoMessageCode.CREATE_OBJECT_INSTRUMENT, GetType().Name);
                 }
             }
             else

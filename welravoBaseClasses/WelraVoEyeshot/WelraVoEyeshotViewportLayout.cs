@@ -402,7 +402,7 @@ namespace WelraVoEyeshot
 				if (ParameterBus.getParameter<bool>("IsScreenshot", false))
 					image_part = Math.Max(1, Math.Min(ConfigBus.getParameter<int>("ScreenshotSize", 2048), 10000)) / ActualWidth;
 
-				var length_meters = (double)delta.Length * image_part;
+				var length_meters = delta.Length * image_part;
 				double scaled_meters = GetScale(length_meters);
 				double part = scaled_meters / length_meters;
 

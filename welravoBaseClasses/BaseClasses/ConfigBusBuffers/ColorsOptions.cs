@@ -88,7 +88,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
 
         public static List<KeyValuePair<string, int>> GetDefaultObjectColors()
         {
-            var DefaultObjectColors = new List<KeyValuePair<string, int>>
+            return new List<KeyValuePair<string, int>>
                         {
                             new KeyValuePair<string, int>("CBuilding", Color.Moccasin.ToArgb()),
                             new KeyValuePair<string, int>("CRoad", Color.DarkGray.ToArgb()),
@@ -99,7 +99,6 @@ namespace welravo.BaseClasses.ConfigBusBuffers
                             new KeyValuePair<string, int>("CRod", Color.LightSteelBlue.ToArgb()),
                             new KeyValuePair<string, int>("CHawser", Color.LightSteelBlue.ToArgb())
                         };
-            return DefaultObjectColors;
         }
     }
 }
