@@ -153,12 +153,12 @@ namespace welravo.BaseClasses.Graphic
 
         public void UpdateTextureCoordsBeforeNextDraw()
         {
-            if (_entity is WelraVoColorRGBMesh Mesh)
+            if (_entity is WelraVoColorRGBMesh mesh)
             {
-                Mesh.IsNeedUpdateTextureCoordsBeforeNextDraw = true;
+                mesh.IsNeedUpdateTextureCoordsBeforeNextDraw = true;
             }
-            else if (_entity is WelraVoColorRGBPointCloud PointCloud)
-                PointCloud.IsNeedUpdatePointColorsBeforeNextDraw=true;
+            else if (_entity is WelraVoColorRGBPointCloud pointCloud)
+                pointCloud.IsNeedUpdatePointColorsBeforeNextDraw=true;
         }
 
         public Entity GetEntity() => _entity;
@@ -195,15 +195,15 @@ namespace welravo.BaseClasses.Graphic
 
         public void UpdateLegend()
         {
-            if(_entity is WelraVoColorRGBMesh Mesh)
+            if(_entity is WelraVoColorRGBMesh mesh)
             {
-                Mesh.IsNeedUpdateTextureCoordsBeforeNextDraw = true;
-                Mesh.UpdateLegend(Legend);
+                mesh.IsNeedUpdateTextureCoordsBeforeNextDraw = true;
+                mesh.UpdateLegend(Legend);
             }
-            else if(_entity is WelraVoColorRGBPointCloud PointCloud)
+            else if(_entity is WelraVoColorRGBPointCloud pointCloud)
             {
-                PointCloud.IsNeedUpdatePointColorsBeforeNextDraw = true;
-                PointCloud.UpdateLegend(Legend);
+                pointCloud.IsNeedUpdatePointColorsBeforeNextDraw = true;
+                pointCloud.UpdateLegend(Legend);
             }
         }
 
