@@ -18,8 +18,6 @@ namespace welravo
 {
     public static class ViewportLayoutImageSaver
     {
-        private const int ToggleViewMode2D3DMessage = 4103;
-
         private class ViewportLayoutStateStorage : IDisposable
         {
             private readonly Camera _old_camera;
@@ -67,8 +65,7 @@ namespace welravo
                 ThreadHelper.DoEvents();
                 viewportLayout.ZoomFit(entities, false);
                 viewportLayout.Invalidate();
-                Bitmap image = viewportLayout.RenderToBitmap(new Rectangle(0, 0, (int)width, (int)height), 1.0, true, true);
-                result = image;
+                result = viewportLayout.RenderToBitmap(new Rectangle(0, 0, (int)width, (int)height), 1.0, true, true);
             }
             return result;
         }
@@ -112,7 +109,7 @@ namespace welravo
                     bool original2D = ConfigBus.getParameter<bool>("Is2DView", false);
                     ConfigBus.setParameter("Is2DView", value2D);
                     if (value2D != original2D)
-                        MessageBus.sendMessage(ToggleViewMode2D3DMessage, null);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
 
                     if (!value2D)
                         viewportLayout.SetView(viewType.FrontTopLeftIso, false, false);
@@ -153,7 +150,7 @@ namespace welravo
                     }
                     ConfigBus.setParameter("Is2DView", original2D);
                     if (value2D != original2D)
-                        MessageBus.sendMessage(ToggleViewMode2D3DMessage, null);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
                 }
                 cursor.Object = prevSelectedObject;
             }
