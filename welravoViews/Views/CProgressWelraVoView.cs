@@ -1,4 +1,4 @@
-using cydetra.Views;
+using telrara.Views;
 
 namespace welravo.Views
 {

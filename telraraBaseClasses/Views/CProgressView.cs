@@ -1,12 +1,11 @@
 using telrara.Buses;
 using telrara.Controls;
 using telrara.Utils;
-using telrara.Views;
 using System;
 using System.Timers;
 using System.Windows;
 
-namespace cydetra.Views
+namespace telrara.Views
 {
     public abstract class CProgressView : CView
     {
