@@ -100,7 +100,7 @@ namespace telrara.Controls
 
         private void TbValue_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            MessageBus.sendQuery(33, "Object", (LinkedProperty as CLinkProperty).getValue());
+            MessageBus.sendQuery((int)Info.QueryCode.FOCUS_OBJECT, "Object", (LinkedProperty as CLinkProperty).getValue());
         }
     }
 }

@@ -190,7 +190,7 @@ namespace telrara.Instruments
             {
                 _CreatingCancelled = false;
 
-                CQuery query = new CQuery(1, "ClassName", className);
+                CQuery query = new CQuery((int)Info.QueryCode.CREATE_OBJECT, "ClassName", className);
                 MessageBus.sendQuery(query);
                 IObject obj = query.getParameter<IObject>("Object");
 
@@ -220,7 +220,7 @@ namespace telrara.Instruments
 
             if (refObj != null)
             {
-                MessageBus.sendMessage(2, null);
+                MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
                 setCurrentObject(refObj);
             }
 

@@ -41,7 +41,7 @@ namespace telrara.Model
 
             if (changed && _isChangeMessageEnabled)
             {
-                Buses.MessageBus.sendMessage(11, obj);
+                Buses.MessageBus.sendMessage((int)Info.MessageCode.CURSOR_CHANGED, obj);
             }
         }
 

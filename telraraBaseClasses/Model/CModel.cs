@@ -49,7 +49,7 @@ namespace telrara.Model
             
            System.GC.Collect();
 
-            MessageBus.sendMessage(32, null);
+            MessageBus.sendMessage((int)Info.MessageCode.ON_AFTER_MODEL_CLEAR, null);
         }
 
         public void addObject(IObject obj, bool updateParameters)
@@ -681,7 +681,7 @@ namespace telrara.Model
                 // プロジェクトの保存先が決定している場合
                 if (!string.IsNullOrWhiteSpace(ParameterBus.getParameter<string>("ProjectFileName", string.Empty)))
                 {
-                    CQuery query = new CQuery(15);
+                    CQuery query = new CQuery((int)Info.QueryCode.SAVE_PROJECT);
                     query.setParameter("IsAutoSaveProject", true);
                     MessageBus.sendQuery(query);
                 }

@@ -172,7 +172,7 @@ namespace telrara.Model
                 AfterSetMemento(changed_objects_caretakerComposite);
                 changed_objects_caretakerComposite.Clear();
 
-                telrara.Buses.MessageBus.sendMessage(13, null);
+                telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_PROPERTY_VIEW, null);
                 return; // No need to execute command
             }
             ICommand undoCommand = null;
@@ -199,8 +199,8 @@ namespace telrara.Model
             {
                 Monitor.Exit(_lock_undo_process);
             }
-            telrara.Buses.MessageBus.sendMessage(2, null);
-            telrara.Buses.MessageBus.sendMessage(13, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_PROPERTY_VIEW, null);
         }
 
         public void UndoRedo(Stack<ICaretaker> src, Stack<ICaretaker> dst)
@@ -297,14 +297,14 @@ namespace telrara.Model
             {
                 ICaretaker caretaker = new CCaretaker();
                 caretaker.Memento = new CMemento(new CCreateObjectCommand(result).CreateUnexecuteCommand());
-                telrara.Buses.MessageBus.sendMessage(33, caretaker);
+                telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.SET_MEMENTO, caretaker);
             }
         }
 
         public virtual void AfterSetMemento(List<telrara.Objects.IObject> changed_objects)
         {
-            telrara.Buses.MessageBus.sendQuery(18);
-            telrara.Buses.MessageBus.sendMessage(2, null);
+            telrara.Buses.MessageBus.sendQuery((int)Info.QueryCode.RESTORE_POINTERS);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
         }
     }
 }

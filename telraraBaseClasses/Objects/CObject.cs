@@ -699,7 +699,7 @@ namespace telrara.Objects
 
         public virtual object cloneSelf()
         {
-            CQuery query = new CQuery(1);
+            CQuery query = new CQuery((int)Info.QueryCode.CREATE_OBJECT);
             query.setParameter("ClassName", this.GetType().Name);
             MessageBus.sendQuery(query);
             IObject retVal = query.getParameter<IObject>("Object");

@@ -230,7 +230,7 @@ namespace telrara.Project
             if (_objectFactory != null)
                 return _objectFactory.createObject( className );
 
-            CQuery createObjQuery = new CQuery(1);
+            CQuery createObjQuery = new CQuery((int)Info.QueryCode.CREATE_OBJECT);
             createObjQuery.setParameter("ClassName", className);
 
             MessageBus.sendQuery(createObjQuery);
