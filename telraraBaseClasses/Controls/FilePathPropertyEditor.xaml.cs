@@ -95,9 +95,7 @@ namespace telrara.Controls
 
             set
             {
-                string textValue = value;
-
-                _linkedProperty?.parse(textValue);
+                _linkedProperty?.parse(value);
             }
         }
 

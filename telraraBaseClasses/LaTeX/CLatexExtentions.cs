@@ -184,8 +184,7 @@ namespace LaTeX
 
 			if (!string.IsNullOrWhiteSpace(html_text))
 			{
-				string html_text_mod = html_text;
-				File.WriteAllText(htmlFileName, html_text_mod);
+				File.WriteAllText(htmlFileName, html_text);
 			}
 
 			return true;

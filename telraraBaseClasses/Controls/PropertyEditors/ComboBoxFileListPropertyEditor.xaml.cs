@@ -76,9 +76,7 @@ namespace telrara.Controls.PropertyEditors
 
                     using(Model.CStartTransactionModel.Transaction(model))
                     {
-                        String str = "";
-                        str = value;
-                        prop.parseWithCheckSetMemento(str);
+                        prop.parseWithCheckSetMemento(value);
                         prop.onValueChangedByUser();
                     }
                 }
