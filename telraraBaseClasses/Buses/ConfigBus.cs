@@ -109,7 +109,7 @@ namespace telrara.Buses
                         continue;
                     }
 
-                    object obje = null;
+                    object parsedValue = null;
 
                     try
                     {
@@ -121,11 +121,11 @@ namespace telrara.Buses
                         {
                             if(name == "ObjectColors")
                             {
-                                obje = method.Invoke(new CObjectColorList(), new object[] { valueString });
+                                parsedValue = method.Invoke(new CObjectColorList(), new object[] { valueString });
                             }
                             else
                             {
-                                obje = method.Invoke(null, new object[] { valueString });
+                                parsedValue = method.Invoke(null, new object[] { valueString });
                             }
                         }
                     }
@@ -135,12 +135,12 @@ namespace telrara.Buses
                         {
                             if (typ.IsValueType == true)
                             {
-                                obje = Activator.CreateInstance(typ);
+                                parsedValue = Activator.CreateInstance(typ);
                             }
                         }
                     }
 
-                    _parameters.Add(name, obje);
+                    _parameters.Add(name, parsedValue);
                 }
             }
 

@@ -13,13 +13,13 @@ namespace telrara.Controls
     /// </summary>
     public partial class PropertiesCategoryPanel : UserControl, ICategoryPanel
     {
-        public static readonly DependencyProperty ScaleFactorProperty =
+        public static readonly DependencyProperty NameWidthProperty =
             DependencyProperty.Register(nameof(NameWidth), typeof(double), typeof(PropertiesCategoryPanel), new PropertyMetadata(10.0));
 
         public double NameWidth
         {
-            get => (double) GetValue(ScaleFactorProperty);
-            set => SetValue(ScaleFactorProperty, value);
+            get => (double) GetValue(NameWidthProperty);
+            set => SetValue(NameWidthProperty, value);
         }
 
         public PropertiesCategoryPanel()

@@ -11,18 +11,18 @@ namespace telrara.Instruments
         public delegate bool IsEnabledDelegate();
         public delegate void SelectDelegate();
 
-        private readonly IsEnabledDelegate IsIsEnabled;
+        private readonly IsEnabledDelegate IsEnabled;
         private readonly SelectDelegate Select;
 
         public CInstrumentHotKeyCommand(IsEnabledDelegate isEnabledDelegate, SelectDelegate selectDelegate)
         {
-            IsIsEnabled = isEnabledDelegate;
+            IsEnabled = isEnabledDelegate;
             Select = selectDelegate;
         }
 
         public bool CanExecute(object parameter)
         {
-            return IsIsEnabled();
+            return IsEnabled();
         }
 
         public void Execute(object parameter)

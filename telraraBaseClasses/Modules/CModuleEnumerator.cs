@@ -94,15 +94,15 @@ namespace telrara.Modules
 			{
 				LogBus.Logger.Debug("Unknown assembly format: " + fileName);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				LogBus.Logger.Warn("Error loading types from file " + fileName + " Message: " + ex2.Message);
-				ReflectionTypeLoadException typeLoadException = ex2 as ReflectionTypeLoadException;
+				LogBus.Logger.Warn("Error loading types from file " + fileName + " Message: " + ex.Message);
+				ReflectionTypeLoadException typeLoadException = ex as ReflectionTypeLoadException;
 				if (typeLoadException != null)
 				{
-					foreach (Exception loaderException2 in typeLoadException.LoaderExceptions)
+					foreach (Exception loaderException in typeLoadException.LoaderExceptions)
 					{
-						LogBus.Logger.Warn(loaderException2.Message);
+						LogBus.Logger.Warn(loaderException.Message);
 					}
 					LogBus.Logger.Warn("TRY 2");
 					IEnumerable<Type> loadedTypes = typeLoadException.Types.Where(delegate(Type t)
@@ -124,9 +124,9 @@ namespace telrara.Modules
 							T module = (T)Activator.CreateInstance(item);
 							modules.Add(module);
 						}
-						catch (Exception ex3)
+						catch (Exception loadTypeException)
 						{
-							LogBus.Logger.Warn("Error loading type from file " + fileName + " Message: " + ex3.Message);
+							LogBus.Logger.Warn("Error loading type from file " + fileName + " Message: " + loadTypeException.Message);
 						}
 					}
 				}

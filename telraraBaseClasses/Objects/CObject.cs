@@ -618,9 +618,9 @@ namespace telrara.Objects
             var parent = getObjectByIdFunc(parentId);
             setParent(parent);
 
-            foreach (var tmp in _properties)
+            foreach (var prop in _properties)
             {
-                var linkProp = tmp.Value as CLinkProperty;
+                var linkProp = prop.Value as CLinkProperty;
                 if (linkProp == null)
                 {
                     continue;

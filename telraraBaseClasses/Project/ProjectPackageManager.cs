@@ -167,9 +167,9 @@ namespace telrara.Project
                     Stream fileStream                       /** создаём файл*/
                         = package.CreatePart(partUri, "", CompressionOption.Normal).GetStream();
 
-                    using (FileStream fileStream2 = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                    using (FileStream sourceFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
-                        fileStream2.CopyTo(fileStream);
+                        sourceFileStream.CopyTo(fileStream);
                     }
 
                     if (onProgress != null)

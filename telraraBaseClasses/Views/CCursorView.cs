@@ -5,16 +5,16 @@ namespace telrara.Views
 {
     public abstract class CCursorView : CView
     {
-        protected List<string> _viewVisibleFileNames;
+        protected List<string> _viewVisibleClassNames;
         
         public override void initialize()
         {
             base.initialize();
-            _viewVisibleFileNames = new List<string>();
+            _viewVisibleClassNames = new List<string>();
         }
         public virtual void onCursorChanged()
         {
-            if (_viewVisibleFileNames.Count == 0) return;
+            if (_viewVisibleClassNames.Count == 0) return;
             IObject obj = getCurrentObject();
             
             if (obj == null)
@@ -23,7 +23,7 @@ namespace telrara.Views
                 return;
             }
             
-            if (_viewVisibleFileNames.Contains(obj.GetType().Name) && additionalVisibleCheck(obj))
+            if (_viewVisibleClassNames.Contains(obj.GetType().Name) && additionalVisibleCheck(obj))
             {
                 setControlsVisible(true);
                 return;
@@ -38,7 +38,7 @@ namespace telrara.Views
                 {
                     IObject inObj = objs[i];
                     
-                    if(_viewVisibleFileNames.Contains(inObj.GetType().Name) == false)
+                    if(_viewVisibleClassNames.Contains(inObj.GetType().Name) == false)
                     {
                         visibleFlag = false;
                         break;
@@ -63,7 +63,7 @@ namespace telrara.Views
         
         protected void addSetVisibleClassName(string className)
         {
-            _viewVisibleFileNames.Add(className);
+            _viewVisibleClassNames.Add(className);
         }
 
     }

@@ -20,7 +20,7 @@ namespace telrara.Controls.Dialogs
 
         private List<DialogResult> _buttons = new List<DialogResult>();
         public void addButton(DialogResult type,
-            bool add_licalize_marker = true,
+            bool add_localize_marker = true,
             string display_text = "")
         {
             if (!_buttons.Contains(type))
@@ -29,7 +29,7 @@ namespace telrara.Controls.Dialogs
                 Button btn = new Button();
                 btn.Tag = type;
                 btn.Click += btn_Click;
-                if (add_licalize_marker)
+                if (add_localize_marker)
                     btn.Content = "{x:Static telraraRes:Resources.}" + type.ToString();
                 else if (!string.IsNullOrEmpty(display_text))
                     btn.Content = display_text;
