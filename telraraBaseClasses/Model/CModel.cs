@@ -596,7 +596,7 @@ namespace telrara.Model
 
             Type t = obj.GetType();
 
-            int number_t = 0;
+            int maxNumericID = 0;
             lock (_objects)
             {
                 for (int i = 0; i < _objects.Count; ++i)
@@ -607,13 +607,13 @@ namespace telrara.Model
                         continue;
 
                     int n = o.NumericID;
-                    if(n > number_t)
-                        number_t = n;
+                    if(n > maxNumericID)
+                        maxNumericID = n;
                 }
             }
 
-            number_t += 1;
-            return number_t;
+            maxNumericID += 1;
+            return maxNumericID;
         }
 
         public void SetTimeAutoSaveProject(int minutes)

@@ -230,18 +230,18 @@ namespace telrara.Model
         private List<string> GetUndoRedoList(Stack<ICaretaker> list)
         {
             List<string> res = new List<string>();
-            foreach (ICaretaker objint in list)
+            foreach (ICaretaker caretaker in list)
             {
                 string s;
                 ICaretakerComposite ctc; ;
-                ctc = objint as ICaretakerComposite;
+                ctc = caretaker as ICaretakerComposite;
                 if (ctc != null)
                 {
                     s = string.Format("Commands {0}", ctc.GetCaretakers().Count);
                 }
                 else
                 {
-                    s = objint.ToString();
+                    s = caretaker.ToString();
                 }
                 res.Add(s);
             }
@@ -287,9 +287,9 @@ namespace telrara.Model
         public void SetMemento(List<telrara.Objects.IObject> objects)
         {
             List<telrara.Objects.IObject> result = new List<Objects.IObject>();
-            foreach (var objint in objects)
+            foreach (var source in objects)
             {
-                telrara.Objects.IObject obj = getObjectById(objint.getId());
+                telrara.Objects.IObject obj = getObjectById(source.getId());
                 if (obj != null)
                     result.Add(obj);
             }
