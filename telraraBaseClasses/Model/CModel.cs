@@ -49,7 +49,7 @@ namespace telrara.Model
             
            System.GC.Collect();
 
-            MessageBus.sendMessage(32, null);
+            MessageBus.sendMessage((int)Info.MessageCode.ON_AFTER_MODEL_CLEAR, null);
         }
 
         public void addObject(IObject obj, bool updateParameters)
@@ -596,7 +596,7 @@ namespace telrara.Model
 
             Type t = obj.GetType();
 
-            int number_t = 0;
+            int maxNumericID = 0;
             lock (_objects)
             {
                 for (int i = 0; i < _objects.Count; ++i)
@@ -607,13 +607,13 @@ namespace telrara.Model
                         continue;
 
                     int n = o.NumericID;
-                    if(n > number_t)
-                        number_t = n;
+                    if(n > maxNumericID)
+                        maxNumericID = n;
                 }
             }
 
-            number_t += 1;
-            return number_t;
+            maxNumericID += 1;
+            return maxNumericID;
         }
 
         public void SetTimeAutoSaveProject(int minutes)
@@ -681,7 +681,7 @@ namespace telrara.Model
                 // プロジェクトの保存先が決定している場合
                 if (!string.IsNullOrWhiteSpace(ParameterBus.getParameter<string>("ProjectFileName", string.Empty)))
                 {
-                    CQuery query = new CQuery(15);
+                    CQuery query = new CQuery((int)Info.QueryCode.SAVE_PROJECT);
                     query.setParameter("IsAutoSaveProject", true);
                     MessageBus.sendQuery(query);
                 }

@@ -618,9 +618,9 @@ namespace telrara.Objects
             var parent = getObjectByIdFunc(parentId);
             setParent(parent);
 
-            foreach (var tmp in _properties)
+            foreach (var prop in _properties)
             {
-                var linkProp = tmp.Value as CLinkProperty;
+                var linkProp = prop.Value as CLinkProperty;
                 if (linkProp == null)
                 {
                     continue;
@@ -699,7 +699,7 @@ namespace telrara.Objects
 
         public virtual object cloneSelf()
         {
-            CQuery query = new CQuery(1);
+            CQuery query = new CQuery((int)Info.QueryCode.CREATE_OBJECT);
             query.setParameter("ClassName", this.GetType().Name);
             MessageBus.sendQuery(query);
             IObject retVal = query.getParameter<IObject>("Object");

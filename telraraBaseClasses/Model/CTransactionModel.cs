@@ -172,7 +172,7 @@ namespace telrara.Model
                 AfterSetMemento(changed_objects_caretakerComposite);
                 changed_objects_caretakerComposite.Clear();
 
-                telrara.Buses.MessageBus.sendMessage(13, null);
+                telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_PROPERTY_VIEW, null);
                 return; // No need to execute command
             }
             ICommand undoCommand = null;
@@ -199,8 +199,8 @@ namespace telrara.Model
             {
                 Monitor.Exit(_lock_undo_process);
             }
-            telrara.Buses.MessageBus.sendMessage(2, null);
-            telrara.Buses.MessageBus.sendMessage(13, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_PROPERTY_VIEW, null);
         }
 
         public void UndoRedo(Stack<ICaretaker> src, Stack<ICaretaker> dst)
@@ -230,18 +230,18 @@ namespace telrara.Model
         private List<string> GetUndoRedoList(Stack<ICaretaker> list)
         {
             List<string> res = new List<string>();
-            foreach (ICaretaker objint in list)
+            foreach (ICaretaker caretaker in list)
             {
                 string s;
                 ICaretakerComposite ctc; ;
-                ctc = objint as ICaretakerComposite;
+                ctc = caretaker as ICaretakerComposite;
                 if (ctc != null)
                 {
                     s = string.Format("Commands {0}", ctc.GetCaretakers().Count);
                 }
                 else
                 {
-                    s = objint.ToString();
+                    s = caretaker.ToString();
                 }
                 res.Add(s);
             }
@@ -287,9 +287,9 @@ namespace telrara.Model
         public void SetMemento(List<telrara.Objects.IObject> objects)
         {
             List<telrara.Objects.IObject> result = new List<Objects.IObject>();
-            foreach (var objint in objects)
+            foreach (var source in objects)
             {
-                telrara.Objects.IObject obj = getObjectById(objint.getId());
+                telrara.Objects.IObject obj = getObjectById(source.getId());
                 if (obj != null)
                     result.Add(obj);
             }
@@ -297,14 +297,14 @@ namespace telrara.Model
             {
                 ICaretaker caretaker = new CCaretaker();
                 caretaker.Memento = new CMemento(new CCreateObjectCommand(result).CreateUnexecuteCommand());
-                telrara.Buses.MessageBus.sendMessage(33, caretaker);
+                telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.SET_MEMENTO, caretaker);
             }
         }
 
         public virtual void AfterSetMemento(List<telrara.Objects.IObject> changed_objects)
         {
-            telrara.Buses.MessageBus.sendQuery(18);
-            telrara.Buses.MessageBus.sendMessage(2, null);
+            telrara.Buses.MessageBus.sendQuery((int)Info.QueryCode.RESTORE_POINTERS);
+            telrara.Buses.MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
         }
     }
 }
