@@ -58,7 +58,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
             },
             OnChangedByUser = delegate
             {
-                MessageBus.sendMessage(4099);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
             }
         });
         _Color = Utils.GetObjectColorARGB(this);
@@ -88,7 +88,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
             },
             OnChangedByUser = delegate
             {
-                MessageBus.sendMessage(4099);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
             }
         });
         addProperty(new CDoubleProperty("Height", this, "_Height")
@@ -107,7 +107,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
             },
             OnChangedByUser = delegate
             {
-                MessageBus.sendMessage(4099);
+                MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
             }
         });
         addProperty(new CDoubleProperty("Square", this, "_Square")
@@ -267,7 +267,7 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
     public override void UpdatePropertiesCondition(bool bWithChilds = false)
     {
         getProperty("IsFacetsProtected").IsVisible = IsGridEnabled && Level + Height > 20;
-        if (IsChangeNotificationEnabled) MessageBus.sendMessage(13, this);
+        if (IsChangeNotificationEnabled) MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW, this);
     }
 
     public void UpdateEntities()

@@ -29,7 +29,7 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
     public bool IsEnabled
     {
         get => _IsEnabled;
-        set { setPropertyValue("IsEnabled", value); MessageBus.sendMessage(13, this); }
+        set { setPropertyValue("IsEnabled", value); MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW, this); }
     }
 
     #endregion
@@ -61,7 +61,7 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
                     {
                         bool mapVisibility = ConfigBus.getParameter("MapVisible", true);
                         _picture_entity.Visible = mapVisibility && _IsEnabled;
-                        MessageBus.sendMessage(4099);
+                        MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE);
                     }
                 }
             }

@@ -55,7 +55,7 @@ namespace welravo.Objects
                 Order = 3, // color is the third property of the category
                 WidthEditField = 200,
                 OnChange = o => UpdateEntities(),
-                OnChangedByUser = o => MessageBus.sendMessage(4099, null),
+                OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null),
             };
             addProperty(colorProp);
             _Color = Utils.GetObjectColorARGB(this);
@@ -70,7 +70,7 @@ namespace welravo.Objects
                 MinValue = -50,
                 MaxValue = 150,
                 OnChange = o => OnGeometryChange(),
-                OnChangedByUser = o => MessageBus.sendMessage(4099, null)
+                OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(sInstallationLevel);
 
@@ -84,7 +84,7 @@ namespace welravo.Objects
                 MinValue = 1,
                 MaxValue =50,
                 OnChange = o => OnGeometryChange(),
-                OnChangedByUser = o => MessageBus.sendMessage(4099, null)
+                OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(sD);
 
@@ -230,7 +230,7 @@ namespace welravo.Objects
                 MinValue = 1,
                 MaxValue = 100,
                 OnChange = o => OnGeometryChange(),
-                OnChangedByUser = o => MessageBus.sendMessage(4099, null)
+                OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(sL);
 
@@ -345,7 +345,7 @@ namespace welravo.Objects
                 MinValue = 0.2,
                 MaxValue = 100,
                 OnChange = o => OnGeometryChange(),
-                OnChangedByUser = o => MessageBus.sendMessage(4099, null)
+                OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
             addProperty(sH);
 

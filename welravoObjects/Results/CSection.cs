@@ -45,7 +45,7 @@ namespace welravo.Objects.Results
                 Category = "00_Identification",
                 Order = 3,
                 OnChange = (_) => UpdateLineWeight(),
-                OnChangedByUser = (_) => MessageBus.sendMessage(4099, null),
+                OnChangedByUser = (_) => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null),
             };
             addProperty(lineWeight);
         }
