@@ -192,166 +192,166 @@ namespace welravo.Objects
             base.initialize();
 
             //Объект
-            CTextProperty p001_objectDescription = new CTextProperty(nameof(Description), this, nameof(_Description));
-            p001_objectDescription.DisplayName = welravo.Properties.Resources.Description;
-            p001_objectDescription.Category = "00_Identification";
-            p001_objectDescription.TextWrapping = TextWrapping.NoWrap;
-            p001_objectDescription.MinWidthEditField = 200;
-            p001_objectDescription.AcceptsReturn = true;
-            addProperty(p001_objectDescription);
+            CTextProperty pDescription = new CTextProperty(nameof(Description), this, nameof(_Description));
+            pDescription.DisplayName = welravo.Properties.Resources.Description;
+            pDescription.Category = "00_Identification";
+            pDescription.TextWrapping = TextWrapping.NoWrap;
+            pDescription.MinWidthEditField = 200;
+            pDescription.AcceptsReturn = true;
+            addProperty(pDescription);
 
             //Адрес
-            CStringProperty p002_ObjectAddress = new CStringProperty(nameof(Address), this, nameof(_Address));
-            p002_ObjectAddress.DisplayName = telrara.Properties.Resources.Address;
-            p002_ObjectAddress.Category = "00_Identification";
-            p002_ObjectAddress.TextWrapping = TextWrapping.NoWrap;
-            p002_ObjectAddress.MinWidthEditField = 200;
-            addProperty(p002_ObjectAddress);
+            CStringProperty pAddress = new CStringProperty(nameof(Address), this, nameof(_Address));
+            pAddress.DisplayName = telrara.Properties.Resources.Address;
+            pAddress.Category = "00_Identification";
+            pAddress.TextWrapping = TextWrapping.NoWrap;
+            pAddress.MinWidthEditField = 200;
+            addProperty(pAddress);
 
             //Должностное лицо
-            CStringProperty p003_ReportCoordinatorPost = new CStringProperty(nameof(ReportCoordinatorPost), this, nameof(_ReportCoordinatorPost));
-            p003_ReportCoordinatorPost.IsVisible = false;
-            addProperty(p003_ReportCoordinatorPost);
+            CStringProperty pReportCoordinatorPost = new CStringProperty(nameof(ReportCoordinatorPost), this, nameof(_ReportCoordinatorPost));
+            pReportCoordinatorPost.IsVisible = false;
+            addProperty(pReportCoordinatorPost);
 
             //ФИО должностного лица
-            CStringProperty p004_ReportCoordinatorName = new CStringProperty(nameof(ReportCoordinatorName), this, nameof(_ReportCoordinatorName));
-            p004_ReportCoordinatorName.IsVisible = false;
-            addProperty(p004_ReportCoordinatorName);
+            CStringProperty pReportCoordinatorName = new CStringProperty(nameof(ReportCoordinatorName), this, nameof(_ReportCoordinatorName));
+            pReportCoordinatorName.IsVisible = false;
+            addProperty(pReportCoordinatorName);
 
             //Расчетная схема по стержневой модели (3)
-            CBoolProperty p006_IsCalculateTripleRods = new CBoolProperty(nameof(IsCalculateTripleRods), this, nameof(_IsCalculateTripleRods));
-            p006_IsCalculateTripleRods.IsVisible = false;
-            addProperty(p006_IsCalculateTripleRods);
+            CBoolProperty pIsCalculateTripleRods = new CBoolProperty(nameof(IsCalculateTripleRods), this, nameof(_IsCalculateTripleRods));
+            pIsCalculateTripleRods.IsVisible = false;
+            addProperty(pIsCalculateTripleRods);
 
             //Зона РД (а+3)
-            CBoolProperty p007_IsCalculateRDA = new CBoolProperty(nameof(IsCalculateRDA), this, nameof(_IsCalculateRDA));
-            p007_IsCalculateRDA.IsVisible = false;
-            addProperty(p007_IsCalculateRDA);
+            CBoolProperty pIsCalculateRDA = new CBoolProperty(nameof(IsCalculateRDA), this, nameof(_IsCalculateRDA));
+            pIsCalculateRDA.IsVisible = false;
+            addProperty(pIsCalculateRDA);
 
             //Зона РД (б+4)
-            CBoolProperty p008_IsCalculateRDB = new CBoolProperty(nameof(IsCalculateRDB), this, nameof(_IsCalculateRDB));
-            p008_IsCalculateRDB.IsVisible = false;
-            addProperty(p008_IsCalculateRDB);
+            CBoolProperty pIsCalculateRDB = new CBoolProperty(nameof(IsCalculateRDB), this, nameof(_IsCalculateRDB));
+            pIsCalculateRDB.IsVisible = false;
+            addProperty(pIsCalculateRDB);
 
             //Сферическая зона (S (0) +9)
-            CBoolProperty p009_IsCalculateSO9 = new CBoolProperty(nameof(IsCalculateSO9), this, nameof(_IsCalculateSO9));
-            p009_IsCalculateSO9.IsVisible = false;
-            addProperty(p009_IsCalculateSO9);
+            CBoolProperty pIsCalculateSO9 = new CBoolProperty(nameof(IsCalculateSO9), this, nameof(_IsCalculateSO9));
+            pIsCalculateSO9.IsVisible = false;
+            addProperty(pIsCalculateSO9);
 
             //Сферическая зона (S (0) +99)
-            CBoolProperty p010_IsCalculateSO99 = new CBoolProperty(nameof(IsCalculateSO99), this, nameof(_IsCalculateSO99));
-            p010_IsCalculateSO99.IsVisible = false;
-            addProperty(p010_IsCalculateSO99);
+            CBoolProperty pIsCalculateSO99 = new CBoolProperty(nameof(IsCalculateSO99), this, nameof(_IsCalculateSO99));
+            pIsCalculateSO99.IsVisible = false;
+            addProperty(pIsCalculateSO99);
 
             //Сферическая зона (S (0) +999)
-            CBoolProperty p011_IsCalculateSO999 = new CBoolProperty(nameof(IsCalculateSO999), this, nameof(_IsCalculateSO999));
-            p011_IsCalculateSO999.IsVisible = false;
-            addProperty(p011_IsCalculateSO999);
+            CBoolProperty pIsCalculateSO999 = new CBoolProperty(nameof(IsCalculateSO999), this, nameof(_IsCalculateSO999));
+            pIsCalculateSO999.IsVisible = false;
+            addProperty(pIsCalculateSO999);
 
             //Сферическая зона (S (20) +9)
-            CBoolProperty p012_IsCalculateSphere20 = new CBoolProperty(nameof(IsCalculateSphere20), this, nameof(_IsCalculateSphere20));
-            p012_IsCalculateSphere20.IsVisible = false;
-            addProperty(p012_IsCalculateSphere20);
+            CBoolProperty pIsCalculateSphere20 = new CBoolProperty(nameof(IsCalculateSphere20), this, nameof(_IsCalculateSphere20));
+            pIsCalculateSphere20.IsVisible = false;
+            addProperty(pIsCalculateSphere20);
 
             //Сферическая зона (S (30) +9)
-            CBoolProperty p013_IsCalculateSphere30 = new CBoolProperty(nameof(IsCalculateSphere30), this, nameof(_IsCalculateSphere30));
-            p013_IsCalculateSphere30.IsVisible = false;
-            addProperty(p013_IsCalculateSphere30);
+            CBoolProperty pIsCalculateSphere30 = new CBoolProperty(nameof(IsCalculateSphere30), this, nameof(_IsCalculateSphere30));
+            pIsCalculateSphere30.IsVisible = false;
+            addProperty(pIsCalculateSphere30);
 
             //Сферическая зона (S (45) +9)
-            CBoolProperty p014_IsCalculateSphere45 = new CBoolProperty(nameof(IsCalculateSphere45), this, nameof(_IsCalculateSphere45));
-            p014_IsCalculateSphere45.IsVisible = false;
-            addProperty(p014_IsCalculateSphere45);
+            CBoolProperty pIsCalculateSphere45 = new CBoolProperty(nameof(IsCalculateSphere45), this, nameof(_IsCalculateSphere45));
+            pIsCalculateSphere45.IsVisible = false;
+            addProperty(pIsCalculateSphere45);
 
             //Сферическая зона (S (60) +9)
-            CBoolProperty p015_IsCalculateSphere60 = new CBoolProperty(nameof(IsCalculateSphere60), this, nameof(_IsCalculateSphere60));
-            p015_IsCalculateSphere60.IsVisible = false;
-            addProperty(p015_IsCalculateSphere60);
+            CBoolProperty pIsCalculateSphere60 = new CBoolProperty(nameof(IsCalculateSphere60), this, nameof(_IsCalculateSphere60));
+            pIsCalculateSphere60.IsVisible = false;
+            addProperty(pIsCalculateSphere60);
 
             //Отчет: Зона РД (а+3)
-            CBoolProperty p016_ReportIsIncludeCalculationRDA = new CBoolProperty(nameof(ReportIsIncludeCalculationRDA), this, nameof(_ReportIsIncludeCalculationRDA));
-            p016_ReportIsIncludeCalculationRDA.IsVisible = false;
-            addProperty(p016_ReportIsIncludeCalculationRDA);
+            CBoolProperty pReportIsIncludeCalculationRDA = new CBoolProperty(nameof(ReportIsIncludeCalculationRDA), this, nameof(_ReportIsIncludeCalculationRDA));
+            pReportIsIncludeCalculationRDA.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationRDA);
 
             //Отчет: Зона РД (б+4)
-            CBoolProperty p017_ReportIsIncludeCalculationRDB = new CBoolProperty(nameof(ReportIsIncludeCalculationRDB), this, nameof(_ReportIsIncludeCalculationRDB));
-            p017_ReportIsIncludeCalculationRDB.IsVisible = false;
-            addProperty(p017_ReportIsIncludeCalculationRDB);
+            CBoolProperty pReportIsIncludeCalculationRDB = new CBoolProperty(nameof(ReportIsIncludeCalculationRDB), this, nameof(_ReportIsIncludeCalculationRDB));
+            pReportIsIncludeCalculationRDB.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationRDB);
 
             //Отчет: Сферическая зона (S (0) +9)
-            CBoolProperty p018_ReportIsIncludeCalculationSO9 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO9), this, nameof(_ReportIsIncludeCalculationSO9));
-            p018_ReportIsIncludeCalculationSO9.IsVisible = false;
-            addProperty(p018_ReportIsIncludeCalculationSO9);
+            CBoolProperty pReportIsIncludeCalculationSO9 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO9), this, nameof(_ReportIsIncludeCalculationSO9));
+            pReportIsIncludeCalculationSO9.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSO9);
 
             //Отчет: Сферическая зона (S (0) +99)
-            CBoolProperty p019_ReportIsIncludeCalculationSO99 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO99), this, nameof(_ReportIsIncludeCalculationSO99));
-            p019_ReportIsIncludeCalculationSO99.IsVisible = false;
-            addProperty(p019_ReportIsIncludeCalculationSO99);
+            CBoolProperty pReportIsIncludeCalculationSO99 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO99), this, nameof(_ReportIsIncludeCalculationSO99));
+            pReportIsIncludeCalculationSO99.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSO99);
 
             //Отчет: Сферическая зона (S (0) +999)
-            CBoolProperty p020_ReportIsIncludeCalculationSO999 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO999), this, nameof(_ReportIsIncludeCalculationSO999));
-            p020_ReportIsIncludeCalculationSO999.IsVisible = false;
-            addProperty(p020_ReportIsIncludeCalculationSO999);
+            CBoolProperty pReportIsIncludeCalculationSO999 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO999), this, nameof(_ReportIsIncludeCalculationSO999));
+            pReportIsIncludeCalculationSO999.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSO999);
 
             //Отчет: Сферическая зона (S (20) +9)
-            CBoolProperty p021_ReportIsIncludeCalculationSphere20 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere20), this, nameof(_ReportIsIncludeCalculationSphere20));
-            p021_ReportIsIncludeCalculationSphere20.IsVisible = false;
-            addProperty(p021_ReportIsIncludeCalculationSphere20);
+            CBoolProperty pReportIsIncludeCalculationSphere20 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere20), this, nameof(_ReportIsIncludeCalculationSphere20));
+            pReportIsIncludeCalculationSphere20.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSphere20);
 
             //Отчет: Сферическая зона (S (30) +9)
-            CBoolProperty p022_ReportIsIncludeCalculationSphere30 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere30), this, nameof(_ReportIsIncludeCalculationSphere30));
-            p022_ReportIsIncludeCalculationSphere30.IsVisible = false;
-            addProperty(p022_ReportIsIncludeCalculationSphere30);
+            CBoolProperty pReportIsIncludeCalculationSphere30 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere30), this, nameof(_ReportIsIncludeCalculationSphere30));
+            pReportIsIncludeCalculationSphere30.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSphere30);
 
             //Отчет: Сферическая зона (S (45) +9)
-            CBoolProperty p023_ReportIsIncludeCalculationSphere45 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere45), this, nameof(_ReportIsIncludeCalculationSphere45));
-            p023_ReportIsIncludeCalculationSphere45.IsVisible = false;
-            addProperty(p023_ReportIsIncludeCalculationSphere45);
+            CBoolProperty pReportIsIncludeCalculationSphere45 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere45), this, nameof(_ReportIsIncludeCalculationSphere45));
+            pReportIsIncludeCalculationSphere45.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSphere45);
 
             //Отчет: Сферическая зона (S (60) +9)
-            CBoolProperty p024_ReportIsIncludeCalculationSphere60 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere60), this, nameof(_ReportIsIncludeCalculationSphere60));
-            p024_ReportIsIncludeCalculationSphere60.IsVisible = false;
-            addProperty(p024_ReportIsIncludeCalculationSphere60);
+            CBoolProperty pReportIsIncludeCalculationSphere60 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere60), this, nameof(_ReportIsIncludeCalculationSphere60));
+            pReportIsIncludeCalculationSphere60.IsVisible = false;
+            addProperty(pReportIsIncludeCalculationSphere60);
 
             //Включить в отчет 3D-Визуализацию зон
-            CBoolProperty p025_ReportIsIncludeSinglesVisualization3D = new CBoolProperty(nameof(ReportIsIncludeSinglesVisualization3D), this, nameof(_ReportIsIncludeSinglesVisualization3D));
-            p025_ReportIsIncludeSinglesVisualization3D.IsVisible = false;
-            addProperty(p025_ReportIsIncludeSinglesVisualization3D);
+            CBoolProperty pReportIsIncludeSinglesVisualization3D = new CBoolProperty(nameof(ReportIsIncludeSinglesVisualization3D), this, nameof(_ReportIsIncludeSinglesVisualization3D));
+            pReportIsIncludeSinglesVisualization3D.IsVisible = false;
+            addProperty(pReportIsIncludeSinglesVisualization3D);
 
             //Включить в отчет 2D-Визуализацию зон
-            CBoolProperty p026_ReportIsIncludeSinglesVisualization2D = new CBoolProperty(nameof(ReportIsIncludeSinglesVisualization2D), this, nameof(_ReportIsIncludeSinglesVisualization2D));
-            p026_ReportIsIncludeSinglesVisualization2D.IsVisible = false;
-            addProperty(p026_ReportIsIncludeSinglesVisualization2D);
+            CBoolProperty pReportIsIncludeSinglesVisualization2D = new CBoolProperty(nameof(ReportIsIncludeSinglesVisualization2D), this, nameof(_ReportIsIncludeSinglesVisualization2D));
+            pReportIsIncludeSinglesVisualization2D.IsVisible = false;
+            addProperty(pReportIsIncludeSinglesVisualization2D);
 
             //Соотношение сторон изображения
-            CIntProperty p027_ReportImagesAspectRatio = new CIntProperty(nameof(ReportImagesAspectRatio), this, nameof(_ReportImagesAspectRatio));
-            p027_ReportImagesAspectRatio.IsVisible = false;
-            addProperty(p027_ReportImagesAspectRatio);
+            CIntProperty pReportImagesAspectRatio = new CIntProperty(nameof(ReportImagesAspectRatio), this, nameof(_ReportImagesAspectRatio));
+            pReportImagesAspectRatio.IsVisible = false;
+            addProperty(pReportImagesAspectRatio);
 
             //Разрешение изображение (м на один пиксел)
-            CDoubleProperty p028_ReportImagesResolution = new CDoubleProperty(nameof(ReportImagesResolution), this, nameof(_ReportImagesResolution));
-            p028_ReportImagesResolution.IsVisible = false;
-            addProperty(p028_ReportImagesResolution);
+            CDoubleProperty pReportImagesResolution = new CDoubleProperty(nameof(ReportImagesResolution), this, nameof(_ReportImagesResolution));
+            pReportImagesResolution.IsVisible = false;
+            addProperty(pReportImagesResolution);
 
             //Включить в отчет графические материалы
-            CBoolProperty p029_ReportIsIncludeGraphics = new CBoolProperty(nameof(ReportIsIncludeGraphics), this, nameof(_ReportIsIncludeGraphics));
-            p029_ReportIsIncludeGraphics.IsVisible = false;
-            addProperty(p029_ReportIsIncludeGraphics);
+            CBoolProperty pReportIsIncludeGraphics = new CBoolProperty(nameof(ReportIsIncludeGraphics), this, nameof(_ReportIsIncludeGraphics));
+            pReportIsIncludeGraphics.IsVisible = false;
+            addProperty(pReportIsIncludeGraphics);
 
             //Включить в отчет документацию на разработанный п\о
-            CBoolProperty p030_ReportIsIncludeDocsOfSoftware = new CBoolProperty(nameof(ReportIsIncludeDocsOfSoftware), this, nameof(_ReportIsIncludeDocsOfSoftware));
-            p030_ReportIsIncludeDocsOfSoftware.IsVisible = false;
-            addProperty(p030_ReportIsIncludeDocsOfSoftware);
+            CBoolProperty pReportIsIncludeDocsOfSoftware = new CBoolProperty(nameof(ReportIsIncludeDocsOfSoftware), this, nameof(_ReportIsIncludeDocsOfSoftware));
+            pReportIsIncludeDocsOfSoftware.IsVisible = false;
+            addProperty(pReportIsIncludeDocsOfSoftware);
 
             //Регион объекта
-            CStringProperty p031_Region = new CStringProperty(nameof(Region), this, nameof(_Region));
-            p031_Region.IsVisible = false;
-            addProperty(p031_Region);
+            CStringProperty pRegion = new CStringProperty(nameof(Region), this, nameof(_Region));
+            pRegion.IsVisible = false;
+            addProperty(pRegion);
 
             //Город объекта
-            CStringProperty p032_City = new CStringProperty(nameof(City), this, nameof(_City));
-            p032_City.IsVisible = false;
-            addProperty(p032_City);
+            CStringProperty pCity = new CStringProperty(nameof(City), this, nameof(_City));
+            pCity.IsVisible = false;
+            addProperty(pCity);
 
             onPropertyChangedMessageDelegate = MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, onPropertyChanged);
 
