@@ -38,25 +38,25 @@ namespace welravo.Objects.Protection
         {
             var result = new List<Mesh>();
 
-            //공통 기준점
+            //Common base point
             Point3D mid = link.MidPoint;
             Point3D baseCenter = new Point3D(mid.X, mid.Y, Hc);
 
-            // 영역 기둥 설정
+            // Zone areas and their poles
             var areas = new (Circle circle, Point3D pole)[]
             {
                 (new Circle(link.P0, R01), new Point3D(link.P0.X, link.P0.Y, H01)),
                 (new Circle(link.P1, R02), new Point3D(link.P1.X, link.P1.Y, H02))
             };
 
-            // 기본 사각형 Zone (Quad)
+            // Plain quad zone
             if (Hc == H01 && Hc == H02)
             {
                 AddQuads(areas, ref result, solids);
                 return result;
             }
 
-            // 위험 꼭지점과 접선 포인트
+            // Apex point off the link and the tangent lines
             Vector3D dirVec = new Vector3D(mid, link.P1);
             dirVec *= Rc * 2 / link.Length;
 
@@ -78,7 +78,7 @@ namespace welravo.Objects.Protection
                 return result;
             }
 
-            // 옆면 Mesh 생성
+            // Side mesh
             var planes = SectionsHeights.Select((double z) => Plane.XY.Offset(z)).ToList();
             var pairSymmetry = new Mirror(new Plane(mid, dirVec));
 
@@ -105,11 +105,11 @@ namespace welravo.Objects.Protection
 
 
 
-                // 능선 포인트 2가지 생성
+                // Two ridge lines
                 Segment3D llink = new Segment3D(tangentPoint, pointInLink);
                 Segment3D l2link = new Segment3D(pole, baseCenter);
 
-                // 솔리드용 능선 체인
+                // Ridge chains for the solid
                 var leftChains = new List<List<Point3D>>();
                 var rightChains = new List<List<Point3D>>();
                 var stitchKeys = new List<Point3D>();
@@ -145,7 +145,7 @@ namespace welravo.Objects.Protection
                         secsOnChain3.Add(p2);
                     }
 
-                    // --- solid 능선 체인 (기저점에서 꼭지점까지 z가들어나는 형태로)
+                    // --- solid ridge chains (z growing from the base point to the apex)
                     if (sb != null)
                     {
                         stitchKeys.Add(a);
@@ -182,7 +182,7 @@ namespace welravo.Objects.Protection
                         left.AddRange(seam[i]);
                         sb.StitchChains(sb.AddChain(left), sb.AddChain(rightChains[i + 1]));
                     }
-                    // 첫 구간을 연결
+                    // Join the first section
                     {
                         sb.StitchChains(sb.AddChain(leftChains[0]), sb.AddChain(rightChains[0]));
                     }
@@ -309,31 +309,31 @@ namespace welravo.Objects.Protection
                 solids?.Add(mesh);
             }
 
-            var point3D = hawser.Vertices[0];
-            var point3D2 = hawser.Vertices[1];
-            var array = new Circle(point3D, R0).GetLinesTangentToTwoCircles(new Circle(point3D2, R0));
+            var support1 = hawser.Vertices[0];
+            var support2 = hawser.Vertices[1];
+            var tangentLines = new Circle(support1, R0).GetLinesTangentToTwoCircles(new Circle(support2, R0));
 
-            var mesh2 = GetPlanarQuadMesh(
-                array[0].StartPoint,
-                new Point3D(point3D.X, point3D.Y, H0),
-                new Point3D(point3D2.X, point3D2.Y, H0),
-                array[0].EndPoint);
-            mesh2.EntityData = hawser;
+            var tentMesh = GetPlanarQuadMesh(
+                tangentLines[0].StartPoint,
+                new Point3D(support1.X, support1.Y, H0),
+                new Point3D(support2.X, support2.Y, H0),
+                tangentLines[0].EndPoint);
+            tentMesh.EntityData = hawser;
 
-            result.Add(mesh2);
+            result.Add(tentMesh);
 
-            mesh2 = GetPlanarQuadMesh(
-                array[1].StartPoint,
-                new Point3D(point3D.X, point3D.Y, H0),
-                new Point3D(point3D2.X, point3D2.Y, H0),
-                array[1].EndPoint);
-            mesh2.EntityData = hawser;
+            tentMesh = GetPlanarQuadMesh(
+                tangentLines[1].StartPoint,
+                new Point3D(support1.X, support1.Y, H0),
+                new Point3D(support2.X, support2.Y, H0),
+                tangentLines[1].EndPoint);
+            tentMesh.EntityData = hawser;
 
-            result.Add(mesh2);
+            result.Add(tentMesh);
 
-            AddTentSolid(array[0].StartPoint, array[0].EndPoint, array[1].StartPoint, array[1].EndPoint,
-                         new Point3D(point3D.X, point3D.Y, H0),
-                         new Point3D(point3D2.X, point3D2.Y, H0), solids);
+            AddTentSolid(tangentLines[0].StartPoint, tangentLines[0].EndPoint, tangentLines[1].StartPoint, tangentLines[1].EndPoint,
+                         new Point3D(support1.X, support1.Y, H0),
+                         new Point3D(support2.X, support2.Y, H0), solids);
 
             return result;
         }
