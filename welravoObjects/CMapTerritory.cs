@@ -71,11 +71,11 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
     public override object cloneSelf()
     {
         IMapInterface cloneObj = base.cloneSelf() as IMapInterface;
-        IObject oo = cloneObj as IObject;
-        oo.IsChangeNotificationEnabled = false;
-        oo.setPropertyValue("Order", -1);
-        getParent().removeChild(oo);
-        oo.setParent(getParent());
+        IObject clonedObject = cloneObj as IObject;
+        clonedObject.IsChangeNotificationEnabled = false;
+        clonedObject.setPropertyValue("Order", -1);
+        getParent().removeChild(clonedObject);
+        clonedObject.setParent(getParent());
         if (_MapBitmap != null)
         {
             using (MemoryStream memory = new())
@@ -84,10 +84,10 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
                 memory.Seek(0, SeekOrigin.Begin);
                 // рисунок из потока читает поток и после загрузки: копия держит свои точки
                 using (Bitmap image = new(memory))
-                    oo.setPropertyValue("MapBitmap", new Bitmap(image));
+                    clonedObject.setPropertyValue("MapBitmap", new Bitmap(image));
             }
         }
-        oo.IsChangeNotificationEnabled = true;
+        clonedObject.IsChangeNotificationEnabled = true;
         return cloneObj;
     }
 

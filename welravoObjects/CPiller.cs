@@ -58,19 +58,19 @@ namespace welravo.Objects
             orientation.OnChange = (_) => OnGeometryChange();
             addProperty(orientation);
 
-            var Height = new CDoubleProperty("Height", this, nameof(_Height));
-            Height.Category = "10_Calc";
-            Height.DisplayName = welravo.Properties.Resources.Height;
-            Height.MinValue = 1;
-            Height.MaxValue = 150;
-            Height.MeasureUnit = telrara.Properties.Resources.muMeter;
-            Height.Format = "0.##";
-            Height.OnChangedByUser = (_) => 
+            var height = new CDoubleProperty("Height", this, nameof(_Height));
+            height.Category = "10_Calc";
+            height.DisplayName = welravo.Properties.Resources.Height;
+            height.MinValue = 1;
+            height.MaxValue = 150;
+            height.MeasureUnit = telrara.Properties.Resources.muMeter;
+            height.Format = "0.##";
+            height.OnChangedByUser = (_) => 
             { 
                 OnGeometryChange(); 
                 telrara.Buses.MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_PROPERTY_VIEW); 
             };
-            addProperty(Height);
+            addProperty(height);
         }
 
         public override string getDefaultName() => Resources.Piller;
@@ -134,8 +134,8 @@ namespace welravo.Objects
         {
             _block = new devDept.Eyeshot.Block(getId());
 
-            var extents = 0.01;
-            var mesh = Mesh.CreateCone(Height / 50, extents, Height, 8);
+            var topRadius = 0.01;
+            var mesh = Mesh.CreateCone(Height / 50, topRadius, Height, 8);
             
             mesh.LightWeight = true;
             mesh.LineWeight = float.NaN;

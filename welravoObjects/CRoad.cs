@@ -157,8 +157,8 @@ namespace welravo.Objects
                 return;
 
             var points = _Vertices.ToArray<Point2D>();
-            var dict = Utils.GetLineRegion(points, 0.1);
-            _entity = new Region(dict.QuickOffset(_Width / 2, cornerType.Round, 0.1)) { EntityData = this };
+            var region = Utils.GetLineRegion(points, 0.1);
+            _entity = new Region(region.QuickOffset(_Width / 2, cornerType.Round, 0.1)) { EntityData = this };
         }
 
         public void GetSnapPoints(List<Point3D> snapPoints)

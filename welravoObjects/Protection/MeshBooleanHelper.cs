@@ -85,11 +85,11 @@ namespace welravo.Objects.Protection
 				var flat = contours3d.ToDictionary(ring => ring, ring => ToPlane(ring, plane));
 				foreach (var ring in contours3d)
 				{
-					int Parity = contours3d.Where(other => !ReferenceEquals(other, ring) && IsPointInsideRing(flat[ring][0], flat[other])).Count();
+					int parity = contours3d.Where(other => !ReferenceEquals(other, ring) && IsPointInsideRing(flat[ring][0], flat[other])).Count();
 					List<Point2D> points2d = flat[ring];
 					double area = SignedArea(points2d);
 
-					if ((Parity % 2 == 0 && area < 0) || (Parity % 2 == 1 && area > 0))
+					if ((parity % 2 == 0 && area < 0) || (parity % 2 == 1 && area > 0))
 					{
 						ring.Reverse();
 					}
@@ -159,7 +159,7 @@ namespace welravo.Objects.Protection
 				{
 					if (distances[p] > 0 != distances[q] > 0)
 					{
-						var key = el(p, q);
+						var key = EdgeKey(p, q);
 						edges.Add(key);
 						if (!points.ContainsKey(key))
 						{
@@ -201,7 +201,7 @@ namespace welravo.Objects.Protection
 		}
 		// Ключ ребра: пара индексов вершин в каноническом порядке (меньший первым) — рёбра соседних
 		// треугольников совпадают при любом направлении обхода.
-		internal static (int, int) el(int a, int b) => a < b ? (a, b) : (b, a);
+		internal static (int, int) EdgeKey(int a, int b) => a < b ? (a, b) : (b, a);
 
 
 		public static double SignedArea(List<Point2D> ring)
@@ -415,8 +415,7 @@ namespace welravo.Objects.Protection
 				{
 					triangles[i] = new IndexTriangle(triangleVertices[i * 3], triangleVertices[i * 3 + 1], triangleVertices[i * 3 + 2]);
 				}
-				var result = new Mesh(Mesh.natureType.Smooth) { Vertices = vertices, Triangles = triangles };
-				return result;
+				return new Mesh(Mesh.natureType.Smooth) { Vertices = vertices, Triangles = triangles };
 			}
 		}
 		#endregion

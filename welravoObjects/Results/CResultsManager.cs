@@ -236,7 +236,7 @@ namespace welravo.Objects.Results
         {
         }
 
-        public void SetSelectedEntity(bool a)
+        public void SetSelectedEntity(bool selected)
         {
             var sections = getChildsCast<CSection>();
 
