@@ -301,19 +301,19 @@ namespace welravo.Objects.Protection
 
 
 
-                                                var file3D = TempFilesBus.GetTempFileName(imgFileName + "-3D.png");
+                                                var screenshotFile = TempFilesBus.GetTempFileName(imgFileName + "-3D.png");
 
                                                 AddFigureSwitchedOff(result, name1 + " --- " + name2 + " --- " + name3, 
 
-                                                    file3D, "3D");
+                                                    screenshotFile, "3D");
 
 
 
-                                                file3D = TempFilesBus.GetTempFileName(imgFileName + "-2D.png");
+                                                screenshotFile = TempFilesBus.GetTempFileName(imgFileName + "-2D.png");
 
                                                 AddFigureSwitchedOff(result, name1 + " --- " + name2 + " --- " + name3, 
 
-                                                    file3D, "2D");
+                                                    screenshotFile, "2D");
 
                                             }
 
@@ -431,15 +431,15 @@ namespace welravo.Objects.Protection
 
 
 
-                                        var file3D = TempFilesBus.GetTempFileName(prefix + "-3D.png");
+                                        var screenshotFile = TempFilesBus.GetTempFileName(prefix + "-3D.png");
 
-                                        AddFigureSwitchedOff(report, (rod1.Name + " --- " + rod2.Name).ToLatexValidString(), file3D, "3D");
+                                        AddFigureSwitchedOff(report, (rod1.Name + " --- " + rod2.Name).ToLatexValidString(), screenshotFile, "3D");
 
 
 
-                                        file3D = TempFilesBus.GetTempFileName(prefix + "-2D.png");
+                                        screenshotFile = TempFilesBus.GetTempFileName(prefix + "-2D.png");
 
-                                        AddFigureSwitchedOff(report, (rod1.Name + " --- " + rod2.Name).ToLatexValidString(), file3D, "2D");
+                                        AddFigureSwitchedOff(report, (rod1.Name + " --- " + rod2.Name).ToLatexValidString(), screenshotFile, "2D");
 
                                     }
 
@@ -567,7 +567,7 @@ namespace welravo.Objects.Protection
 
                 report.AddParagraph($"1) {SparkResources.Height}: $h = {sH1}$~{Resources.muMeter}.");
 
-                if (TryHcRcForSingleRodsPair(H1, H01, R01, L, out var sHc1, out var sRc1, out var HcRcReport1))
+                if (TryHcRcForSingleRodsPair(H1, H01, R01, L, out var Hc1, out var Rc1, out var HcRcReport1))
 
                 {
 
@@ -575,37 +575,37 @@ namespace welravo.Objects.Protection
 
                     report.AddParagraph($"2) {SparkResources.Height}: $h = {sH2}$~{Resources.muMeter}.");
 
-                    if (TryHcRcForSingleRodsPair(H2, H02, R02, L, out var sHc2, out var sRc2, out var HcRcReport2))
+                    if (TryHcRcForSingleRodsPair(H2, H02, R02, L, out var Hc2, out var Rc2, out var HcRcReport2))
 
                     {
 
                         report.AppendLine(HcRcReport2.ToString());
 
-                        Hc = (sHc1 + sHc2) / 2;
+                        Hc = (Hc1 + Hc2) / 2;
 
-                        Rc = (sRc1 + sRc2) / 2;
+                        Rc = (Rc1 + Rc2) / 2;
 
 
 
-                        string sHc11 = sHc1.ToStringExToLatex("0.##");
+                        string sHc1 = Hc1.ToStringExToLatex("0.##");
 
-                        string sHc22 = sHc2.ToStringExToLatex("0.##");
+                        string sHc2 = Hc2.ToStringExToLatex("0.##");
 
                         string sHc = Hc.ToStringExToLatex("0.##");
 
 
 
-                        string sRc11 = sRc1.ToStringExToLatex("0.##");
+                        string sRc1 = Rc1.ToStringExToLatex("0.##");
 
-                        string sRc22 = sRc2.ToStringExToLatex("0.##");
+                        string sRc2 = Rc2.ToStringExToLatex("0.##");
 
                         string sRc = Rc.ToStringExToLatex("0.##");
 
 
 
-                        report.AddParagraph($"{SparkResources.Thus}, $h_c = (h_{{c1}} + h_{{c2}}) / 2 = ({sHc11} + {sHc22}) / 2 = {sHc}$~{Resources.muMeter};");
+                        report.AddParagraph($"{SparkResources.Thus}, $h_c = (h_{{c1}} + h_{{c2}}) / 2 = ({sHc1} + {sHc2}) / 2 = {sHc}$~{Resources.muMeter};");
 
-                        report.AddParagraph($"$r_c = (r_{{c1}} + r_{{c2}}) / 2 = ({sRc11} + {sRc22}) / 2 = {sRc}$~{Resources.muMeter}.");
+                        report.AddParagraph($"$r_c = (r_{{c1}} + r_{{c2}}) / 2 = ({sRc1} + {sRc2}) / 2 = {sRc}$~{Resources.muMeter}.");
 
                         return true;
 
@@ -667,15 +667,15 @@ namespace welravo.Objects.Protection
 
 
 
-                            var file3D = TempFilesBus.GetTempFileName(prefix + "-3D.png");
+                            var screenshotFile = TempFilesBus.GetTempFileName(prefix + "-3D.png");
 
-                            AddFigureSwitchedOff(report, rod.Name.ToLatexValidString(), file3D, "3D");
+                            AddFigureSwitchedOff(report, rod.Name.ToLatexValidString(), screenshotFile, "3D");
 
 
 
-                            file3D = TempFilesBus.GetTempFileName(prefix + "-2D.png");
+                            screenshotFile = TempFilesBus.GetTempFileName(prefix + "-2D.png");
 
-                            AddFigureSwitchedOff(report, rod.Name.ToLatexValidString(), file3D, "2D");
+                            AddFigureSwitchedOff(report, rod.Name.ToLatexValidString(), screenshotFile, "2D");
 
                         }
 
@@ -919,15 +919,15 @@ namespace welravo.Objects.Protection
 
 
 
-                                        var file3D = TempFilesBus.GetTempFileName(prefix + "-3D.png");
+                                        var screenshotFile = TempFilesBus.GetTempFileName(prefix + "-3D.png");
 
-                                        AddFigureSwitchedOff(report, (hawser1.Name + " --- " + hawser2.Name).ToLatexValidString(), file3D, "3D");
+                                        AddFigureSwitchedOff(report, (hawser1.Name + " --- " + hawser2.Name).ToLatexValidString(), screenshotFile, "3D");
 
 
 
-                                        file3D = TempFilesBus.GetTempFileName(prefix + "-2D.png");
+                                        screenshotFile = TempFilesBus.GetTempFileName(prefix + "-2D.png");
 
-                                        AddFigureSwitchedOff(report, (hawser1.Name + " --- " + hawser2.Name).ToLatexValidString(), file3D, "2D");
+                                        AddFigureSwitchedOff(report, (hawser1.Name + " --- " + hawser2.Name).ToLatexValidString(), screenshotFile, "2D");
 
                                     }
 
@@ -1043,7 +1043,7 @@ namespace welravo.Objects.Protection
 
                 report.AddParagraph($"1) {SparkResources.Height}: $h = {sH1}$~{Resources.muMeter}.");
 
-                if (TryHcRcForSingleHawsersPair(H1, H01, R01, L, out var sHc1, out var sRc1, out var HcRcReport1))
+                if (TryHcRcForSingleHawsersPair(H1, H01, R01, L, out var Hc1, out var Rc1, out var HcRcReport1))
 
                 {
 
@@ -1051,37 +1051,37 @@ namespace welravo.Objects.Protection
 
                     report.AddParagraph($"2) {SparkResources.Height}: $h = {sH2}$~{Resources.muMeter}.");
 
-                    if (TryHcRcForSingleHawsersPair(H2, H02, R02, L, out var sHc2, out var sRc2, out var HcRcReport2))
+                    if (TryHcRcForSingleHawsersPair(H2, H02, R02, L, out var Hc2, out var Rc2, out var HcRcReport2))
 
                     {
 
                         report.AppendLine(HcRcReport2.ToString());
 
-                        Hc = (sHc1 + sHc2) / 2;
+                        Hc = (Hc1 + Hc2) / 2;
 
-                        Rc = (sRc1 + sRc2) / 2;
+                        Rc = (Rc1 + Rc2) / 2;
 
 
 
-                        string sHc11 = sHc1.ToStringExToLatex("0.##");
+                        string sHc1 = Hc1.ToStringExToLatex("0.##");
 
-                        string sHc22 = sHc2.ToStringExToLatex("0.##");
+                        string sHc2 = Hc2.ToStringExToLatex("0.##");
 
                         string sHc = Hc.ToStringExToLatex("0.##");
 
 
 
-                        string sRc11 = sRc1.ToStringExToLatex("0.##");
+                        string sRc1 = Rc1.ToStringExToLatex("0.##");
 
-                        string sRc22 = sRc2.ToStringExToLatex("0.##");
+                        string sRc2 = Rc2.ToStringExToLatex("0.##");
 
                         string sRc = Rc.ToStringExToLatex("0.##");
 
 
 
-                        report.AddParagraph($"{SparkResources.Thus}, $h_c = (h_{{c1}} + h_{{c2}}) / 2 = ({sHc11} + {sHc22}) / 2 = {sHc}$~{Resources.muMeter};");
+                        report.AddParagraph($"{SparkResources.Thus}, $h_c = (h_{{c1}} + h_{{c2}}) / 2 = ({sHc1} + {sHc2}) / 2 = {sHc}$~{Resources.muMeter};");
 
-                        report.AddParagraph($"$r_c = (r_{{c1}} + r_{{c2}}) / 2 = ({sRc11} + {sRc22}) / 2 = {sRc}$~{Resources.muMeter}.");
+                        report.AddParagraph($"$r_c = (r_{{c1}} + r_{{c2}}) / 2 = ({sRc1} + {sRc2}) / 2 = {sRc}$~{Resources.muMeter}.");
 
                         return true;
 
@@ -1139,15 +1139,15 @@ namespace welravo.Objects.Protection
 
 
 
-                            var file3D = TempFilesBus.GetTempFileName(prefix + "-3D.png");
+                            var screenshotFile = TempFilesBus.GetTempFileName(prefix + "-3D.png");
 
-                            AddFigureSwitchedOff(report, hawser.Name.ToLatexValidString(), file3D, "3D");
+                            AddFigureSwitchedOff(report, hawser.Name.ToLatexValidString(), screenshotFile, "3D");
 
 
 
-                            file3D = TempFilesBus.GetTempFileName(prefix + "-2D.png");
+                            screenshotFile = TempFilesBus.GetTempFileName(prefix + "-2D.png");
 
-                            AddFigureSwitchedOff(report, hawser.Name.ToLatexValidString(), file3D, "2D");
+                            AddFigureSwitchedOff(report, hawser.Name.ToLatexValidString(), screenshotFile, "2D");
 
                         }
 
