@@ -106,8 +106,8 @@ namespace welravo.Objects.Protection
 
 
                 // Two ridge lines
-                Segment3D llink = new Segment3D(tangentPoint, pointInLink);
-                Segment3D l2link = new Segment3D(pole, baseCenter);
+                Segment3D tangentRidge = new Segment3D(tangentPoint, pointInLink);
+                Segment3D topRidge = new Segment3D(pole, baseCenter);
 
                 // Ridge chains for the solid
                 var leftChains = new List<List<Point3D>>();
@@ -117,17 +117,17 @@ namespace welravo.Objects.Protection
 
                 for (int i = 0; i <= 20; i++)
                 {
-                    Point3D a = llink.PointAt(i * 0.05d);
+                    Point3D a = tangentRidge.PointAt(i * 0.05d);
                     ridgePoints.Add(a);
-                    Point3D as2 = a.Clone() as Point3D;
-                    as2.TransformBy(pairSymmetry);
-                    ridgePoints.Add(as2);
+                    Point3D aMirrored = a.Clone() as Point3D;
+                    aMirrored.TransformBy(pairSymmetry);
+                    ridgePoints.Add(aMirrored);
 
-                    Point3D b = l2link.PointAt(i * 0.05d);
+                    Point3D b = topRidge.PointAt(i * 0.05d);
                     ridgePoints.Add(b);
 
-                    var secsOnChain2 = new List<Point3D>();
-                    var secsOnChain3 = new List<Point3D>();
+                    var leftSections = new List<Point3D>();
+                    var rightSections = new List<Point3D>();
                     var segmentOnChain = new Segment3D(a, b);
 
                     foreach (var plane in planes)
@@ -141,18 +141,18 @@ namespace welravo.Objects.Protection
                         p2.TransformBy(pairSymmetry);
                         ridgePoints.Add(p2);
 
-                        secsOnChain2.Add(p);
-                        secsOnChain3.Add(p2);
+                        leftSections.Add(p);
+                        rightSections.Add(p2);
                     }
 
                     // --- solid ridge chains (z growing from the base point to the apex)
                     if (sb != null)
                     {
                         stitchKeys.Add(a);
-                        stitchKeys2.Add(as2);
+                        stitchKeys2.Add(aMirrored);
 
-                        leftChains.Add(BuildChain(a, secsOnChain2, b));
-                        rightChains.Add(BuildChain(as2, secsOnChain3, b));
+                        leftChains.Add(BuildChain(a, leftSections, b));
+                        rightChains.Add(BuildChain(aMirrored, rightSections, b));
                     }
                 }
 
@@ -161,7 +161,7 @@ namespace welravo.Objects.Protection
                 foreach (var plane in planes)
                 {
                     Point3D p;
-                    if (!l2link.IntersectWith(plane, out p)) continue;
+                    if (!topRidge.IntersectWith(plane, out p)) continue;
                     ridgePoints.Add(p);
                     topKeys.Add(p);
                 }
@@ -171,7 +171,7 @@ namespace welravo.Objects.Protection
 
                 if (sb != null)
                 {
-                    var seam = SplitRidgePoints(topKeys, l2link, leftChains.Count);
+                    var seam = SplitRidgePoints(topKeys, topRidge, leftChains.Count);
                     for (int i = 0; i < leftChains.Count - 1; i++)
                     {
                         var left = new List<Point3D>(leftChains[i]);
