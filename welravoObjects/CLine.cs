@@ -7,7 +7,6 @@ using System.Drawing;
 using telrara.Buses;
 using telrara.Objects;
 using telrara.Helpers;
-using welravo.Objects;
 
 namespace welravo.Objects
 {

@@ -1,5 +1,4 @@
 using devDept.Eyeshot.Entities;
-using welravo;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.Objects.Properties;
@@ -10,7 +9,6 @@ using System.Linq;
 using telrara.Buses;
 using telrara.Objects;
 using telrara.Helpers;
-using welravo.Objects;
 using Region = devDept.Eyeshot.Entities.Region;
 
 namespace welravo.Objects

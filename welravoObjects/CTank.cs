@@ -134,7 +134,7 @@ namespace welravo.Objects
         public double D
         {
             get => _D;
-            set => setPropertyValue(nameof(D), (value));
+            set => setPropertyValue(nameof(D), value);
         }
 
         public double Level

@@ -249,14 +249,14 @@ namespace welravo.Objects.Protection
 		{
 			try
 			{
-				foreach (var dirs in new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "3rdparty", "ManifoldNET"),
+				foreach (var dir in new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "3rdparty", "ManifoldNET"),
 				                            Path.GetDirectoryName(typeof(MeshBooleanHelper).Assembly.Location),
 				                            AppDomain.CurrentDomain.BaseDirectory })
 				{
-					if (File.Exists(Path.Combine(dirs, "manifoldc.dll")))
+					if (File.Exists(Path.Combine(dir, "manifoldc.dll")))
 					{
-						LoadLibrary(Path.Combine(dirs, "tbb12.dll"));
-						LoadLibrary(Path.Combine(dirs, "manifoldc.dll"));
+						LoadLibrary(Path.Combine(dir, "tbb12.dll"));
+						LoadLibrary(Path.Combine(dir, "manifoldc.dll"));
 						break;
 					}
 				}
