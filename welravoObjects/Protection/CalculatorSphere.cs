@@ -569,12 +569,12 @@ namespace welravo.Objects.Protection
 
             private bool IsSphereIntersectsWithAnyProtector(double x, double y, double z, params ISparkProtector[] excluding)
             {
-                foreach (var owg in Protectors)
+                foreach (var protector in Protectors)
                 {
-                    if (Array.IndexOf(excluding, owg) >= 0) continue;
-                    if (IsSphereFarFromProtector(x, y, z, owg)) continue;
+                    if (Array.IndexOf(excluding, protector) >= 0) continue;
+                    if (IsSphereFarFromProtector(x, y, z, protector)) continue;
 
-                    double val = GetDistanceFunc(owg).Invoke(x, y, z, out _, out _, out _);
+                    double val = GetDistanceFunc(protector).Invoke(x, y, z, out _, out _, out _);
 
                     if (val < R)
                     {
@@ -592,16 +592,16 @@ namespace welravo.Objects.Protection
             private bool IsSphereIntersectsWithProtectors(double x, double y, double z, out List<ISparkProtector> intersectedProtectors, params ISparkProtector[] excluding)
             {
                 intersectedProtectors = new List<ISparkProtector>();
-                foreach (var owg in Protectors)
+                foreach (var protector in Protectors)
                 {
-                    if (Array.IndexOf(excluding, owg) >= 0) continue;
-                    if (IsSphereFarFromProtector(x, y, z, owg)) continue;
+                    if (Array.IndexOf(excluding, protector) >= 0) continue;
+                    if (IsSphereFarFromProtector(x, y, z, protector)) continue;
 
-                    double val = GetDistanceFunc(owg).Invoke(x, y, z, out _, out _, out _);
+                    double val = GetDistanceFunc(protector).Invoke(x, y, z, out _, out _, out _);
 
                     if (val < R)
                     {
-                        intersectedProtectors.Add(owg);
+                        intersectedProtectors.Add(protector);
                     }
                 }
                 return intersectedProtectors.Count > 0;
