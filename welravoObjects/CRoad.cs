@@ -1,5 +1,4 @@
 using devDept.Eyeshot.Entities;
-using welravo;
 using devDept.Geometry;
 using welravo.BaseClasses;
 using welravo.Objects.Properties;
@@ -10,7 +9,6 @@ using System.Linq;
 using telrara.Buses;
 using telrara.Objects;
 using telrara.Helpers;
-using welravo.Objects;
 using Region = devDept.Eyeshot.Entities.Region;
 
 namespace welravo.Objects
@@ -157,8 +155,8 @@ namespace welravo.Objects
                 return;
 
             var points = _Vertices.ToArray<Point2D>();
-            var dict = Utils.GetLineRegion(points, 0.1);
-            _entity = new Region(dict.QuickOffset(_Width / 2, cornerType.Round, 0.1)) { EntityData = this };
+            var region = Utils.GetLineRegion(points, 0.1);
+            _entity = new Region(region.QuickOffset(_Width / 2, cornerType.Round, 0.1)) { EntityData = this };
         }
 
         public void GetSnapPoints(List<Point3D> snapPoints)
