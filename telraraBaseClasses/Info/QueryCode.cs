@@ -150,18 +150,18 @@ namespace telrara.Info
         REMOVE_RECORDS = 29,
 
         /// <summary>
-        ///命令到开始长时间的操作  
-        /// 命令应该包含如下参数：
-        /// MAX_COUNT_STEPS:int - 最大完成的总步数，超过此数被视为200％
-        /// AUTO_STEP:int - 每m秒自动添加一步
-        /// MESSAGE_TEXT:string -运行浮点行中显示的文本
-        /// CAN_CANCEL:bool - 操作是否可取消/中断
-        /// TIMEOUT_SHOW:int - 秒表应显示多长时间，直到操作完成
+        ///Команда начала длительной операции
+        /// Команда должна содержать параметры:
+        /// MAX_COUNT_STEPS:int - наибольшее число шагов, сверх которого выполнение считается 200 %
+        /// AUTO_STEP:int - каждые m мс автоматически добавляется шаг
+        /// MESSAGE_TEXT:string - текст, показываемый в бегущей строке
+        /// CAN_CANCEL:bool - можно ли отменить/прервать операцию
+        /// TIMEOUT_SHOW:int - сколько времени показывать секундомер до завершения операции
         /// </summary>
         SET_LONG_OPERATION_START = 30,
 
         /// <summary>
-        /// 长时间操作结束的命令
+        /// Команда окончания длительной операции
         /// </summary>
         SET_LONG_OPERATION_END = 31,
 

@@ -1,22 +1,22 @@
 namespace telrara.Info
 {
     /// <summary>
-	/// 结果代码，什么值应该传递给property Result
+	/// Код результата: значение, передаваемое в параметр Result
 	/// </summary>
 	public enum ResultCode
     {
         /// <summary>
-        ///未知结果
+        ///Неизвестный результат
         /// </summary>
         RESULT_UNKNOWN = 0,
 
         /// <summary>
-        ///查询成功返回
+        ///Запрос выполнен успешно
         /// </summary>
         RESULT_SUCCESS = 1,
 
         /// <summary>
-        ///错误信息将被传递给查询执行者
+        ///Ошибка: сообщение об ошибке передаётся исполнителю запроса
         /// </summary>
         RESULT_FAILURE = 2,
     }

@@ -196,7 +196,7 @@ namespace telrara.Instruments
 
                 if (obj != null)
                 {
-                    // 親要素が有効になるか
+                    // Станет ли доступным родительский элемент
                     IObject newparent = obj.castToParent(parent);
                     if (newparent == null)
                     {

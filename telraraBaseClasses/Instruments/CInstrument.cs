@@ -89,7 +89,7 @@ namespace telrara.Instruments
         {
             try
             {
-                // M101からショートカットキー操作に変更した時、警告ダイアログが出ないため追加
+                // Добавлено, так как при переходе на управление горячими клавишами не показывался диалог предупреждения
                 if (!string.IsNullOrEmpty(_hotKeyToolTip))
                 {
                     var validFlg = false;
@@ -99,7 +99,7 @@ namespace telrara.Instruments
                     Key key = Key.None;
                     if (kArray.Length > 0)
                     {
-                        // ControlをCtrlで表現しているブロックが有るため対応
+                        // Некоторые блоки обозначают Control как Ctrl
                         if (kArray[0] == "Ctrl")
                             kArray[0] = "Control";
                         if (kArray.Length == 1)

@@ -31,10 +31,10 @@ namespace telrara.Model
                 BeforeClear();
 
                 //
-                // cursorクリアの必要性
+                // Зачем очищать курсор
                 //
-                // ^この処理を行わないと、レイアウトブロックに接続されたオブジェクトのコンテクストメニュー
-                // を表示すると例外が発生するので、処理を行った。他のブロック系でも同様の例外が発生していた。
+                // ^без этого при показе контекстного меню объекта, связанного с блоком раскладки,
+                // возникало исключение. Такое же исключение возникало и в других блоках.
                 //
                 _cursor.Object = null;
 
@@ -85,10 +85,10 @@ namespace telrara.Model
         }
 
         /// <summary>
-        /// ユーザが削除する（できる）オブジェクトに加え、削除されてしまう依存関係にあるオブジェクトのリストを返す
+        /// Возвращает список объектов, которые удаляет (может удалить) пользователь, вместе с зависимыми объектами, удаляемыми с ними
         /// 
-        /// 注意：利用している箇所で removeObjects と同じ結果を得られないので注意が必要
-        ///       idCacheを無効化するなど
+        /// Внимание: в местах вызова результат может не совпадать с результатом removeObjects,
+        ///       например, из-за сброса idCache
         /// </summary>
         /// <param name="objects"></param>
         /// <returns></returns>
@@ -117,7 +117,7 @@ namespace telrara.Model
                 {
                     if (!child.isCanBeDeleted())
                     {
-                        // 親の親までdisableの場合、disableのchildだと感知する
+                        // Если недоступен и родитель родителя, считается недоступным дочерним объектом
                         var parent = obj.getParent();
                         while (parent != null && child.castToParent(parent) != null)
                         {
@@ -227,8 +227,8 @@ namespace telrara.Model
         private void breakHierarchicalLinks(List<IObject> objects)
         {
             //
-            // removeObjectsから直で呼ばれるため
-            // 可読性向上のためparentに対しnullチェックを行うようにした
+            // Вызывается прямо из removeObjects,
+            // поэтому для наглядности parent проверяется на null
             //
             if (objects == null)
                 return;
@@ -241,7 +241,7 @@ namespace telrara.Model
             }
         }
 
-        //遅いので、setLinkIDs後、restorePointers中では、getObjectByIdCachedを使うべし。
+        //Медленный: после setLinkIDs, внутри restorePointers, следует использовать getObjectByIdCached.
         public IObject getObjectById(string id)
         {
             if (string.IsNullOrWhiteSpace(id))
@@ -365,8 +365,8 @@ namespace telrara.Model
             return objects;
         }
 
-        // 現状では選択ブロックを含んだ複数ブロックの順序を保動作(実行)する用途で使っているので、
-        //ブロックに特化した実装になっていますが、使い方次第では汎用的に使うこともできると思います。
+        // Сейчас используется для сохранения порядка нескольких блоков, включая выбранный,
+        //поэтому реализация рассчитана на блоки, но может применяться и в общем случае.
         public virtual List<T> getObjectsCastSorted<T>() where T: IObject
         {
             List<T> ret = getObjectsCast<T>();
@@ -412,7 +412,7 @@ namespace telrara.Model
             lock (_objects)
             {
                 updateObjectIdCache();
-                _objects.ForEach(o => { o.IsChangeNotificationEnabled = false; });    //高速化のため
+                _objects.ForEach(o => { o.IsChangeNotificationEnabled = false; });    //для ускорения
 
                 for (int i = 0; i < _objects.Count; ++i)
                 {
@@ -423,7 +423,7 @@ namespace telrara.Model
                     obj.restorePointers(this.getObjectByIdCached);
                 }
 
-                _objects.ForEach(o => { o.IsChangeNotificationEnabled = true; });    //高速化のため
+                _objects.ForEach(o => { o.IsChangeNotificationEnabled = true; });    //для ускорения
                 clearObjectIdCache();
             }
         }
@@ -622,31 +622,31 @@ namespace telrara.Model
 
             if (_timerAutoSaveProject?.Enabled == true)
             {
-                // 同じ場合は各項目の設定更新のため再配置しない
+                // Если интервал тот же, таймер не перезапускается (обновляются только настройки)
                 if (_timerAutoSaveProject.Enabled && Math.Abs(_timerAutoSaveProject.Interval - time_milliseconds) < 0.1)
                 {
                     return;
                 }
 
-                // タイマーを一旦切る
+                // Остановить таймер
                 _timerAutoSaveProject.Stop();
             }
 
-            // 0は自動保存無し
+            // 0 - без автосохранения
             if (time_milliseconds > 0)
             {
-                // 初期化
+                // Инициализация
                 if (_timerAutoSaveProject == null)
                 {
                     _timerAutoSaveProject = new System.Timers.Timer();
-                    // Tickイベントを何秒ごとに起こすか指定（60秒未満は不正値のため補正）（ミリ秒で指定、1秒＝1,000ミリ秒）
+                    // Интервал события Elapsed (меньше 60 секунд недопустимо и исправляется), в миллисекундах (1 с = 1000 мс)
                     _timerAutoSaveProject.Elapsed += AutoSaveProject;
                     _timerAutoSaveProject.AutoReset = false;
                 }
 
                 _timerAutoSaveProject.Interval = Math.Max(60 * 1000, time_milliseconds);
 
-                // Timerスタート
+                // Запуск таймера
                 _timerAutoSaveProject.Start();
             }
             else
@@ -655,10 +655,10 @@ namespace telrara.Model
 
         public void PauseTimeAutoSaveProject()
         {
-            // タイマーが動き始めていた場合
+            // Если таймер запущен
             if (_timerAutoSaveProject?.Enabled == true)
             {
-                // タイマー止める
+                // Остановить таймер
                 _timerAutoSaveProject.Stop();
                 _is_paused = true;
             }
@@ -666,7 +666,7 @@ namespace telrara.Model
 
         public void ResumeTimeAutoSaveProject()
         {
-            // タイマーを止めていた場合
+            // Если таймер был остановлен
             if (_is_paused)
             {
                 _timerAutoSaveProject.Start();
@@ -678,7 +678,7 @@ namespace telrara.Model
         {
             ThreadHelper.RunInMainThreadWait(() =>
             {
-                // プロジェクトの保存先が決定している場合
+                // Если файл проекта уже задан
                 if (!string.IsNullOrWhiteSpace(ParameterBus.getParameter<string>("ProjectFileName", string.Empty)))
                 {
                     CQuery query = new CQuery((int)Info.QueryCode.SAVE_PROJECT);
@@ -687,7 +687,7 @@ namespace telrara.Model
                 }
 
 
-                // 繰り返し文の処理が終わってからスタートさせる
+                // Запустить после окончания сохранения
                 _timerAutoSaveProject.Start();
             });
         }

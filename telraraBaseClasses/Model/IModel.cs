@@ -49,7 +49,7 @@ namespace telrara.Model
         void removeObject(IObject obj);
 
         /// <summary>
-        /// 获取要删除的对象列表，包括Childs。用于danonBaseui.cs和BuildingmachinexceptJetgine.cs的“RemoveObject”
+        /// Получить список удаляемых объектов вместе с дочерними
         /// </summary>
         /// <param name="objects"></param>
         /// <returns></returns>
@@ -90,54 +90,54 @@ namespace telrara.Model
         List<T> getObjectsCast<T>();
 
         /// <summary>
-        /// 获取带有指定类的对象
+        /// Получить объекты заданного класса
         /// </summary>
-        /// <typeparam name="T">返回对象类型</typeparam>
-        /// <returns>经过排序的对象列表</returns>
+        /// <typeparam name="T">Тип возвращаемых объектов</typeparam>
+        /// <returns>Отсортированный список объектов</returns>
         List<T> getObjectsCastSorted<T>() where T : IObject;
 
         /// <summary>
-        /// 获取模型中属于指定类的第一个对象，或者如果模型不包含这样的对象则获取null
+        /// Получить первый объект модели заданного класса или null, если в модели нет такого объекта
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
         T getFirstObject<T>() where T : class, IObject;
 
         /// <summary>
-        /// 搜索要删除对象上的链接进行宽接链接
+        /// Найти и разорвать ссылки на удаляемые объекты
         /// </summary>
         /// <param name="removingObjects"></param>
         void getObjectsLinkPropertyLinks(List<IObject> removingObjects);
 
         /// <summary>
-        /// 获得模型的所有对象
+        /// Получить все объекты модели
         /// </summary>
-        /// <returns>返回的所有对象的列表</returns>
+        /// <returns>Список всех объектов</returns>
         List<IObject> getAllObjects();
 
         /// <summary>
-        /// 恢复Childs和LinkProperty的链接
-        /// 在所有对象的移位后发送
+        /// Восстановить ссылки на дочерние объекты и свойства-ссылки (LinkProperty)
+        /// Вызывается после загрузки всех объектов
         /// </summary>
         void restorePointers();
 
         /// <summary>
-        /// 获取带有ID的对象
+        /// Получить объект по идентификатору
         /// </summary>
-        /// <param name="id">对象标识</param>
-        /// <returns>对象模型</returns>
+        /// <param name="id">Идентификатор объекта</param>
+        /// <returns>Объект модели</returns>
         IObject getObjectByIdCached(string id);
 
         /// <summary>
-        /// 清除ID的缓存
+        /// Очистить кэш идентификаторов
         /// </summary>
         void clearObjectIdCache();
 
         /// <summary>
-        /// 获取由名称确定的对象
+        /// Получить объект по имени
         /// </summary>
-        /// <param name="name">对象名称</param>
-        /// <returns>对象</returns>
+        /// <param name="name">Имя объекта</param>
+        /// <returns>Объект</returns>
         IObject getObjectByName(string name);
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace telrara.Model
         IObject getObjectPredicate(Func<IObject, bool> predicate);
 
         /// <summary>
-        /// 为给定的对象获得第一个空闲的NumericID
+        /// Получить первый свободный NumericID для заданного объекта
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
@@ -172,11 +172,11 @@ namespace telrara.Model
         void ResumeTimeAutoSaveProject();
 
         /// <summary>
-        /// 防止删除保护。当IDisposable被销毁时，删除保护将被移除
-        /// 对于要删除的对象,还在其处受保护的对象会被删除保护移除
+        /// Защитить объекты от удаления. Защита снимается при уничтожении возвращённого IDisposable
+        /// Защищённые объекты, которые удаляются вместе с удаляемыми объектами, не удаляются
         /// </summary>
-        /// <param name="objects">需要保护不被删除的对象</param>
-        /// <returns>删除保护对象的销毁将移除删除保护</returns>
+        /// <param name="objects">Объекты, защищаемые от удаления</param>
+        /// <returns>Объект, уничтожение которого снимает защиту от удаления</returns>
         IDisposable ObjectsDeleteProtect(List<IObject> objects);
 
         /// <summary>

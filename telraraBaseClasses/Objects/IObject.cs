@@ -13,7 +13,7 @@ namespace telrara.Objects
     {
         /// <summary>
         /// Initalize properties and object after creation event
-        /// 從工廠創建事件後初始化屬性和對象
+        /// Инициализировать свойства и объект после события создания в фабрике
         /// </summary>
         void initialize();
 
@@ -73,9 +73,9 @@ namespace telrara.Objects
         IObject getParent();
 
         /// <summary>
-        /// 获得父对象链
+        /// Получить цепочку родительских объектов
         /// </summary>
-        /// <returns>父对象链</returns>
+        /// <returns>Цепочка родительских объектов</returns>
         IEnumerable<IObject> GetParentObjectsChain();
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace telrara.Objects
         IObject castToParent(IObject obj);
 
         /// <summary>
-        /// 获得对象类型
+        /// Получить объект заданного типа
         /// </summary>
         /// <typeparam name="T">Class type of the requested object type
         /// необходимый тип объекта type class</typeparam>
@@ -181,46 +181,46 @@ namespace telrara.Objects
         IObject getObject(Func<IObject, bool> match);
 
         /// <summary>
-        /// 获得对象的类要求
+        /// Получить объект, приведённый к требуемому классу
         /// </summary>
-        /// <typeparam name="T">需要的对象类的type类</typeparam>
-        /// <returns>IObject对象是从另一个对象，如果它的类型或强制转换而来的父” IObject的类。对象，所传递的cast，还是它从另一个对象的“父母”.</returns>
+        /// <typeparam name="T">Тип требуемого класса объекта</typeparam>
+        /// <returns>Объект, приведённый к типу T: этот объект, если он такого типа, или его "родитель" этого типа</returns>
         T getObjectCast<T>();
 
         /// <summary>
-        /// 获取所有的孩子
+        /// Получить всех потомков
         /// </summary>
         /// <param name="objects">List of objects for filling
         /// Список объектов для заполнения</param>
         void getAllChilds(List<IObject> objects);
 
         /// <summary>
-        /// 使用搜索实现GetAllChilds方法
+        /// Получить потомков с поиском по условию
         /// </summary>
-        /// <param name="objects">输出对象的列表</param>
-        /// <param name="predicate">用于搜索对象的谓词（如果谓词返回true，则继续搜索子项）</param>
-        /// <param name="continueSearching">是否继续搜索，在条件为真并满足搜索条件之后是否继续检查下一个孩子</param>
+        /// <param name="objects">Список найденных объектов</param>
+        /// <param name="predicate">Условие поиска объектов (если условие возвращает true, поиск продолжается по дочерним)</param>
+        /// <param name="continueSearching">Продолжать ли поиск: проверять ли дочерние объекты после объекта, удовлетворившего условию</param>
         void getAllChilds(List<IObject> objects, Func<IObject, bool> predicate, bool continueSearching = true);
 
         /// <summary>
-        /// 获取特定类型的所有子级
+        /// Получить всех потомков заданного типа
         /// </summary>
-        /// <typeparam name="T">返回对象类型</typeparam>
-        /// <param name="objects">返回对象列表</param>
+        /// <typeparam name="T">Тип возвращаемых объектов</typeparam>
+        /// <param name="objects">Список возвращаемых объектов</param>
         void getAllChildsCast<T>(List<T> objects);
 
         /// <summary>
-        /// 获取特定类型的所有子级
+        /// Получить всех потомков заданного типа
         /// </summary>
-        /// <typeparam name="T">返回对象类型</typeparam>
-        /// <returns>返回对象列表</returns>
+        /// <typeparam name="T">Тип возвращаемых объектов</typeparam>
+        /// <returns>Список возвращаемых объектов</returns>
         List<T> GetAllChildsCast<T>();
 
         /// <summary>
-        /// 获得满足类名的所有孩子
+        /// Получить всех потомков с заданными именами классов
         /// </summary>
-        /// <param name="classNames">孩子的类名必须满足这些名称。</param>
-        /// <param name="continueSearching">遇到孩子后是否继续搜索</param>
+        /// <param name="classNames">Имена классов, которым должны соответствовать потомки</param>
+        /// <param name="continueSearching">Продолжать ли поиск после найденного потомка</param>
         /// <returns></returns>
         List<IObject> getAllChildsByClassNames(IEnumerable<string> classNames, bool continueSearching);
 
@@ -234,11 +234,11 @@ namespace telrara.Objects
         void getAllChildsCast<T>(List<T> objects, Func<T, bool> predicate);
 
         /// <summary>
-        /// 获取类型为T的第一个子
+        /// Получить первый дочерний объект типа T
         /// </summary>
-        /// <typeparam name="T">返回object类型</typeparam>
+        /// <typeparam name="T">Тип возвращаемого объекта</typeparam>
         /// <returns>IObject  object cast from another object with type of this or his "parents"
-        /// IObject对象是从另一个对象，如果它的类型或强制转换而来的父母。IObject”的类对象，所使用的cast，还是它从另一个对象的“父母”</returns>
+        /// Объект IObject, приведённый к этому типу: сам объект или его "родитель"</returns>
         IObject getChild<T>();
 
         /// <summary>
@@ -249,10 +249,10 @@ namespace telrara.Objects
         T getChildCast<T>();
 
         /// <summary>
-        /// 直接子对象获得服务对象或null类的第一
+        /// Получить первый непосредственный дочерний объект класса T или null
         /// </summary>
-        /// <typeparam name="T">返回对象类型</typeparam>
-        /// <returns>服务对象第一直接孩子类或如果没有此类对象是null</returns>
+        /// <typeparam name="T">Тип возвращаемых объектов</typeparam>
+        /// <returns>Первый непосредственный дочерний объект класса T или null, если такого объекта нет</returns>
         T getDirectChildCast<T>();
 
         /// <summary>
@@ -273,17 +273,17 @@ namespace telrara.Objects
         /// <param name="isCanBeDeleted"></param>
         void setCanBeDeleted(bool isCanBeDeleted);
         /// <summary>
-        /// 返回此对象是否可以被用户删除
-        /// 它被用户删除的例子如项目树查看器清除
+        /// Может ли объект быть удалён пользователем
+        /// Например, удалён из дерева объектов проекта
         /// </summary>
-        /// <returns>如果对象可以在用户界面中销毁，true</returns>
+        /// <returns>true, если объект можно удалить в интерфейсе пользователя</returns>
         bool isCanBeDeletedByUser();
 
 
         /// <summary>
-        /// 恢复Childs和LinkProperty的链接
+        /// Восстановить ссылки на дочерние объекты и свойства-ссылки (LinkProperty)
         /// </summary>
-        /// <param name="getObjectByIdFunc">需要获取的对象的函数id</param>
+        /// <param name="getObjectByIdFunc">Функция получения объекта по id</param>
         void restorePointers(Func<string, IObject> getObjectByIdFunc);
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace telrara.Objects
         IObject CloneWithoutAddingToModel();
 
         /// <summary>
-        /// 在克隆对象上替换ClonePrototype链接从原始克隆更新对象
+        /// Заменить в клонированном объекте ссылки ClonePrototype с исходного объекта на клоны
         /// </summary>
         void replaceClonePrototypeLinks();
 
@@ -337,23 +337,23 @@ namespace telrara.Objects
         int getChildCount();
 
         /// <summary>
-        /// 获得所有不同类型的孩子
+        /// Получить все дочерние объекты типа T
         /// </summary>
-        /// <typeparam name="T">返回列表的对象类型</typeparam>
-        /// <returns>所有类型为T的子对象列表</returns>
+        /// <typeparam name="T">Тип объектов возвращаемого списка</typeparam>
+        /// <returns>Список всех дочерних объектов типа T</returns>
         List<T> getChildsCast<T>();
 
         /// <summary>
-        /// 以排序的列表形式获得所有不同类型的孩子
+        /// Получить все дочерние объекты типа T в виде отсортированного списка
         /// </summary>
-        /// <typeparam name="T">返回列表的对象类型</typeparam>
-        /// <returns>所有类型为T的排序子对象列表</returns>
+        /// <typeparam name="T">Тип объектов возвращаемого списка</typeparam>
+        /// <returns>Отсортированный список всех дочерних объектов типа T</returns>
         List<T> getChildsCastSorted<T>();
 
         /// <summary>
-        /// 对子项进行排序
+        /// Отсортировать дочерние объекты
         /// </summary>
-        /// <param name="comparition">排序子项的方法</param>
+        /// <param name="comparition">Метод сравнения дочерних объектов</param>
         void sortChild(Comparison<IObject> comparition);
 
         /// <summary>
@@ -367,13 +367,13 @@ namespace telrara.Objects
         bool isPropertySerializable(IProperty property);
 
         /// <summary>
-        /// 获取对象的可见性
+        /// Получить видимость объекта
         /// </summary>
-        /// <returns>对象是否可见</returns>
+        /// <returns>Виден ли объект</returns>
         bool isVisible();
 
         /// <summary>
-        /// 改变发送应验
+        /// Флаг отправки уведомлений об изменениях
         /// Флаг отправки Change уведомлений
         /// </summary>
         bool IsChangeNotificationEnabled { get; set; }
@@ -397,21 +397,21 @@ namespace telrara.Objects
         IObject ClonePrototypeObject { get; set; }
 
         /// <summary>
-        /// 表示数字,包括用于提取对象的NumericID方法对象模型
-        /// <p >为此目的
-        /// <p>在对象模型的方法GetObjectbyId中也使用了这个字段
+        /// Числовой идентификатор объекта, по которому модель объектов находит объект
+        /// <p>для этой цели
+        /// <p>это поле используется и в методе модели GetObjectbyId
         /// </p>
         /// </summary>
         int NumericID { get; set; }
 
         /// <summary>
-        ///是否使用NumericID
+        ///Используется ли NumericID
         /// </summary>
         bool IsUseNumericID { get; set; }
 
         /// <summary>
         ///is tree view node should be expanded by default
-        ///树视图节点是否默认扩展
+        ///Раскрыт ли узел дерева объектов по умолчанию
         /// </summary>
         bool IsTreeNodeExpandByDefault { get; }
 
@@ -421,9 +421,9 @@ namespace telrara.Objects
         /// <param name="cloneObject">Объект - получатель свойст</param>
         void copyPropertyValues(IObject cloneObject);
         /// <summary>
-        /// 将对象从源对象复制到对象中，除了ignorenames中的名称
+        /// Скопировать значения свойств объекта в заданный объект, кроме свойств с именами из ignoreNames
         /// </summary>
-        /// <param name="copyObject">给定的对象</param>
+        /// <param name="copyObject">Объект - получатель свойств</param>
         /// <param name="ignoreNames">Имена свойств, которые не требуется копировать</param>
         void copyPropertyValues(IObject copyObject, string[] ignoreNames);
     }

@@ -10,54 +10,54 @@ namespace telrara.Objects
     {
 
         /// <summary>
-        /// 摧毁
+        /// Уничтожить
         /// </summary>
         void Destroy();
 
         /// <summary>
-        /// 设置对象的属性值
+        /// Установить значение свойства объекта
         /// </summary>
-        /// <param name="value">想要属性保持的值</param>
+        /// <param name="value">Значение, которое должно принять свойство</param>
         bool setValue(object value);
 
         /// <summary>
-        /// 施加由属性上设置的约束产生的对传递值的约束并设置它
+        /// Применить к переданному значению ограничения, заданные для свойства, и установить его
         /// </summary>
-        /// <param name="value">补贴和设定值</param>
-        /// <returns>true，如果设置成功</returns>
+        /// <param name="value">Проверяемое и устанавливаемое значение</param>
+        /// <returns>true, если значение установлено</returns>
         bool SetValueWithCheck(object value);
 
         /// <summary>
-        /// 将值作为对象类型获取
+        /// Получить значение как object
         /// </summary>
         /// <returns></returns>
         object getValueAsObject();
 
         /// <summary>
-        /// 如果属性类型可以设置为String和String类型单元被设置为null，则返回拷贝值，否则返回空字符串
+        /// Получить копию значения как object (для строкового свойства с пустым значением - пустую строку)
         /// </summary>
-        /// <returns>字符串属性的值</returns>
+        /// <returns>Значение свойства</returns>
         object getCopyValueAsObject();
 
         /// <summary>
-        /// 将参数str中的string值解析到属性值
+        /// Разобрать строку str в значение свойства
         /// </summary>
-        /// <param name="str">解析性质的文本</param>
-        /// <returns>如果解析成功，返回true, System.FormatException异常false，作为解析的结果引发</returns>
+        /// <param name="str">Разбираемый текст</param>
+        /// <returns>true, если разбор удался; false, если при разборе возникло исключение System.FormatException</returns>
         bool parse(string str);
 
         /// <summary>
-        /// 将参数str中的string值解析到属性值
+        /// Разобрать строку str в значение свойства
         /// </summary>
-        /// <param name="str">解析性质的文本</param>
-        /// <returns>如果该值可以使用该属性进行解析，则为true，否则为false</returns>
+        /// <param name="str">Разбираемый текст</param>
+        /// <returns>true, если значение удалось разобрать для этого свойства, иначе false</returns>
         bool parseWithCheck(string str);
 
         /// <summary>
-        /// 将参数str中的string值解析到属性值
+        /// Разобрать строку str в значение свойства
         /// </summary>
-        /// <param name="str">解析性质的文本</param>
-        /// <returns>如果该值可以使用该属性进行解析，则为true，否则为false</returns>
+        /// <param name="str">Разбираемый текст</param>
+        /// <returns>true, если значение удалось разобрать для этого свойства, иначе false</returns>
         bool parseWithCheckSetMemento(string str);
 
         /// <summary>

@@ -14,9 +14,9 @@ namespace telrara.Objects
         bool IsCorrectValue(object val);
 
         /// <summary>
-        /// 获取参数val验证的值的错误
+        /// Получить ошибку проверки значения
         /// </summary>
-        /// <returns>参数val验证中获取误差，返回错误的字符串。</returns>
+        /// <returns>Строка с ошибкой проверки значения</returns>
         string GetErrorString();
     }
 }
