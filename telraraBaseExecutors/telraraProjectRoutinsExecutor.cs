@@ -197,7 +197,7 @@ namespace telrara.Executors
         /// <summary>
         /// Открывает проект
         /// </summary>
-        /// <param name="fileName">Полный пусть и имя с расширением проекта</param>
+        /// <param name="fileName">Полный путь и имя с расширением проекта</param>
         private void openProject(string fileName)
         {
             //Сначала закрываем проект

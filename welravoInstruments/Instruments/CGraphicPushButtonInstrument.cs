@@ -127,7 +127,7 @@ namespace welravo.Instruments
         }
 
         /// <summary>
-        /// Рисование маркеров - кружочков надо набором точек
+        /// Рисование маркеров - кружочков над набором точек
         /// </summary>
         public void DrawMarker(List<Point3D> points, double R)
         {

@@ -48,7 +48,7 @@ namespace welravo.Instruments
 
                 if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control)
                 {
-                    //По CTRL: текущий выбор + выбор для разницы (ХОR)
+                    //По CTRL: текущий выбор + выбор для разницы (XOR)
                     List<IObject> current_objs = new List<IObject>();
                     var g = getCurrentObject() as CGroupObject;
                     if (g != null)
@@ -114,7 +114,7 @@ namespace welravo.Instruments
         {
             if (CGraphicSettings.SnapToGrid)
             {
-                //Пересчитать точку point на конвертировать point
+                //Привязываем точку point к сетке
                 Utils.SnapToGrid(point, _viewportLayout.GetGrid().Step);
             }
         }

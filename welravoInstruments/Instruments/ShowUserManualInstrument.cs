@@ -22,7 +22,7 @@ namespace welravo.Instruments
         public override void select()
         {
             base.select();
-            //Ниже открылось руководство пользователя для приложения
+            //Открываем руководство пользователя приложения
 
             string currentPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
 
