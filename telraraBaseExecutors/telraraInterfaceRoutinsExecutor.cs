@@ -50,10 +50,10 @@ namespace telrara.Executors
                     }
                 case (int)QueryCode.ADD_RESOURCE_MANAGER:
                     {
-                        ResourceManager res = query.getParameter("ResourceManager", (ResourceManager)null);
-                        if (res != null && !ResourceManagers.Contains(res))
+                        ResourceManager resourceManager = query.getParameter("ResourceManager", (ResourceManager)null);
+                        if (resourceManager != null && !ResourceManagers.Contains(resourceManager))
                         {
-                            ResourceManagers.Add(res);
+                            ResourceManagers.Add(resourceManager);
                         }
                         break;
                     }
@@ -128,8 +128,8 @@ namespace telrara.Executors
                         }
                         else if (uiContent is TextBlock)
                         {
-                            TextBlock tb = uiContent as TextBlock;
-                            tb.Text = localizeElementString(tb.Text);
+                            TextBlock textBlock = uiContent as TextBlock;
+                            textBlock.Text = localizeElementString(textBlock.Text);
                         }
                     }
                     
@@ -170,9 +170,9 @@ namespace telrara.Executors
                 return str;
 
             string localizedStr = null;
-            foreach (ResourceManager resMng in ResourceManagers)
+            foreach (ResourceManager resourceManager in ResourceManagers)
             {
-                localizedStr = resMng.GetString(str.Substring(prefix.Length));
+                localizedStr = resourceManager.GetString(str.Substring(prefix.Length));
                 if(!string.IsNullOrEmpty(localizedStr))
                 {
                     break;

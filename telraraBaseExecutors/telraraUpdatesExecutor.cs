@@ -155,18 +155,18 @@ namespace telrara.Executors
                 const int BUFFER_SIZE = 1024;
                 using (System.IO.FileStream fs = new System.IO.FileStream(downloadPath, System.IO.FileMode.Create))
                 {
-                    int readed = 0;
-                    long readedFullSize = 0;
+                    int bytesRead = 0;
+                    long totalBytesRead = 0;
                     byte[] buffer = new byte[BUFFER_SIZE];
 
-                    while ((readed = stream.Read(buffer, 0, BUFFER_SIZE)) > 0)
+                    while ((bytesRead = stream.Read(buffer, 0, BUFFER_SIZE)) > 0)
                     {
-                        fs.Write(buffer, 0, readed);
-                        readedFullSize += readed;
+                        fs.Write(buffer, 0, bytesRead);
+                        totalBytesRead += bytesRead;
                         int procent = 0;
                         if (fileSize > 0)
                         {
-                            procent = (int)(((float)readedFullSize / fileSize) * 100f);
+                            procent = (int)(((float)totalBytesRead / fileSize) * 100f);
                         }
                         updateProgress("DownloadingUpdates", procent);
                     }
