@@ -38,7 +38,7 @@ namespace welravo.Executors
 
         private void GetMapCoordinates(IQuery query)
         {
-            IMapInterface geo = null;
+            IMapInterface mapObject = null;
             query.ResultCode = ResultCode.RESULT_FAILURE;
             List<IObject> list = _model.getAllObjects();
             foreach (var obj in list)
@@ -46,16 +46,16 @@ namespace welravo.Executors
                 if (!(obj is IMapInterface))
                     continue;
 
-                geo = obj as IMapInterface;
+                mapObject = obj as IMapInterface;
                 break;
             }
 
-            if (geo == null)
+            if (mapObject == null)
                 return;
             
             query.ResultCode = ResultCode.RESULT_SUCCESS;
-            query.setParameter("Longitude", geo.Longitude);
-            query.setParameter("Latitude", geo.Latitude);
+            query.setParameter("Longitude", mapObject.Longitude);
+            query.setParameter("Latitude", mapObject.Latitude);
         }
     }
 }

@@ -22,9 +22,9 @@ namespace welravo.Executors
 
         private void OnScaleChanged(telrara.Executors.IQuery query)
         {
-            _model.getFirstObject<BaseClasses.IFactory>().Clear();
-            List<BaseClasses.IGraphicObject> list = _model.getObjectsCast<BaseClasses.IGraphicObject>();
-            foreach (BaseClasses.IGraphicObject obj in list)
+            _model.getFirstObject<IFactory>().Clear();
+            List<IGraphicObject> list = _model.getObjectsCast<IGraphicObject>();
+            foreach (IGraphicObject obj in list)
             {
                 double scale = query.getParameter<double>("scale");
                 obj.ChangeScale(scale);

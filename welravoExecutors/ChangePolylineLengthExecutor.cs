@@ -31,8 +31,8 @@ namespace welravo.Executors
             if (graphic is null)
                 return;
 
-            IProperty propL = obj.getProperty("L");
-            if (propL is null)
+            IProperty lengthProperty = obj.getProperty("L");
+            if (lengthProperty is null)
                 return;
 
             IPolylineObject polyline = obj as IPolylineObject;
@@ -44,9 +44,9 @@ namespace welravo.Executors
 
             double vertLength = GetLength(polyline.Vertices);
 
-            var newLength = (double)propL.getValueAsObject();
-            var k = newLength / vertLength;
-            var scaling = new Scaling(polyline.Vertices[0], k, k, IsZ0 ? 1 : k);
+            var newLength = (double)lengthProperty.getValueAsObject();
+            var scaleFactor = newLength / vertLength;
+            var scaling = new Scaling(polyline.Vertices[0], scaleFactor, scaleFactor, IsZ0 ? 1 : scaleFactor);
             for (int i = 0; i < polyline.Vertices.Count; i++)
             {
                 polyline.Vertices[i] = scaling * polyline.Vertices[i];
@@ -55,21 +55,21 @@ namespace welravo.Executors
             graphic.OnGeometryChange();
         }
 
-        private double GetLength(List<devDept.Geometry.Point3D> vertices)
+        private double GetLength(List<Point3D> vertices)
         {
             double result = 0;
-            devDept.Geometry.Point3D prevVertex = null;
+            Point3D prevVertex = null;
             foreach (var vertex in vertices)
             {
                 if (prevVertex != null)
                 {
                     if (IsZ0)
                     {
-                        result += devDept.Geometry.Point2D.Distance(prevVertex, vertex);
+                        result += Point2D.Distance(prevVertex, vertex);
                     }
                     else
                     {
-                        result += devDept.Geometry.Point3D.Distance(prevVertex, vertex);
+                        result += Point3D.Distance(prevVertex, vertex);
                     }
                 }
                 prevVertex = vertex;
@@ -77,7 +77,7 @@ namespace welravo.Executors
             return result;
         }
 
-        private double GetLength2(List<devDept.Geometry.Point3D> vertices)
+        private double GetLength2(List<Point3D> vertices)
         {
             double result = 0;
             for (int i = 0; i < vertices.Count - 1; i++)

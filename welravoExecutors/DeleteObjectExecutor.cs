@@ -116,10 +116,10 @@ namespace welravo.Executors
 
             if (!query.getParameter<bool>("IsLockUndo", false))
             {
-                ITransactionModel modelUndo = _model as ITransactionModel;
-                if (!(modelUndo is null))
+                ITransactionModel transactionModel = _model as ITransactionModel;
+                if (!(transactionModel is null))
                 {
-                    using (CStartTransactionModel.Transaction(modelUndo))
+                    using (CStartTransactionModel.Transaction(transactionModel))
                     {
                         //Visuals
                         List<IObject> mainParents = _model.GetRemovingObjects(objectsForDelete);
@@ -128,14 +128,14 @@ namespace welravo.Executors
                         List<IObject> visuals = new List<IObject>();
                         foreach (IObject main in mainParents)
                         {
-                            List<IObject> childrens = new List<IObject>();
-                            main.getAllChilds(childrens);
+                            List<IObject> descendants = new List<IObject>();
+                            main.getAllChilds(descendants);
 
-                            foreach (IObject children in childrens)
+                            foreach (IObject descendant in descendants)
                             {
-                                if (!mainParents.Contains(children))
+                                if (!mainParents.Contains(descendant))
                                 {
-                                    visuals.Add(children);
+                                    visuals.Add(descendant);
                                 }
                             }
                         }
@@ -180,18 +180,18 @@ namespace welravo.Executors
         {
             if (!(nextCursorObject is null))
             {
-                IObject firstChildrenNextCursorObject = null;
-                List<IObject> childrens = nextCursorObject.getChildsCast<IObject>();
-                if (childrens.Any())
-                    firstChildrenNextCursorObject = childrens[0];
-                if (firstChildrenNextCursorObject is null)
+                IObject firstChild = null;
+                List<IObject> children = nextCursorObject.getChildsCast<IObject>();
+                if (children.Any())
+                    firstChild = children[0];
+                if (firstChild is null)
                 {
                     _model.Cursor.Object = nextCursorObject;
                     return;
                 }
                 else
                 {
-                    _model.Cursor.Object = nextCursorObject = firstChildrenNextCursorObject;
+                    _model.Cursor.Object = nextCursorObject = firstChild;
                 }
             }
             else

@@ -22,12 +22,12 @@ namespace welravo.Executors
         {
         }
 
-        protected void SetMemento(List<telrara.Objects.IObject> objects)
+        protected void SetMemento(List<IObject> objects)
         {
             if (!(_model is ITransactionModel)) 
                 return;
 
-            List<telrara.Objects.IObject> validObjects = new List<IObject>();
+            List<IObject> validObjects = new List<IObject>();
             foreach (IObject obj in objects)
             {
                 IObject validObj = _model.getObjectById(obj.getId());

@@ -45,11 +45,11 @@ namespace welravo.Executors
             base.initialize();
             addOperationCode((int)Info.WelraVoQueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU);
 
-            string[] properties = 
+            string[] propertyNames = 
             { 
                 "Header", "IsEnabled", "Tag", "Icon", "InputGestureText", "Visibility"
             };
-            _menuItemPropertyInfos = typeof(MenuItem).GetProperties().Where(p => p.CanRead && p.CanWrite && !string.IsNullOrEmpty(Array.Find(properties, name => name == p.Name)));
+            _menuItemPropertyInfos = typeof(MenuItem).GetProperties().Where(p => p.CanRead && p.CanWrite && !string.IsNullOrEmpty(Array.Find(propertyNames, name => name == p.Name)));
         }
 
         public override void execute(IQuery query)
@@ -61,7 +61,7 @@ namespace welravo.Executors
                 createObjectTreeContextMenu(query);
         }
 
-        private IEnumerable<System.Reflection.PropertyInfo> _menuItemPropertyInfos;
+        private IEnumerable<PropertyInfo> _menuItemPropertyInfos;
 
         private void createObjectTreeContextMenu(IQuery query)
         {
@@ -90,25 +90,25 @@ namespace welravo.Executors
                         continue;
                     }
 
-                    MenuItem mainmenu_item = sourceItem as MenuItem;
+                    MenuItem mainMenuItem = sourceItem as MenuItem;
 
 
-                    MenuItem contextmenu_item = isEmptyMenu ? null : destItems.FindByHeader(mainmenu_item.Header.ToString());
-                    if (!(contextmenu_item is null))
+                    MenuItem contextMenuItem = isEmptyMenu ? null : destItems.FindByHeader(mainMenuItem.Header.ToString());
+                    if (!(contextMenuItem is null))
                     {
                         PropertyInfo propertyInfoIsEnabled = _menuItemPropertyInfos.First(item => item.Name == "IsEnabled");
                         if (!(propertyInfoIsEnabled is null))
                         {
-                            object value = propertyInfoIsEnabled.GetValue(mainmenu_item);
-                            propertyInfoIsEnabled.SetValue(contextmenu_item, value);
+                            object value = propertyInfoIsEnabled.GetValue(mainMenuItem);
+                            propertyInfoIsEnabled.SetValue(contextMenuItem, value);
                         }
                     }
                     else
                     {
-                        contextmenu_item = new MenuItem();
+                        contextMenuItem = new MenuItem();
                         foreach (var item in _menuItemPropertyInfos)
                         {
-                            object value = item.GetValue(mainmenu_item);
+                            object value = item.GetValue(mainMenuItem);
                             ICloneable cloneableValue = value as ICloneable;
                             if (cloneableValue != null)
                             {
@@ -123,16 +123,16 @@ namespace welravo.Executors
                                     value = new Image { Source = imageSource };
                                 }
                             }
-                            item.SetValue(contextmenu_item, value);
+                            item.SetValue(contextMenuItem, value);
                         }
-                        contextmenu_item.Click += (sender, e) =>
+                        contextMenuItem.Click += (sender, e) =>
                         {
-                            mainmenu_item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+                            mainMenuItem.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
                         };
 
-                        destItems.Add(contextmenu_item);
+                        destItems.Add(contextMenuItem);
                     }
-                    CopyItems(mainmenu_item.Items, contextmenu_item.Items);
+                    CopyItems(mainMenuItem.Items, contextMenuItem.Items);
                 }                
             }
 

@@ -87,11 +87,11 @@ namespace welravo.Executors
 
             CReportGenerator reportGeneratorTex = new CReportGenerator(_model);
 
-            using (var cancelSource = new System.Threading.CancellationTokenSource())
+            using (var cancelSource = new CancellationTokenSource())
             {
                 try
                 {
-                    using (telrara.Controls.Dialogs.ParallelProgressDialog.ParallelProgressDialog.ShowDialog(welravo.Properties.Resources.ReportCreateProgress, cancelSource.Cancel))
+                    using (ParallelProgressDialog.ShowDialog(welravo.Properties.Resources.ReportCreateProgress, cancelSource.Cancel))
                     {
                         using (SingleProgress progress = ParallelProgressDialog.NewProgress(welravo.Properties.Resources.ReportCreateProgress, 3))
                         {
@@ -100,7 +100,7 @@ namespace welravo.Executors
                             if(cancelSource.IsCancellationRequested) return;
 
                             progress.Caption = welravo.Properties.Resources.ReportConvertingToDocx;
-                            string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
+                            string templateDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
                             if (!LaTeX.CLatexExtentions.ConvertToDocx(texFilename, templateDir, docFilename)) return;
                             progress.Inc(1);
                             if (cancelSource.IsCancellationRequested) return;
@@ -155,19 +155,19 @@ namespace welravo.Executors
             }
 
             ConfigBusBuffer configBusBuffer = new ConfigBusBuffer();
-            Func<string, string> xml = System.Security.SecurityElement.Escape;
-            documentXml = documentXml.Replace("ReportOrganizationName", xml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", xml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", xml(configBusBuffer.Report.ReportApproveName))
-                .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", xml(configBusBuffer.StoredInProject.FactoryName)).Replace("FactoryAddress", xml(configBusBuffer.StoredInProject.FactoryAddress))
-                .Replace("ReportCoordinatorPost", xml(configBusBuffer.StoredInProject.ReportCoordinatorPost)).Replace("ReportCoordinatorName", xml(configBusBuffer.StoredInProject.ReportCoordinatorName))
-                .Replace("ReportAuthorPost", xml(configBusBuffer.Report.ReportAuthorPost)).Replace("ReportAuthorName", xml(configBusBuffer.Report.ReportAuthorName))
-                .Replace("ReportCity", xml(configBusBuffer.Report.ReportCity));
+            Func<string, string> escapeXml = System.Security.SecurityElement.Escape;
+            documentXml = documentXml.Replace("ReportOrganizationName", escapeXml(configBusBuffer.Report.ReportOrganizationName)).Replace("ReportApprovePost", escapeXml(configBusBuffer.Report.ReportApprovePost)).Replace("ReportApproveName", escapeXml(configBusBuffer.Report.ReportApproveName))
+                .Replace("Year", string.Format("{0:yyyy}", DateTime.Today)).Replace("FactoryName", escapeXml(configBusBuffer.StoredInProject.FactoryName)).Replace("FactoryAddress", escapeXml(configBusBuffer.StoredInProject.FactoryAddress))
+                .Replace("ReportCoordinatorPost", escapeXml(configBusBuffer.StoredInProject.ReportCoordinatorPost)).Replace("ReportCoordinatorName", escapeXml(configBusBuffer.StoredInProject.ReportCoordinatorName))
+                .Replace("ReportAuthorPost", escapeXml(configBusBuffer.Report.ReportAuthorPost)).Replace("ReportAuthorName", escapeXml(configBusBuffer.Report.ReportAuthorName))
+                .Replace("ReportCity", escapeXml(configBusBuffer.Report.ReportCity));
 
             using (Package package = Package.Open(tempReportTemplatePath, FileMode.Open, FileAccess.ReadWrite))
             {
                 using (Stream stream_xml = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
                 {
-                    var informationPackage = Encoding.UTF8.GetBytes(documentXml);
-                    stream_xml.SetLength(informationPackage.Length);
+                    var documentBytes = Encoding.UTF8.GetBytes(documentXml);
+                    stream_xml.SetLength(documentBytes.Length);
 
                     using (StreamWriter streamWriter = new StreamWriter(stream_xml))
                     {
@@ -235,12 +235,12 @@ namespace welravo.Executors
 
         private void CreateReportPreview(IQuery query)
         {
-            IReportingObject roObject = query.getParameter<IReportingObject>("ReportingObject");
+            IReportingObject reportingObject = query.getParameter<IReportingObject>("ReportingObject");
             string latexFileName = query.getParameter<string>("LatexFileName");
             string htmlFileName = query.getParameter<string>("HtmlFileName");
 
-            string text = CReportGenerator.GenerateReportPreview(roObject);
-            string templateDir = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
+            string text = CReportGenerator.GenerateReportPreview(reportingObject);
+            string templateDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\WelraVo\\Styles\\";
             if(string.IsNullOrWhiteSpace(text) || !LaTeX.CLatexExtentions.ConvertToHtml(text, templateDir, htmlFileName))
             {
                 query.ResultCode = telrara.Info.ResultCode.RESULT_FAILURE;

@@ -31,7 +31,7 @@ namespace welravo.Executors.ReportGenerator
             return 21;
         }
 
-        public void GenerateReport(string reportFileName, CancellationTokenSource cancellationToken)
+        public void GenerateReport(string reportFileName, CancellationTokenSource cancellationSource)
         {
             int progressStepsCount = GetReportProgressStepsCount();
 
@@ -66,8 +66,8 @@ namespace welravo.Executors.ReportGenerator
                     var strikeRods = protectionManager.getChildsCast<ISparkProtector>().OrderBy<ISparkProtector, IObject>(x => x, welraVoObjectComparer);
                     if (strikeRods.Any())
                     {
-                        using LaTeX.CLatexSection section = latexDocument.NewSection(Resources.RodsAndHawsers);
-                        using LaTeX.CLatexTable table = latexDocument.NewTable(string.Empty, 0.5, 0.5);
+                        using CLatexSection section = latexDocument.NewSection(Resources.RodsAndHawsers);
+                        using CLatexTable table = latexDocument.NewTable(string.Empty, 0.5, 0.5);
                         table.AddRow(Resources.LightningRod, $"{Resources.Height}, {telrara.Properties.Resources.muMeter}");
                         foreach (var protector in strikeRods)
                         {
@@ -78,8 +78,8 @@ namespace welravo.Executors.ReportGenerator
                     var gridRods = protectionZonesManager.getChildsCast<IObjectWithGridProtector>().Where(x => x.IsGridEnabled);
                     if (gridRods.Any())
                     {
-                        using LaTeX.CLatexSection section = latexDocument.NewSection(Resources.LightningProtectionMeshes);
-                        using LaTeX.CLatexTable table = latexDocument.NewTable(string.Empty, 0.5, 0.5);
+                        using CLatexSection section = latexDocument.NewSection(Resources.LightningProtectionMeshes);
+                        using CLatexTable table = latexDocument.NewTable(string.Empty, 0.5, 0.5);
                         table.AddRow(Resources.BuildingsWithLightningProtectionMesh, $"{Resources.Height}, {telrara.Properties.Resources.muMeter}");
                         foreach (var protector in gridRods)
                         {
@@ -88,9 +88,9 @@ namespace welravo.Executors.ReportGenerator
                     }
                 }
 
-                if (cancellationToken.IsCancellationRequested) return;
+                if (cancellationSource.IsCancellationRequested) return;
 
-                protectionManager.GenerateZonesScreenshots(progress, cancellationToken);
+                protectionManager.GenerateZonesScreenshots(progress, cancellationSource);
 
                 if (resultsManager == null)
                 {
@@ -98,7 +98,7 @@ namespace welravo.Executors.ReportGenerator
                 }
                 else
                 {
-                    resultsManager.GenerateResultsScreenshots(progress, cancellationToken);
+                    resultsManager.GenerateResultsScreenshots(progress, cancellationSource);
                 }
 
                 progress.Caption = Resources.CalculationResults;
@@ -270,7 +270,7 @@ namespace welravo.Executors.ReportGenerator
                 }
                 progress.Inc();
 
-                if (cancellationToken.IsCancellationRequested)
+                if (cancellationSource.IsCancellationRequested)
                 {
                     return;
                 }
@@ -296,7 +296,7 @@ namespace welravo.Executors.ReportGenerator
 
                 progress.Inc();
 
-                if (cancellationToken.IsCancellationRequested)
+                if (cancellationSource.IsCancellationRequested)
                 {
                     return;
                 }
@@ -305,9 +305,9 @@ namespace welravo.Executors.ReportGenerator
             File.WriteAllText(reportFileName, latexText.ToString());
         }
 
-        public static string GenerateReportPreview(IReportingObject repObj)
+        public static string GenerateReportPreview(IReportingObject reportingObject)
         {
-            return $@"\title{{ }}{repObj.LatexCode}";
+            return $@"\title{{ }}{reportingObject.LatexCode}";
         }
     }
 }
