@@ -64,15 +64,15 @@ namespace welravo.Views
             update();
         }
 
-        private void ShowReportPreview(IReportingObject? repObj)
+        private void ShowReportPreview(IReportingObject? reportingObject)
         {
             if (_webBrowser == null || _tabItemPreview == null) return;
 
-            var w = ParameterBus.getParameter<Window>("MainWindow");
-            if (w == null) return;
-            if (!w.Dispatcher.CheckAccess())
+            var mainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            if (mainWindow == null) return;
+            if (!mainWindow.Dispatcher.CheckAccess())
             {
-                w.Dispatcher.BeginInvoke(new Action<IReportingObject?>(ShowReportPreview), repObj);
+                mainWindow.Dispatcher.BeginInvoke(new Action<IReportingObject?>(ShowReportPreview), reportingObject);
                 return;
             }
 
@@ -83,7 +83,7 @@ namespace welravo.Views
                 _tabItemPreview.Visibility = Visibility.Collapsed;
             }
 
-            if (repObj == null || string.IsNullOrWhiteSpace(repObj.LatexCode))
+            if (reportingObject == null || string.IsNullOrWhiteSpace(reportingObject.LatexCode))
             {
                 HideDocViewer();
                 return;
@@ -98,7 +98,7 @@ namespace welravo.Views
                 var tabControl = (_tabItemPreview.Parent as TabControl)!;
                 if (tabControl.SelectedItem == _tabItemPreview)
                 {
-                    var hash = System.Math.Abs(repObj.LatexCode.GetHashCode());
+                    var hash = Math.Abs(reportingObject.LatexCode.GetHashCode());
                     var latexTempFile = TempFilesBus.GetTempFileName($"{hash}.tex");
                     var htmlTempFile = TempFilesBus.GetTempFileName($"{hash}.html");
                     if (Path.GetFileNameWithoutExtension(_webBrowser.Address) != hash.ToString())
@@ -110,7 +110,7 @@ namespace welravo.Views
                         else
                         {
                             var query = new CQuery((int)Info.WelraVoQueryCode.CREATE_REPORT_PREVIEW);
-                            query.setParameter("ReportingObject", repObj);
+                            query.setParameter("ReportingObject", reportingObject);
                             query.setParameter("LatexFileName", latexTempFile);
                             query.setParameter("HtmlFileName", htmlTempFile);
                             MessageBus.sendQuery(query);

@@ -43,7 +43,7 @@ namespace welravo.Views
 
             MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, (o) => _viewport?.Invalidate());
             MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, (o) => _viewport?.Invalidate());
-            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_RECREATE_ALL_ENTITIES, OnMessage);
+            MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_RECREATE_ALL_ENTITIES, OnRecreateAllEntities);
 
             MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, (o) => Update2D3DView());
             MessageBus.subscribeToMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_SELECTED_ENTITY, (o) => onCursorChanged());
@@ -102,7 +102,7 @@ namespace welravo.Views
                 _viewport = control as devDept.Eyeshot.Model;
             }
         }
-        protected void OnMessage(Object obj)
+        protected void OnRecreateAllEntities(Object obj)
         {
             RecreateAllEntities();
         }

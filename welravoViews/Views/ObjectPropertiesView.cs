@@ -43,7 +43,7 @@ namespace welravo.Views
                 string classname_editor = typeSplits[1];
                
                 UIElement ui_element = null;
-                Type type = System.Type.GetType(classname_editor);
+                Type type = Type.GetType(classname_editor);
                 if (type == null)
                 {
                     Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
@@ -57,7 +57,7 @@ namespace welravo.Views
 
                 if (type != null)
                 {
-                    ui_element = (UIElement)System.Activator.CreateInstance(type);
+                    ui_element = (UIElement)Activator.CreateInstance(type);
 
                 }
 
@@ -125,9 +125,9 @@ namespace welravo.Views
                         accumulated_height = 15;
                     }
 
-                    var pr = property_editor as IPropertyEditor;
-                    if (pr != null)
-                        pr.LinkedProperty = property;
+                    var editor = property_editor as IPropertyEditor;
+                    if (editor != null)
+                        editor.LinkedProperty = property;
 
                     if (panel as ICategoryPanel != null)
                     {
@@ -142,14 +142,14 @@ namespace welravo.Views
 
             if (last_cat_panel != null)
             {
-                var ctrl = last_cat_panel as UserControl;
-                if (ctrl != null)
+                var lastPanelControl = last_cat_panel as UserControl;
+                if (lastPanelControl != null)
                 {
-                    object borderObject = ctrl.FindName("border");
-                    System.Windows.Controls.Border border = null;
+                    object borderObject = lastPanelControl.FindName("border");
+                    Border border = null;
                     if (borderObject != null)
                     {
-                        border = borderObject as System.Windows.Controls.Border;
+                        border = borderObject as Border;
                     }
 
                     if (border != null)
@@ -162,7 +162,7 @@ namespace welravo.Views
             {
                 if (_additionalPanel.Parent != _propertyBar)
                 {
-                    var parentGrid = _additionalPanel.Parent as System.Windows.Controls.Grid;
+                    var parentGrid = _additionalPanel.Parent as Grid;
                     if (parentGrid != null)
                         parentGrid.Children.Remove(_additionalPanel);
                 }

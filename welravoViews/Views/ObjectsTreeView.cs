@@ -70,11 +70,11 @@ namespace welravo.Views
         {
             if(_trv.SelectedItems.Count==1)
             {
-                if(_trv.SelectedItems[0] is TreeItemViewModel ti)
+                if(_trv.SelectedItems[0] is TreeItemViewModel treeItem)
                 {
-                    if (ti.Tag is IGraphicObject go)
+                    if (treeItem.Tag is IGraphicObject graphicObject)
                     {
-                        Entity entity = go.GetEntity();
+                        Entity entity = graphicObject.GetEntity();
                         if (entity != null)
                         {
                             MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_LOOK_AT_ENTITY, entity);
@@ -104,9 +104,9 @@ namespace welravo.Views
         protected void OnObjectPropertyChanged(object prop)
         {
              
-            IProperty objprop = prop as IProperty;
-            if (objprop.Name == "Name"
-                || objprop.Name == "IsEnabled")
+            IProperty property = prop as IProperty;
+            if (property.Name == "Name"
+                || property.Name == "IsEnabled")
             {
                 this.update();
                 MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null);
