@@ -31,9 +31,9 @@ namespace welravo.Instruments
 
         protected override IObject castToParent(IObject obj)
         {
-            IObject res = _model.getFirstObject<IResultsManager>();
-            if (res is null) res = CreateObject("CResultsManager", _model.getFirstObject<IFactory>());
-            return res;
+            IObject resultsManager = _model.getFirstObject<IResultsManager>();
+            if (resultsManager is null) resultsManager = CreateObject("CResultsManager", _model.getFirstObject<IFactory>());
+            return resultsManager;
         }
 
         protected override IObject findParent()
@@ -53,9 +53,9 @@ namespace welravo.Instruments
                 .ToList();
             if (all_heights?.Any() != true) return;
 
-            if (!(obj.getProperty(HEIGHT_PROPERTY) is CLimitedProperty<double> prop)) return;
+            if (!(obj.getProperty(HEIGHT_PROPERTY) is CLimitedProperty<double> heightProperty)) return;
 
-            prop.setValue(System.Math.Min(all_heights.Max() + HEIGHT_STEP, prop.MaxValue));
+            heightProperty.setValue(System.Math.Min(all_heights.Max() + HEIGHT_STEP, heightProperty.MaxValue));
         }
 
         public override void select()

@@ -29,9 +29,9 @@ namespace welravo.Instruments
 
         protected override IObject castToParent(IObject obj)
         {
-            IObject res = _model.getFirstObject<BaseClasses.Results.IResultsManager>();
-            if (res is null) res = Utils.CreateObject("CResultsManager", _model.getFirstObject<BaseClasses.IFactory>());
-            return res;
+            IObject resultsManager = _model.getFirstObject<BaseClasses.Results.IResultsManager>();
+            if (resultsManager is null) resultsManager = Utils.CreateObject("CResultsManager", _model.getFirstObject<BaseClasses.IFactory>());
+            return resultsManager;
         }
 
         protected override IObject findParent()

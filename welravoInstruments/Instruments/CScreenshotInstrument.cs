@@ -68,25 +68,25 @@ namespace welravo.Instruments
                 int i = 0;
 
                 string projectName = ParameterBus.getParameter("ProjectName", "screenshot");
-                string str;
+                string screenshotFile;
 
                 do
                 {
-                    str = screenshotfolder + string.Format("\\{0}_{1:d4}.png", projectName, i);
+                    screenshotFile = screenshotfolder + string.Format("\\{0}_{1:d4}.png", projectName, i);
                     i++;
                 }
-                while (i < 100000 && File.Exists(str));
+                while (i < 100000 && File.Exists(screenshotFile));
 
                 if (i < 100000)
                 {
                     ParameterBus.setParameter("IsScreenshot", true);
-                    Bitmap bm = _viewportLayout.RenderToBitmap(new System.Drawing.Size(size, size));
+                    Bitmap bitmap = _viewportLayout.RenderToBitmap(new System.Drawing.Size(size, size));
                     ParameterBus.setParameter("IsScreenshot", false);
 
-                    bm.Save(str);
-                    bm.Dispose();
+                    bitmap.Save(screenshotFile);
+                    bitmap.Dispose();
 
-                    string lastfolderscreenshot = new System.IO.FileInfo(str).DirectoryName;
+                    string lastfolderscreenshot = new System.IO.FileInfo(screenshotFile).DirectoryName;
                     ParameterBus.setParameter("LastFolderScreenshot", lastfolderscreenshot);
                     MessageBus.sendMessage((int)telrara.Info.MessageCode.UPDATE_INSTRUMENTS);
 
@@ -138,19 +138,19 @@ namespace welravo.Instruments
                 {
                     int i = 0;
                     string projectName = ParameterBus.getParameter("ProjectName", "screenshot");
-                    string str;
+                    string screenshotFile;
 
                     do
                     {
-                        str = screenshotfolder + String.Format("\\{0}_{1:d4}.png", projectName, i);
+                        screenshotFile = screenshotfolder + String.Format("\\{0}_{1:d4}.png", projectName, i);
                         i++;
                     }
-                    while (i < 100000 && File.Exists(str));
+                    while (i < 100000 && File.Exists(screenshotFile));
 
                     if (i < 100000)
                     {
-                        using (Bitmap bm = _viewportLayout.RenderToBitmap(new RectangleF(0, 0, (float)_viewportLayout.ActualWidth, (float)_viewportLayout.ActualHeight), new System.Drawing.Size(1920, 1080), 1, true, true))
-                            bm.Save(str);
+                        using (Bitmap bitmap = _viewportLayout.RenderToBitmap(new RectangleF(0, 0, (float)_viewportLayout.ActualWidth, (float)_viewportLayout.ActualHeight), new System.Drawing.Size(1920, 1080), 1, true, true))
+                            bitmap.Save(screenshotFile);
                     }
                     else
                     {

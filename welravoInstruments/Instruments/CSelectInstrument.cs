@@ -50,10 +50,10 @@ namespace welravo.Instruments
                 {
                     //По CTRL: текущий выбор + выбор для разницы (XOR)
                     List<IObject> current_objs = new List<IObject>();
-                    var g = getCurrentObject() as CGroupObject;
-                    if (g != null)
+                    var currentGroup = getCurrentObject() as CGroupObject;
+                    if (currentGroup != null)
                     {
-                        current_objs.AddRange(g.getObjects());
+                        current_objs.AddRange(currentGroup.getObjects());
                     }
                     else
                     {
@@ -82,11 +82,11 @@ namespace welravo.Instruments
                         IObject obj = getCurrentObject();
                         CGroupObject group_obj = null;
                         if (obj is CGroupObject) group_obj = obj as CGroupObject;
-                        bool on_create = false;
+                        bool isNewGroup = false;
                         if (group_obj == null)
                         {
                             group_obj = new CGroupObject();
-                            on_create = true;
+                            isNewGroup = true;
                         }
 
                         group_obj.clear();
@@ -96,7 +96,7 @@ namespace welravo.Instruments
                         }
 
                         group_obj.Update();
-                        if (on_create) _model.Cursor.Object = group_obj;
+                        if (isNewGroup) _model.Cursor.Object = group_obj;
                     }
                 }
             }
@@ -122,11 +122,11 @@ namespace welravo.Instruments
         public override void DrawOverlay(Point3D e)
         {
             if (_start_point == null || _current_point == null) return;
-            var p1 = _current_point.Value;
+            var currentPoint = _current_point.Value;
             double y1 = _viewportLayout.ActualHeight - _start_point.Value.Y;
-            double y2 = _viewportLayout.ActualHeight - p1.Y;
+            double y2 = _viewportLayout.ActualHeight - currentPoint.Y;
             Point3D pt1 = new Point3D(_start_point.Value.X, y1, 0.0);
-            Point3D pt2 = new Point3D(p1.X, y2, 0.0);
+            Point3D pt2 = new Point3D(currentPoint.X, y2, 0.0);
             _viewportLayout.renderContext.SetLineSize(1,true,false);
             var points = new List<Point3D>() { pt1, new Point3D(pt1.X, pt2.Y, 0.0), pt2, new Point3D(pt2.X, pt1.Y, 0.0), pt1 };
             DrawLineStripScreen(points);

@@ -44,10 +44,10 @@ namespace welravo.Instruments
 
                 var objectsToDelete = new List <IObject>();
 
-                var gr = obj as CGroupObject;
-                if (gr != null)
+                var group = obj as CGroupObject;
+                if (group != null)
                 {
-                    foreach (var o in gr.getObjects())
+                    foreach (var o in group.getObjects())
                     {
                         if (castToParent(o) != null && o.isCanBeDeletedByUser())
                             objectsToDelete.Add(o);
@@ -59,18 +59,18 @@ namespace welravo.Instruments
                 var rootObjectsToDelete = new List<IObject>();
                 foreach (var o in objectsToDelete)
                 {
-                    bool delete_obj = true;
-                    var father = o.getParent();
-                    while (father != null)
+                    bool isRootObject = true;
+                    var ancestor = o.getParent();
+                    while (ancestor != null)
                     {
-                        if (objectsToDelete.Find( o1 => father == o1 ) != null)
+                        if (objectsToDelete.Find( o1 => ancestor == o1 ) != null)
                         {
-                            delete_obj = false;
+                            isRootObject = false;
                             break;
                         }
-                        father = father.getParent();
+                        ancestor = ancestor.getParent();
                     }
-                    if (delete_obj)
+                    if (isRootObject)
                         rootObjectsToDelete.Add(o);
                 }
 

@@ -106,19 +106,19 @@ namespace welravo.Instruments.Graphic.Editing
             List<Point3D> vertices_screen = Utils.WorldToScreen(_viewportLayout, points);
             Point3D mouseLocation_screen = Utils.WorldToScreen(_viewportLayout, new List<Point3D>() { mouseLocation }).First();
 
-            List<KeyValuePair<int, double>> Rs = new List<KeyValuePair<int, double>>();
+            List<KeyValuePair<int, double>> nearVertices = new List<KeyValuePair<int, double>>();
             for (int i = 0; i < vertices_screen.Count; ++i)
             {
                 Vector3D v = new Vector3D(vertices_screen[i], mouseLocation_screen);
                 if (v.Length < R)
-                    Rs.Add(new KeyValuePair<int, double>(i, v.Length));
+                    nearVertices.Add(new KeyValuePair<int, double>(i, v.Length));
             }
 
             //sort by distance
-            Rs.Sort((KeyValuePair<int, double> x, KeyValuePair<int, double> y) => { return x.Value.CompareTo(y.Value); });
+            nearVertices.Sort((KeyValuePair<int, double> x, KeyValuePair<int, double> y) => { return x.Value.CompareTo(y.Value); });
 
-            if (Rs.Count > 0)
-                result = Rs.First().Key;
+            if (nearVertices.Count > 0)
+                result = nearVertices.First().Key;
 
             return result;
         }
@@ -145,9 +145,9 @@ namespace welravo.Instruments.Graphic.Editing
             _state = DeterminateState(_current);
             if (_state == State.DELETE)
             {
-                int i_point = GetNearestPoint(_vertices, _current, _R);
-                if (i_point >= 0)
-                    DrawColorMarker(new List<Point3D>() { _vertices[i_point] }, System.Drawing.Color.Red, _R);
+                int nearestIndex = GetNearestPoint(_vertices, _current, _R);
+                if (nearestIndex >= 0)
+                    DrawColorMarker(new List<Point3D>() { _vertices[nearestIndex] }, System.Drawing.Color.Red, _R);
             }
             else if (_state == State.ADD)
             {
@@ -267,13 +267,13 @@ namespace welravo.Instruments.Graphic.Editing
 
                             if (nearestId >= 0)
                             {
-                                Entity e = _viewportLayout.Entities[nearestId];
+                                Entity nearestEntity = _viewportLayout.Entities[nearestId];
 
-                                IPointObject p = e != null ? e.EntityData as IPointObject : null;
-                                if (p != null)
+                                IPointObject pointObject = nearestEntity != null ? nearestEntity.EntityData as IPointObject : null;
+                                if (pointObject != null)
                                 {
-                                    _vertices[i] = p.Location.Clone() as Point3D;
-                                    _object.Vertices[i] = p.Location.Clone() as Point3D;
+                                    _vertices[i] = pointObject.Location.Clone() as Point3D;
+                                    _object.Vertices[i] = pointObject.Location.Clone() as Point3D;
                                 }
                                 else
                                 {
@@ -407,7 +407,7 @@ namespace welravo.Instruments.Graphic.Editing
             if (entities.Length > 0)
             {
                 List<Entity> entity_list = new List<Entity>();
-                List<IObject> ObjectList = new List<IObject>();
+                List<IObject> objectList = new List<IObject>();
                 List<IObject> visibleObjectList = new List<IObject>();
 
                 foreach (int i in entities)
@@ -418,7 +418,7 @@ namespace welravo.Instruments.Graphic.Editing
 
                     if (o != null)
                     {
-                        ObjectList.Add(o);
+                        objectList.Add(o);
 
                         if (entity.Visible)
                             visibleObjectList.Add(o);
@@ -427,11 +427,11 @@ namespace welravo.Instruments.Graphic.Editing
 
                 foreach (var e in entity_list)
                 {
-                    IObject x = e.EntityData as IObject;
+                    IObject entityObject = e.EntityData as IObject;
 
-                    if (x != null)
+                    if (entityObject != null)
                     {
-                        if (x == _object)
+                        if (entityObject == _object)
                         {
                             entity_list.Clear();
                             break;
@@ -440,7 +440,7 @@ namespace welravo.Instruments.Graphic.Editing
                 }
 
                 bool isCurrentObjectUnderCursor = false;
-                foreach (var o in ObjectList)
+                foreach (var o in objectList)
                 {
                     if (getCurrentObject() == o)
                         isCurrentObjectUnderCursor = true;

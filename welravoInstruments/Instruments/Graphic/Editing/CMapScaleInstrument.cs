@@ -52,16 +52,16 @@ namespace welravo.Instruments.Graphic.Editing
 
             if (_count == 2)
             {
-                var d = new SetScaleDialog(null);
+                var scaleDialog = new SetScaleDialog(null);
 
-                if (d.ShowDialog().Value)
+                if (scaleDialog.ShowDialog().Value)
                 {
                     Vector3D v = new Vector3D(_points[0], _points[1]);
-                    double len = v.Length;
+                    double segmentLength = v.Length;
                     CMapBitmap mapBitmap = getCurrentObject() as CMapBitmap;
-                    if (mapBitmap != null && len > 0)
+                    if (mapBitmap != null && segmentLength > 0)
                     {
-                        double scale = d.Scale / len;
+                        double scale = scaleDialog.Scale / segmentLength;
                         telrara.Buses.MessageBus.sendQuery((int)welravo.Info.WelraVoQueryCode.GEOMETRY_CHANGE, "scale", scale);
                         mapBitmap.ChangeScale(scale);
                     }
