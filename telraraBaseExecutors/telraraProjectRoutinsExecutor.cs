@@ -249,7 +249,7 @@ namespace telrara.Executors
         /// <param name="action"></param>
         /// <param name="fileName"></param>
         /// <exception cref="Exception"></exception>
-        private void safeSaveTryCount(System.Action action, string fileName)
+        private void saveWithRetries(System.Action action, string fileName)
         {
             int maxMillisec = 2000;
             int maxTryCount = 5;
@@ -317,7 +317,7 @@ namespace telrara.Executors
                     //Сохраняем в основном архиве
                     if (File.Exists(fileName))
                     {
-                        safeSaveTryCount(() =>
+                        saveWithRetries(() =>
                         {
                             packageManager.saveToPackageReplaceExisting(fileName, "/objects.xml", objFileStream);
                         }, fileName);
@@ -341,7 +341,7 @@ namespace telrara.Executors
                     dataSerializer.serialize(dataDictionary, fileStream, this.onSaveDataProgress);
 
                     //Сохраняем в архив
-                    safeSaveTryCount(() =>
+                    saveWithRetries(() =>
                     {
                         packageManager.saveToPackageReplaceExisting(fileName, "/data.csv", fileStream);
                     }, fileName);
@@ -360,7 +360,7 @@ namespace telrara.Executors
                         }
                         sw.Flush();
                         manifestStream.Position = 0;
-                        safeSaveTryCount(() =>
+                        saveWithRetries(() =>
                         {
                             packageManager.saveToPackageReplaceExisting(fileName, "/manifest.txt", manifestStream);
                         }, fileName);
@@ -431,20 +431,20 @@ namespace telrara.Executors
                     }
                 }
 
-                safeSaveTryCount(() =>
+                saveWithRetries(() =>
                 {
                     packageManager.saveToPackageReplaceExisting(fileName, partNames.ToArray(), fileNames.ToArray(), onSaveResourcesProgress);
                 }, fileName);
 
 
-                safeSaveTryCount(() =>
+                saveWithRetries(() =>
                 {
                     packageManager.dublicateParts(fileName, dublicateParts);
                 }, fileName);
 
 
                 //Удаляем ненужные ресурсы
-                safeSaveTryCount(() =>
+                saveWithRetries(() =>
                 {
                     packageManager.removeNonUsingParts(fileName, resources.Keys);
                 }, fileName);

@@ -164,13 +164,13 @@ namespace telrara.Instruments
                 item.Visibility = Visibility.Visible;
                 string fileName = fileNames[i];
                 item.Tag = fileName;
-                string fn = fileName;
-                string[] dirs = fn.Split('\\');
-                if ((fn.Length > 50) && (dirs.Length > 3))
+                string caption = fileName;
+                string[] dirs = caption.Split('\\');
+                if ((caption.Length > 50) && (dirs.Length > 3))
                 {
-                    fn = dirs[0] + @"\..." + @"\" + dirs[dirs.Length - 2] + @"\" + dirs[dirs.Length - 1];
+                    caption = dirs[0] + @"\..." + @"\" + dirs[dirs.Length - 2] + @"\" + dirs[dirs.Length - 1];
                 }
-                item.Header = fn.Replace("_", "__");
+                item.Header = caption.Replace("_", "__");
             }
 
             // управляем разделителем
