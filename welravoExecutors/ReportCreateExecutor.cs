@@ -139,18 +139,18 @@ namespace welravo.Executors
 
             // convert section 
             string documentXml;
-            const string strPathDOCX_Xml = "/word/document.xml";
-            Uri uri = new Uri(strPathDOCX_Xml, UriKind.Relative);
+            const string documentPartPath = "/word/document.xml";
+            Uri uri = new Uri(documentPartPath, UriKind.Relative);
 
             using (Package package = Package.Open(tempReportTemplatePath))
             {
-                using (Stream stream_xml = package.GetPart(uri).GetStream())
+                using (Stream documentStream = package.GetPart(uri).GetStream())
                 {
-                    using (StreamReader streamReader = new StreamReader(stream_xml))
+                    using (StreamReader streamReader = new StreamReader(documentStream))
                     {
                         documentXml = streamReader.ReadToEnd();
                     }
-                    stream_xml.Close();
+                    documentStream.Close();
                 }
             }
 
@@ -164,16 +164,16 @@ namespace welravo.Executors
 
             using (Package package = Package.Open(tempReportTemplatePath, FileMode.Open, FileAccess.ReadWrite))
             {
-                using (Stream stream_xml = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
+                using (Stream documentStream = package.GetPart(uri).GetStream(FileMode.Open, FileAccess.Write))
                 {
                     var documentBytes = Encoding.UTF8.GetBytes(documentXml);
-                    stream_xml.SetLength(documentBytes.Length);
+                    documentStream.SetLength(documentBytes.Length);
 
-                    using (StreamWriter streamWriter = new StreamWriter(stream_xml))
+                    using (StreamWriter streamWriter = new StreamWriter(documentStream))
                     {
                         streamWriter.Write(documentXml);
                     }
-                    stream_xml.Close();
+                    documentStream.Close();
                 }
             }
 

@@ -103,15 +103,15 @@ public class UpdateCalculationExecutor : CExecutor
                     }
                 });
 
-            bool isFewErrors = messages.Count > 1;
+            bool hasSeveralErrors = messages.Count > 1;
             StringBuilder error = new();
-            int errorN = 0;
+            int errorNumber = 0;
 
             foreach (string message in messages)
             {
-                if (isFewErrors)
+                if (hasSeveralErrors)
                 {
-                    error.Append($"{telrara.Properties.Resources.Error} №{++errorN}{Environment.NewLine}{message}{Environment.NewLine}{Environment.NewLine}");
+                    error.Append($"{telrara.Properties.Resources.Error} №{++errorNumber}{Environment.NewLine}{message}{Environment.NewLine}{Environment.NewLine}");
                 }
                 else
                 {

@@ -271,10 +271,10 @@ namespace welravo.Instruments
             var objects = new List<telrara.Objects.IObject>();
             if (Math.Abs(screen_rect_point1.X - screen_rect_point2.X) > 1 && Math.Abs(screen_rect_point1.Y - screen_rect_point2.Y) > 1)
             {
-                int xmin = (int)System.Math.Min(screen_rect_point1.X, screen_rect_point2.X);
-                int xmax = (int)System.Math.Max(screen_rect_point1.X, screen_rect_point2.X);
-                int ymin = (int)System.Math.Min(screen_rect_point1.Y, screen_rect_point2.Y);
-                int ymax = (int)System.Math.Max(screen_rect_point1.Y, screen_rect_point2.Y);
+                int xmin = (int)Math.Min(screen_rect_point1.X, screen_rect_point2.X);
+                int xmax = (int)Math.Max(screen_rect_point1.X, screen_rect_point2.X);
+                int ymin = (int)Math.Min(screen_rect_point1.Y, screen_rect_point2.Y);
+                int ymax = (int)Math.Max(screen_rect_point1.Y, screen_rect_point2.Y);
                 Rectangle rect = new Rectangle(xmin, ymin, xmax - xmin, ymax - ymin);
 
                 int[] indexes = is_crossing ? viewportLayout.GetAllCrossingEntities(rect, true) : viewportLayout.GetAllEnclosedEntities(rect);
@@ -293,10 +293,10 @@ namespace welravo.Instruments
             }
             if (objects.Count == 0)
             {
-                int it = viewportLayout.GetEntityUnderMouseCursor(new System.Drawing.Point((int)screen_rect_point1.X, (int)screen_rect_point1.Y), true);
-                if (it >= 0)
+                int entityIndex = viewportLayout.GetEntityUnderMouseCursor(new System.Drawing.Point((int)screen_rect_point1.X, (int)screen_rect_point1.Y), true);
+                if (entityIndex >= 0)
                 {
-                    var ent = viewportLayout.Entities[it];
+                    var ent = viewportLayout.Entities[entityIndex];
                     if (ent != null && ent.EntityData != null)
                     {
                         var obj = ent.EntityData as telrara.Objects.IObject;
