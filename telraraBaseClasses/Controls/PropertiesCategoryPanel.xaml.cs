@@ -28,7 +28,7 @@ namespace telrara.Controls
             NameWidth = 0.0;
         }
 
-        #region IPropertyCategoryPanel implementation
+        #region ICategoryPanel implementation
         public void addPropertyEditor(UIElement propertyEditor)
         {
             stpProperties.Children.Add(propertyEditor);

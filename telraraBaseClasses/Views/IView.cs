@@ -4,8 +4,8 @@ using telrara.Modules;
 namespace telrara.Views
 {
     /// <summary>
-    /// Интерфейс многооконного представления - представления, использующего для отображения информации
-    /// несколько окон объекта WPF telrara.Controls.AdvancedWindowsPresenter.AdvancedWindowsPresenter
+    /// Интерфейс представления - модуля, отображающего информацию модели
+    /// в элементах управления главного окна, найденных по именам компонентов
     /// </summary>
     public interface IView : ITelraraModule
     {

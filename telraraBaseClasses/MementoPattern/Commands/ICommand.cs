@@ -6,9 +6,9 @@ using MementoPattern;
 namespace MementoPattern.Commands
 {
     /// <summary>
-    /// Специализированный интерфейс паттерна "хранитель", регистрирующий isic для telrara-объектов
+    /// Специализированный интерфейс паттерна "хранитель", регистрирующий изменения telrara-объектов
     /// Вне подключения к шине будет выполняться Execute()
-    /// При подключении к шине ModelProject будет выполняться BeginTransaction+Execute
+    /// При работе с моделью CTransactionModel будет выполняться BeginTransaction+Execute
     /// </summary>
     public interface ICommand
     {
@@ -19,7 +19,7 @@ namespace MementoPattern.Commands
         /// <summary>
         /// Создание команды, выполняющей обратное действие
         /// Если объекта уже нет в модели, то возвращается NULL
-        /// Если ничего не будет происходить в Execute, то возвращается NULL, чтобы не генерировать лишние голые isic
+        /// Если ничего не будет происходить в Execute, то возвращается NULL, чтобы не генерировать лишние пустые транзакции
         /// </summary>
         /// <returns>команда, выполняющая обратное действие, или NULL если объекта уже нет в модели</returns>
         ICommand CreateUnexecuteCommand();
