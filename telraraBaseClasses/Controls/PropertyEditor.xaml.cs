@@ -58,11 +58,11 @@ namespace telrara.Controls
 
         private void OnValueChanged(object sender)
         {
-            var tBox = sender as TextBox;
-            if (tBox != null && !String.Equals(Value, tBox.Text))
+            var textBox = sender as TextBox;
+            if (textBox != null && !String.Equals(Value, textBox.Text))
             {
-                // call setter can be made directly from tBox.Text
-                Value = tBox.Text;
+                // call setter can be made directly from textBox.Text
+                Value = textBox.Text;
             }
         }
         
@@ -116,9 +116,9 @@ namespace telrara.Controls
                     var model = _linkedProperty.LinkedObject.Model;
                     if(model == null)
                     {
-                        var objs = _linkedProperty.LinkedObject as CGroupObject;
-                        if (objs != null && objs.getObjects().Length > 0)
-                            model = objs.getObjects()[0].Model;
+                        var groupObject = _linkedProperty.LinkedObject as CGroupObject;
+                        if (groupObject != null && groupObject.getObjects().Length > 0)
+                            model = groupObject.getObjects()[0].Model;
                     }
 
                     using (Model.CStartTransactionModel.Transaction(model))

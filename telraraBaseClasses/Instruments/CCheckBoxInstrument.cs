@@ -13,7 +13,7 @@ namespace telrara.Instruments
         protected CheckBox _linkedCheckBox = null;
         protected MenuItem _linkedMenuItem = null;
         private System.Windows.Controls.Primitives.ToggleButton _linkedButton = null;
-        protected string _ParameterName = string.Empty;
+        protected string _parameterName = string.Empty;
 
         public override void linkWithControl(object control)
         {
@@ -118,13 +118,13 @@ namespace telrara.Instruments
 
         public virtual void setParameterName(string paramName)
         {
-            _ParameterName = paramName;
+            _parameterName = paramName;
         }
 
         public override void UpdateState()
         {
             base.UpdateState();
-            isChecked = ConfigBus.getParameter<bool>(_ParameterName, _isChecked);
+            isChecked = ConfigBus.getParameter<bool>(_parameterName, _isChecked);
         }
 
         public bool isChecked
@@ -142,7 +142,7 @@ namespace telrara.Instruments
                 if (_linkedButton != null)
                     _linkedButton.IsChecked = value;
 
-                ConfigBus.setParameter(_ParameterName, value);
+                ConfigBus.setParameter(_parameterName, value);
             }
         }
     }
@@ -183,8 +183,8 @@ namespace telrara.Instruments
 
         protected virtual List<IObject> CreateObjects()
         {
-            List<IObject> outs = new List<IObject>();
-            IObject refObj = null;
+            List<IObject> createdObjects = new List<IObject>();
+            IObject firstCreatedObject = null;
             IObject parent = getCurrentObject();
             foreach (string className in _classNames)
             {
@@ -197,34 +197,34 @@ namespace telrara.Instruments
                 if (obj != null)
                 {
                     // Станет ли доступным родительский элемент
-                    IObject newparent = obj.castToParent(parent);
-                    if (newparent == null)
+                    IObject newParent = obj.castToParent(parent);
+                    if (newParent == null)
                     {
-                        newparent = findParent();
+                        newParent = findParent();
                     }
-                    obj.setParent(newparent);
+                    obj.setParent(newParent);
 
                     afterObjectCreate(obj);
 
                     if (!_CreatingCancelled)
                     {
-                        outs.Add(obj);
+                        createdObjects.Add(obj);
                         parent = obj;
-                        if (refObj == null)
+                        if (firstCreatedObject == null)
                         {
-                            refObj = obj;
+                            firstCreatedObject = obj;
                         }
                     }
                 }
             }
 
-            if (refObj != null)
+            if (firstCreatedObject != null)
             {
                 MessageBus.sendMessage((int)Info.MessageCode.UPDATE_ALL_VIEWS, null);
-                setCurrentObject(refObj);
+                setCurrentObject(firstCreatedObject);
             }
 
-            return outs;
+            return createdObjects;
         }
 
         protected virtual void afterObjectCreate(IObject obj)

@@ -92,43 +92,43 @@ namespace telrara.Instruments
                 // Добавлено, так как при переходе на управление горячими клавишами не показывался диалог предупреждения
                 if (!string.IsNullOrEmpty(_hotKeyToolTip))
                 {
-                    var validFlg = false;
-                    var kArray = _hotKeyToolTip.Split('+');
+                    var isValid = false;
+                    var keyParts = _hotKeyToolTip.Split('+');
                     ModifierKeys modKey1 = ModifierKeys.None;
                     ModifierKeys modKey2 = ModifierKeys.None;
                     Key key = Key.None;
-                    if (kArray.Length > 0)
+                    if (keyParts.Length > 0)
                     {
                         // Некоторые блоки обозначают Control как Ctrl
-                        if (kArray[0] == "Ctrl")
-                            kArray[0] = "Control";
-                        if (kArray.Length == 1)
+                        if (keyParts[0] == "Ctrl")
+                            keyParts[0] = "Control";
+                        if (keyParts.Length == 1)
                         {
-                            validFlg = Enum.TryParse(kArray[0], out key) && key != Key.None;
+                            isValid = Enum.TryParse(keyParts[0], out key) && key != Key.None;
                         }
-                        else if (kArray.Length == 2)
+                        else if (keyParts.Length == 2)
                         {
-                            validFlg = Enum.TryParse(kArray[1], out key)
-                                && Enum.TryParse(kArray[0], out modKey1)
+                            isValid = Enum.TryParse(keyParts[1], out key)
+                                && Enum.TryParse(keyParts[0], out modKey1)
                                 && key != Key.None && modKey1 != ModifierKeys.None;
                         }
-                        else if (kArray.Length == 3)
+                        else if (keyParts.Length == 3)
                         {
-                            validFlg = Enum.TryParse(kArray[2], out key)
-                                && Enum.TryParse(kArray[0], out modKey1)
-                                && Enum.TryParse(kArray[1], out modKey2)
+                            isValid = Enum.TryParse(keyParts[2], out key)
+                                && Enum.TryParse(keyParts[0], out modKey1)
+                                && Enum.TryParse(keyParts[1], out modKey2)
                                 && key != Key.None && modKey1 != ModifierKeys.None && modKey2 != ModifierKeys.None;
                         }
 
-                        if (validFlg)
+                        if (isValid)
                         {
-                            KeyBinding kb = new KeyBinding
+                            KeyBinding keyBinding = new KeyBinding
                             {
                                 Modifiers = modKey1 | modKey2,
                                 Key = key,
                                 Command = _command
                             };
-                            ParameterBus.getParameter<System.Windows.Window>("MainWindow")?.InputBindings.Add(kb);
+                            ParameterBus.getParameter<System.Windows.Window>("MainWindow")?.InputBindings.Add(keyBinding);
                         }
                     }
                 }

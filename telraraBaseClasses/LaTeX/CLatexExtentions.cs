@@ -165,12 +165,12 @@ namespace LaTeX
 				System.Threading.Tasks.Task<string> error_reader = process.StandardError.ReadToEndAsync();
 
 				{
-					StreamWriter input_encoder = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
-					input_encoder.Write(latex);
-					input_encoder.Close();
+					StreamWriter input_writer = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
+					input_writer.Write(latex);
+					input_writer.Close();
 				}
-				StreamReader output_encoder = new StreamReader(process.StandardOutput.BaseStream, Encoding.UTF8);
-				html_text = output_encoder.ReadToEnd();
+				StreamReader output_reader = new StreamReader(process.StandardOutput.BaseStream, Encoding.UTF8);
+				html_text = output_reader.ReadToEnd();
 
 				process.WaitForExit();
 
@@ -212,12 +212,12 @@ namespace LaTeX
 				process.Start();
 				System.Threading.Tasks.Task<string> error_reader = process.StandardError.ReadToEndAsync();
 				{
-					StreamWriter input_encoder = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
-					input_encoder.Write(latex);
-					input_encoder.Close();
+					StreamWriter input_writer = new StreamWriter(process.StandardInput.BaseStream, Encoding.UTF8);
+					input_writer.Write(latex);
+					input_writer.Close();
 				}
-				StreamReader output_encoder = new StreamReader(process.StandardOutput.BaseStream, Encoding.UTF8);
-				markdown = output_encoder.ReadToEnd();
+				StreamReader output_reader = new StreamReader(process.StandardOutput.BaseStream, Encoding.UTF8);
+				markdown = output_reader.ReadToEnd();
 
 				process.WaitForExit();
 

@@ -46,8 +46,8 @@ namespace MementoPattern
 
 		public void SetMemento(IMemento memento)
 		{
-			ICommand cmd = memento.State as ICommand;
-			cmd?.Execute();
+			ICommand command = memento.State as ICommand;
+			command?.Execute();
 		}
 	}
 }

@@ -71,9 +71,9 @@ namespace telrara.Views
                     view.initialize();
                     view.Model = _model;
 
-                    string[] componenNames = view.getComponentNames();
+                    string[] componentNames = view.getComponentNames();
 
-                    foreach (string componentName in componenNames)
+                    foreach (string componentName in componentNames)
                     {
                         CQuery queryComponent = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
 

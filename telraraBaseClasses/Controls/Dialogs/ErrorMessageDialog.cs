@@ -21,14 +21,14 @@ namespace telrara.Controls.Dialogs
                 Environment.NewLine, Resources.SaveLogToFileQuestion);
             Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
             {
-                MessageBoxResult res = MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Error);
-                if (res == MessageBoxResult.Yes)
+                MessageBoxResult answer = MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Error);
+                if (answer == MessageBoxResult.Yes)
                 {
-                    Forms.SaveFileDialog dlg = new Forms.SaveFileDialog();
-                    dlg.FileName = "ErrorLog";
-                    dlg.DefaultExt = ".txt";
-                    dlg.Filter = "(.txt)|*.txt";
-                    Nullable<Forms.DialogResult> result = dlg.ShowDialog();
+                    Forms.SaveFileDialog dialog = new Forms.SaveFileDialog();
+                    dialog.FileName = "ErrorLog";
+                    dialog.DefaultExt = ".txt";
+                    dialog.Filter = "(.txt)|*.txt";
+                    Nullable<Forms.DialogResult> result = dialog.ShowDialog();
                     if (result == Forms.DialogResult.OK)
                     {
                         List<string> lines = new List<string>
@@ -38,7 +38,7 @@ namespace telrara.Controls.Dialogs
                         };
                         PrintCascadeExceptionStackTrace(exception, ref lines);
 
-                        File.WriteAllLines(dlg.FileName, lines);
+                        File.WriteAllLines(dialog.FileName, lines);
                     }
                 }
             }));

@@ -37,25 +37,25 @@ namespace telrara.Controls.Dialogs
             this.Resources["UIScale"] = ConfigBus.UIScale;
         }
 
-        private bool _IsWholeWord;
+        private bool _isWholeWord;
         public bool IsWholeWord
         {
-            get { return _IsWholeWord; }
+            get { return _isWholeWord; }
             set
             {
                 isSearchPatternChanged = true;
-                _IsWholeWord = value;
+                _isWholeWord = value;
             }
         }
 
-        private bool _IsCaseSensitive;
+        private bool _isCaseSensitive;
         public bool IsCaseSensitive
         {
-            get { return _IsCaseSensitive; }
+            get { return _isCaseSensitive; }
             set
             {
                 isSearchPatternChanged = true;
-                _IsCaseSensitive = value;
+                _isCaseSensitive = value;
             }
         }
 

@@ -34,13 +34,13 @@ namespace telrara.Controls.PropertyEditors
                 {
                     if (Directory.Exists(prop.Path))
                     {
-                        DirectoryInfo dinfo = new DirectoryInfo(prop.Path);
-                        if (dinfo.Exists)
+                        DirectoryInfo directoryInfo = new DirectoryInfo(prop.Path);
+                        if (directoryInfo.Exists)
                         {
-                            foreach (FileInfo fiSchema in dinfo.GetFiles(prop.SearchPattern, SearchOption.TopDirectoryOnly))
+                            foreach (FileInfo file in directoryInfo.GetFiles(prop.SearchPattern, SearchOption.TopDirectoryOnly))
                             {
-                                if (prop.SpecificFilter == null || prop.SpecificFilter(fiSchema.FullName))
-                                   Files.Add(fiSchema.Name);
+                                if (prop.SpecificFilter == null || prop.SpecificFilter(file.FullName))
+                                   Files.Add(file.Name);
                             }
                         }
                     }
@@ -69,9 +69,9 @@ namespace telrara.Controls.PropertyEditors
                     var model = _linkedProperty.LinkedObject.Model;
                     if(model == null)
                     {
-                        var objs = _linkedProperty.LinkedObject as CGroupObject;
-                        if (objs != null && objs.getObjects().Length > 0)
-                            model = objs.getObjects()[0].Model;
+                        var groupObject = _linkedProperty.LinkedObject as CGroupObject;
+                        if (groupObject != null && groupObject.getObjects().Length > 0)
+                            model = groupObject.getObjects()[0].Model;
                     }
 
                     using(Model.CStartTransactionModel.Transaction(model))

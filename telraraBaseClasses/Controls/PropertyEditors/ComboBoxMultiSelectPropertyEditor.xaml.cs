@@ -23,11 +23,11 @@ namespace telrara.Controls.PropertyEditors
             set
             {
                 _linkedProperty = value;
-                CComboBoxMultiProperty p = (CComboBoxMultiProperty)_linkedProperty;
-                comboBox.ItemsSource = p.Items;
-                comboBox.SelectedItems = p.SelectedItems;
+                CComboBoxMultiProperty property = (CComboBoxMultiProperty)_linkedProperty;
+                comboBox.ItemsSource = property.Items;
+                comboBox.SelectedItems = property.SelectedItems;
                 comboBox.onSelectedChanged += onSelectedChanged;
-                p.setValue(p.SelectedItems);
+                property.setValue(property.SelectedItems);
             }
         }
         private void onSelectedChanged()

@@ -54,9 +54,9 @@ namespace telrara.Controls.PropertyEditors
                     var model = _linkedProperty.LinkedObject.Model;
                     if(model == null)
                     {
-                        var objs = _linkedProperty.LinkedObject as CGroupObject;
-                        if (objs != null && objs.getObjects().Length > 0)
-                            model = objs.getObjects()[0].Model;
+                        var groupObject = _linkedProperty.LinkedObject as CGroupObject;
+                        if (groupObject != null && groupObject.getObjects().Length > 0)
+                            model = groupObject.getObjects()[0].Model;
                     }
 
                     using (Model.CStartTransactionModel.Transaction(model))

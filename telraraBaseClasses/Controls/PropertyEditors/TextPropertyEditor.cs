@@ -39,13 +39,13 @@ namespace telrara.Controls.PropertyEditors
             if (_linkedProperty == null) return;
             if (_linkedProperty.WidthEditField <= 0) return;
 
-            var w1 = propName.ActualWidth;
-            var w2 = _btnDlg.ActualWidth + _btnDlg.Margin.Left;
-            var maxw = ActualWidth - w1 - w2;
+            var nameWidth = propName.ActualWidth;
+            var buttonWidth = _btnDlg.ActualWidth + _btnDlg.Margin.Left;
+            var maxWidth = ActualWidth - nameWidth - buttonWidth;
 
-            if (maxw <= 0) return;
+            if (maxWidth <= 0) return;
             var width_allocate = _linkedProperty.WidthEditField - _btnDlg.ActualWidth - _btnDlg.Margin.Left;
-            tbValue.Width = Math.Min(Math.Max(width_allocate, _linkedProperty.MinWidthEditField), maxw);
+            tbValue.Width = Math.Min(Math.Max(width_allocate, _linkedProperty.MinWidthEditField), maxWidth);
         }
 
         public override TextWrapping PropertyTextWrapping
@@ -65,17 +65,17 @@ namespace telrara.Controls.PropertyEditors
 
         private void BtnDlg_Click(object sender, RoutedEventArgs e)
         {
-            var d = new TextPropertyDialog(_linkedProperty as CTextProperty);
+            var dialog = new TextPropertyDialog(_linkedProperty as CTextProperty);
             var btn = sender as Button;
             if (btn != null)
             {
                 var pt = btn.PointToScreen(new Point(0, 0));
-                d.Left = pt.X;
-                d.Top = pt.Y + btn.ActualHeight;
+                dialog.Left = pt.X;
+                dialog.Top = pt.Y + btn.ActualHeight;
             }
-            if (d.ShowDialog() != true) return;
+            if (dialog.ShowDialog() != true) return;
 
-            Value = d.tbText.Text;
+            Value = dialog.tbText.Text;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace MementoPattern.Commands
 
 		public List<string> GetObjectsIDs()
 		{
-            var lst = new List<string>();
+            var ids = new List<string>();
 			using (MemoryStream stream = new MemoryStream(_xml_data))
 			{
 				using (XmlReader reader = XmlReader.Create(stream))
@@ -48,7 +48,7 @@ namespace MementoPattern.Commands
 						if (reader.NodeType == XmlNodeType.Element && reader.Name == "Object")
 						{
 							string id = reader.GetAttribute("id");
-							lst.Add(id);
+							ids.Add(id);
 						}
 						else
 						{
@@ -57,7 +57,7 @@ namespace MementoPattern.Commands
 					}
 				}
 			}
-			return lst;
+			return ids;
 		}
 
 		private byte[] _xml_data = null;
