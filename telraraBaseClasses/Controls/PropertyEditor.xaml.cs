@@ -82,14 +82,14 @@ namespace telrara.Controls
             }
         }
 
-        public System.Windows.Controls.ToolTip PropertyToolTip {
+        public ToolTip PropertyToolTip {
             get {
                 var prop = _linkedProperty;
                 if (prop == null) return null;
 
                 var text = prop.ToolTip;
                 if (string.IsNullOrWhiteSpace(text)) return null;
-                return new System.Windows.Controls.ToolTip { Content = text };
+                return new ToolTip { Content = text };
             }
         }
 

@@ -1,4 +1,3 @@
-using System.Xaml;
 using telrara.Model;
 using telrara.Modules;
 

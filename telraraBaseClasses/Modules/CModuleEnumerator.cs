@@ -51,8 +51,7 @@ namespace telrara.Modules
 					return;
 				}
 				AssemblyCompanyAttribute customAttribute = assembly.GetCustomAttribute<AssemblyCompanyAttribute>();
-				string company;
-				if ((company = customAttribute?.Company) != "WeltaTra")
+				if (customAttribute?.Company != "WeltaTra")
 				{
 					LogBus.Logger.Debug("Assembly " + fileName + " does not have " + "WeltaTra" + " company attribute, skipping.");
 					return;

@@ -19,7 +19,7 @@ namespace telrara.Controls.Dialogs
             string message = string.Join(Environment.NewLine, exception.Message, Resources.Log + ":",
                 stackTraceFirstLines,
                 Environment.NewLine, Resources.SaveLogToFileQuestion);
-            Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 MessageBoxResult answer = MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Error);
                 if (answer == MessageBoxResult.Yes)
@@ -28,7 +28,7 @@ namespace telrara.Controls.Dialogs
                     dialog.FileName = "ErrorLog";
                     dialog.DefaultExt = ".txt";
                     dialog.Filter = "(.txt)|*.txt";
-                    Nullable<Forms.DialogResult> result = dialog.ShowDialog();
+                    Forms.DialogResult result = dialog.ShowDialog();
                     if (result == Forms.DialogResult.OK)
                     {
                         List<string> lines = new List<string>

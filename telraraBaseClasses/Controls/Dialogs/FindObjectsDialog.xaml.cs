@@ -157,7 +157,7 @@ namespace telrara.Controls.Dialogs
             }
         }
 
-        private void lbResult_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void lbResult_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (lbResult.SelectedValue is IObject selected_obj)
             {
