@@ -46,7 +46,7 @@ namespace telrara.Controls
         {
             if(LinkedProperty is CDictionaryDoublesProperty property)
             {
-                var window = new DictionaryDoublesPropertyDialog(
+                var dialog = new DictionaryDoublesPropertyDialog(
                         title:property.DialogTitle,
                         keyHeader: property.DialogKeyHeader,
                         valueHeader: property.DialogValueHeader,
@@ -56,11 +56,11 @@ namespace telrara.Controls
                     Owner = ParameterBus.getParameter<Window>("MainWindow")
                 };
 
-                bool? result = window.ShowDialog();
+                bool? result = dialog.ShowDialog();
 
                 if (result == true)
                 {
-                    property.setValue(window.GetResultDictionary());
+                    property.setValue(dialog.GetResultDictionary());
                 }
             }
             

@@ -5,9 +5,9 @@ namespace LaTeX
 {
 	public class CLatexDocument : IDisposable
 	{
-		public CLatexDocument(out StringBuilder LatexCode)
+		public CLatexDocument(out StringBuilder latexCode)
 		{
-			LatexCode = _latexCode;
+			latexCode = _latexCode;
 			_latexCode.AppendLine(@"\documentclass[12pt]{report}");
 			_latexCode.AppendLine(@"\usepackage[utf8]{inputenc}");
 			_latexCode.AppendLine(@"\usepackage[russian]{babel}");
@@ -80,13 +80,13 @@ namespace LaTeX
 			}
 		}
 
-		public CLatexTable NewTable(string caption, string ColsDefinitions)
+		public CLatexTable NewTable(string caption, string colsDefinitions)
 		{
-			return new CLatexTable(_latexCode, caption, ColsDefinitions);
+			return new CLatexTable(_latexCode, caption, colsDefinitions);
 		}
-		public CLatexTable NewTable(string caption, params double[] ColsWidths)
+		public CLatexTable NewTable(string caption, params double[] colsWidths)
 		{
-			return new CLatexTable(_latexCode, caption, ColsWidths);
+			return new CLatexTable(_latexCode, caption, colsWidths);
 		}
 
 		private readonly StringBuilder _latexCode = new StringBuilder();

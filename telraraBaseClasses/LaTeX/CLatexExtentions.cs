@@ -98,8 +98,8 @@ namespace LaTeX
 
 			if (!string.IsNullOrWhiteSpace(property.MeasureUnit))
 			{
-				var doublePr = property as CDoubleProperty;
-				if (null == doublePr || !double.IsNaN(doublePr.getValue()))
+				var doubleProperty = property as CDoubleProperty;
+				if (null == doubleProperty || !double.IsNaN(doubleProperty.getValue()))
 					strf = strf + @"~\text{" + property.MeasureUnit + "}";
 			}
 		}

@@ -40,17 +40,17 @@ namespace LaTeX
 			using(new CLatexFigure(me, caption, filename)){}
 		}
 
-		public static CLatexTable NewTable(this StringBuilder me, string caption, string ColsDefinitions)
+		public static CLatexTable NewTable(this StringBuilder me, string caption, string colsDefinitions)
 		{
-			return new CLatexTable(me, caption, ColsDefinitions);
+			return new CLatexTable(me, caption, colsDefinitions);
 		}
-		public static CLatexTable NewTable(this StringBuilder me, string caption, params double[] ColsWidths)
+		public static CLatexTable NewTable(this StringBuilder me, string caption, params double[] colsWidths)
 		{
-			return new CLatexTable(me, caption, ColsWidths);
+			return new CLatexTable(me, caption, colsWidths);
 		}
-		public static CLatexTable NewTable(this StringBuilder me, string caption, int ColsCount)
+		public static CLatexTable NewTable(this StringBuilder me, string caption, int colsCount)
 		{
-			return new CLatexTable(me, caption, ColsCount);
+			return new CLatexTable(me, caption, colsCount);
 		}
 	}
 }

@@ -49,9 +49,9 @@ namespace MementoPattern
 			StackHelper.PushStack( _caretakers, caretakers );
 		}
 
-		public void Add( ICaretaker caretakers )
+		public void Add( ICaretaker caretaker )
 		{
-			_caretakers.Push( caretakers );
+			_caretakers.Push( caretaker );
 		}
 
 		public Stack<ICaretaker> GetCaretakers()

@@ -38,7 +38,7 @@ namespace MementoPattern
     /// </summary>
     public interface ICaretakerComposite : ICaretaker
     {
-        void Add(ICaretaker caretakers);
+        void Add(ICaretaker caretaker);
         Stack<ICaretaker> GetCaretakers();
     }
 }

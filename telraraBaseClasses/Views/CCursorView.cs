@@ -31,14 +31,14 @@ namespace telrara.Views
             
             if (obj is CGroupObject)
             {
-                IObject[] objs = (obj as CGroupObject).getObjects();
-                bool visibleFlag = objs.Length > 0;
+                IObject[] groupObjects = (obj as CGroupObject).getObjects();
+                bool visibleFlag = groupObjects.Length > 0;
                 
-                for (int i = 0; i < objs.Length; i++)
+                for (int i = 0; i < groupObjects.Length; i++)
                 {
-                    IObject inObj = objs[i];
+                    IObject groupMember = groupObjects[i];
                     
-                    if(_viewVisibleClassNames.Contains(inObj.GetType().Name) == false)
+                    if(_viewVisibleClassNames.Contains(groupMember.GetType().Name) == false)
                     {
                         visibleFlag = false;
                         break;
