@@ -99,7 +99,7 @@ namespace telrara.Instruments
                     Key key = Key.None;
                     if (keyParts.Length > 0)
                     {
-                        // Некоторые блоки обозначают Control как Ctrl
+                        // Инструменты обозначают Control как Ctrl
                         if (keyParts[0] == "Ctrl")
                             keyParts[0] = "Control";
                         if (keyParts.Length == 1)
