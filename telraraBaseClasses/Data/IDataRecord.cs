@@ -29,7 +29,7 @@ namespace telrara.Data
         string ParameterName { get; set; }
         
         /// <summary>
-        /// Относительное время, для интерфейса OPC - это поле не используется
+        /// Относительное время
         /// </summary>
         double RelativeTime { get; set; }
 

@@ -133,11 +133,11 @@ namespace telrara.Info
         /// </summary>
         LONG_OPERATION_LIVE_MESSAGE = 27,
         /// <summary>
-        /// Сообщение журналу ПК "ОПМ" (Log.cs)
+        /// Сообщение журналу ПК "ОПМ"
         /// </summary>
         LOG_VIEW_MESSAGE = 28,
         /// <summary>
-        /// Сообщение журналу ПК "ОПМ" (LayoutDocumentLog.cs)
+        /// Последняя строка сообщения журналу ПК "ОПМ"
         /// </summary>
         LOG_LAST_STRING_MESSAGE = 29,
         /// <summary>

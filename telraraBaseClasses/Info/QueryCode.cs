@@ -115,7 +115,7 @@ namespace telrara.Info
         ADD_RESOURCE_MANAGER = 22,
 
         /// <summary>
-        ///Команда на выполнение всех объектов, наследующий интерфейс IAfterLoad
+        ///Команда на вызов afterLoad у всех объектов модели
         /// </summary>
         EXECUTE_AFTER_LOAD = 23,
 
@@ -145,18 +145,12 @@ namespace telrara.Info
         SET_CURSOR_TO_DEFAULT_OBJECT = 28,
 
         /// <summary>
-        ///удалить все записи данных c set_id
+        ///удалить записи данных раздела SectionId с меткой Tag
         /// </summary>
         REMOVE_RECORDS = 29,
 
         /// <summary>
-        ///Команда начала длительной операции
-        /// Команда должна содержать параметры:
-        /// MAX_COUNT_STEPS:int - наибольшее число шагов, сверх которого выполнение считается 200 %
-        /// AUTO_STEP:int - каждые m мс автоматически добавляется шаг
-        /// MESSAGE_TEXT:string - текст, показываемый в бегущей строке
-        /// CAN_CANCEL:bool - можно ли отменить/прервать операцию
-        /// TIMEOUT_SHOW:int - сколько времени показывать секундомер до завершения операции
+        ///Команда начала длительной операции: главное окно недоступно до её окончания
         /// </summary>
         SET_LONG_OPERATION_START = 30,
 
@@ -171,7 +165,7 @@ namespace telrara.Info
         CHECK_UPDATES = 32,
 
         /// <summary>
-        /// Focus object in propety
+        /// Перейти к объекту (или группе объектов) в представлениях
         /// </summary>
         FOCUS_OBJECT = 33,
 

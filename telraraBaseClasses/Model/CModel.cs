@@ -45,7 +45,7 @@ namespace telrara.Model
 
             clearObjectIdCache();
             setModelChanged(true);
-            _maxNumericIDTable.Clear(); // TOROKU-303
+            _maxNumericIDTable.Clear();
             
            System.GC.Collect();
 
@@ -241,7 +241,7 @@ namespace telrara.Model
             }
         }
 
-        //Медленный: после setLinkIDs, внутри restorePointers, следует использовать getObjectByIdCached.
+        //Медленный: внутри restorePointers следует использовать getObjectByIdCached.
         public IObject getObjectById(string id)
         {
             if (string.IsNullOrWhiteSpace(id))

@@ -20,24 +20,18 @@ namespace telrara.Model
         /// Добавить объект в модель
         /// </summary>
         /// <param name="obj">Добавляемый объект</param>
-        /// <param name="updateParameters">Необходимо ли обновление User интерфейса</param>
+        /// <param name="updateParameters">Задать ли объекту уникальное имя по умолчанию</param>
         void addObject(IObject obj, bool updateParameters);
 
         /// <summary>
-        /// Обновить параметры новой копии заданного объекта
+        /// Обновить параметры нового объекта: задать ему уникальное имя по умолчанию
         /// </summary>
         /// <param name="obj">Объект обновления</param>
         void updateObjectParameters(IObject obj);
 
         /// <summary>
-        /// Обновить new copy of a given object parameters (only properties - without update Model, happens it in the calling method)
-        /// This version of the method copyPropertyValues() 
-        /// avoids assignment to read-only procedures in calling classes ObjectRectangle, ObjectEllipse, ObjectLink
-        /// which leads to exceptions after cloning
-        /// Обновить параметры новой копии заданного объекта (только Свойства - без обновления Model, это происходит в вызывающем методе)
-        /// Эта версия метода copyPropertyValues ()
-        /// избегает назначения методам чтения в вызывающих классах ObjectRectangle, ObjectEllipse, ObjectLink
-        /// что приводит к исключениям после клонирования
+        /// Обновить параметры новой копии заданного объекта: задать ей уникальное имя на основе имени исходного объекта
+        /// (только свойства - без добавления в модель, это происходит в вызывающем методе)
         /// </summary>
         /// <param name="obj">Объект обновления</param>
         void updateCopyObjectParameters(IObject obj);
@@ -149,7 +143,7 @@ namespace telrara.Model
         T getObjectByNameCast<T>(string name);
 
         /// <summary>
-        /// Выполнить все объекты, наследующие интерфейс IAfterLoad
+        /// Вызвать afterLoad у всех объектов модели
         /// </summary>
         void executeAfterLoad();
 

@@ -643,7 +643,7 @@ namespace telrara.Objects
                 }
             }
             /*-- Парсим CLinkToPropertyProperty в конце восстановления, т.к. ссылка могла  
-                быть слинкована на другой объект и нужно, чтобы все were beed loaded -*/
+                быть слинкована на другой объект и нужно, чтобы все объекты были загружены -*/
             foreach (var prop in _properties)
             {
                 var linkToProp = prop.Value as CLinkToPropertyProperty;

@@ -41,16 +41,14 @@ namespace telrara.Objects
         void setName(string name);
 
         /// <summary>
-        /// Name of a unique code for the object defined in the project file
-        /// (unlike FIOData.xml "current" / "")
-        /// Имя уникального кода объекта, определяемого в файле проекта
-        /// (в отличие от FIOData.xml "текущий" / "")
+        /// Name of the object, stored in the project file
+        /// Имя объекта, сохраняемое в файле проекта
         /// </summary>
         string Name { get; set; }
 
         /// <summary>
-        /// a unique id code of object added to the model
-        /// уникальный id кода объекта, добавленных в модель
+        /// Name of the object as shown to the user
+        /// Имя объекта, показываемое пользователю
         /// </summary>
         string ObviousName { get; }
 
@@ -79,18 +77,15 @@ namespace telrara.Objects
         IEnumerable<IObject> GetParentObjectsChain();
 
         /// <summary>
-        /// Set parent ID and restore in model
-        /// Установить родительский ID и восстановить в модель
+        /// Установить ID родительского объекта
         /// </summary>
-        /// <param name="parentId">id родительского объекта
-        /// id родительского объекта</param>
+        /// <param name="parentId">id родительского объекта</param>
         void setParentId(string parentId);
 
         /// <summary>
         /// Получить родительский ID объекта
         /// </summary>
-        /// <returns>id родительского объекта
-        /// id родительского объекта</returns>
+        /// <returns>id родительского объекта</returns>
         string getParentId();
 
         /// <summary>
@@ -106,11 +101,9 @@ namespace telrara.Objects
         void addChild(IObject child);
 
         /// <summary>
-        /// Remove child from Model
-        /// Удалить дочерние объект из модели
+        /// Удалить дочерний объект
         /// </summary>
-        /// <param name="child">child child object
-        /// дочерний объект</param>
+        /// <param name="child">Дочерний объект</param>
         void removeChild(IObject child);
 
         /// <summary>
@@ -164,20 +157,15 @@ namespace telrara.Objects
         /// <summary>
         /// Получить объект заданного типа
         /// </summary>
-        /// <typeparam name="T">Class type of the requested object type
-        /// необходимый тип объекта type class</typeparam>
-        /// <returns>IObject object cast from another object with type of this or his "parents"
-        /// IObject объект, прошедший cast из другого объекта с типом его или его "родителей"</returns>
+        /// <typeparam name="T">Тип требуемого объекта</typeparam>
+        /// <returns>Этот объект, если он типа T, или его "родитель" этого типа</returns>
         IObject getObject<T>();
 
         /// <summary>
-        /// Get an object, the predicate of which returns true
-        /// Получить объект, settlement of which is true 
+        /// Получить объект, для которого предикат возвращает true
         /// </summary>
-        /// <param name="match">preducate to identify an object
-        /// предикат для распознавания объекта</param>
-        /// <returns>found object
-        /// объект, найденный - true or null</returns>
+        /// <param name="match">Предикат для распознавания объекта</param>
+        /// <returns>Найденный объект или null</returns>
         IObject getObject(Func<IObject, bool> match);
 
         /// <summary>
@@ -229,16 +217,14 @@ namespace telrara.Objects
         /// </summary>
         /// <typeparam name="T">Тип возвращаемого объекта</typeparam>
         /// <param name="objects">Список объектов для заполнения</param>
-        /// <param name="predicate">Determine the need to add to the collection, as well as subsidents
-        /// Определение необходимости добавления в коллекцию, а также сабсидентов</param>
+        /// <param name="predicate">Условие добавления объекта в коллекцию</param>
         void getAllChildsCast<T>(List<T> objects, Func<T, bool> predicate);
 
         /// <summary>
         /// Получить первый дочерний объект типа T
         /// </summary>
         /// <typeparam name="T">Тип возвращаемого объекта</typeparam>
-        /// <returns>IObject  object cast from another object with type of this or his "parents"
-        /// Объект IObject, приведённый к этому типу: сам объект или его "родитель"</returns>
+        /// <returns>Первый потомок типа T или null</returns>
         IObject getChild<T>();
 
         /// <summary>
@@ -288,27 +274,23 @@ namespace telrara.Objects
 
         /// <summary>
         /// Выполнить после загрузки
-        /// отсюда - для расчетов процессорного времени
         /// </summary>
         void afterLoad();
 
         /// <summary>
-        /// Перед удалением объект
-        /// activity before object deletion
+        /// Выполнить перед удалением объекта
         /// </summary>
-        /// <param name="removingObjects">The collection of objects to be deleted 
-        /// коллекция удаляемых объектов</param>
+        /// <param name="removingObjects">Коллекция удаляемых объектов</param>
         void beforeRemove(List<IObject> removingObjects);
 
         /// <summary>
-        /// Получить object copy of self
-        /// Получить копию объекта по себе
+        /// Создать копию самого объекта, без дочерних
         /// </summary>
 
         object cloneSelf();
 
         /// <summary>
-        /// Подготовка чистого clone - не добавляется в объект модели автоматически
+        /// Создать копию объекта с дочерними, не добавляя её в модель
         /// </summary>
         /// <returns>Копия объекта</returns>
         IObject CloneWithoutAddingToModel();
@@ -319,15 +301,13 @@ namespace telrara.Objects
         void replaceClonePrototypeLinks();
 
         /// <summary>
-        /// Часть фабрики
-        /// Если объект не добавляется в model по умолчанию, возвращается bool false, и вернется в качестве результата выполнения
+        /// Выбирается ли объект по умолчанию после загрузки проекта
         /// </summary>
-        /// <returns>If the default object, it returns bool true
-        /// Если это объект по умолчанию, возвращает bool true</returns>
+        /// <returns>true, если это объект, выбираемый по умолчанию</returns>
         bool isDefaultSelectedObject();
 
         /// <summary>
-        /// Восстановить объект до определенного состояния - part фабрика
+        /// Выполнить после установки родителя
         /// </summary>
         void afterSetParent();
 
@@ -358,12 +338,9 @@ namespace telrara.Objects
 
         /// <summary>
         /// Определить, включается ли это свойство в текстовый формат сохранения и загрузки
-        /// определить, этот эффект собственности на сэкономить и нагрузка текст формата
         /// </summary>
-        /// <param name="property">Это признакt
-        /// проверяемая собственность</param>
-        /// <returns>Включается ли данный признак 
-        /// включено</returns>
+        /// <param name="property">Проверяемое свойство</param>
+        /// <returns>Включается ли данное свойство</returns>
         bool isPropertySerializable(IProperty property);
 
         /// <summary>
@@ -374,33 +351,28 @@ namespace telrara.Objects
 
         /// <summary>
         /// Флаг отправки уведомлений об изменениях
-        /// Флаг отправки Change уведомлений
         /// </summary>
         bool IsChangeNotificationEnabled { get; set; }
 
         /// <summary>
-        /// Получить модель этого объекта
-        /// Получаем модель этого объекта
+        /// Модель этого объекта
         /// </summary>
         IModel Model { get; set; }
 
         /// <summary>
-        /// Check before assigning a new name
-        /// Проверка перед присвоением нового имени
+        /// Add a unique index to the default name
+        /// Добавлять ли к имени по умолчанию уникальный индекс
         /// </summary>
         bool IsNameIndexEnabled { get; set; }
 
         /// <summary>
-        /// Сlone method, the prototype is used
-        /// метод Сlone, используется прототип
+        /// The object this object was cloned from
+        /// Объект, копией которого является этот объект
         /// </summary>
         IObject ClonePrototypeObject { get; set; }
 
         /// <summary>
-        /// Числовой идентификатор объекта, по которому модель объектов находит объект
-        /// <p>для этой цели
-        /// <p>это поле используется и в методе модели GetObjectbyId
-        /// </p>
+        /// Числовой идентификатор объекта, уникальный среди объектов его класса
         /// </summary>
         int NumericID { get; set; }
 

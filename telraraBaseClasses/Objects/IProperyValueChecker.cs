@@ -9,8 +9,8 @@ namespace telrara.Objects
         /// <summary>
         /// Проверить значения на соответствие всем ограничениям на значения свойств.
         /// </summary>
-        /// <param name="val">значение, введенное пользователем, проверяется на список замечаний для всех объектов</param>
-        /// <returns>вовращает Ture если все значения попали в диапозон, иначе false</returns>
+        /// <param name="val">значение, введённое пользователем</param>
+        /// <returns>возвращает true, если значение допустимо, иначе false</returns>
         bool IsCorrectValue(object val);
 
         /// <summary>

@@ -7,8 +7,8 @@ using System.IO;
 namespace telrara.Project
 {
     /// <summary>
-    /// Класс управления пакетом проекта, который состоит из папки resources и файлов Model, View и Data в проекте .nbs
-    /// Пространство имён в пакете описывается через pack::/просто/так/названия/файла.qwe, в файловой системе
+    /// Класс управления пакетом проекта, который состоит из ресурсов и файлов objects.xml, data.csv и manifest.txt
+    /// Имена частей в пакете задаются путями через /, например /objects.xml, в файловой системе
     /// так делать нельзя, там только через \\
     /// Возможные проблемы проблемы - подключение нескольких файлов в одном namespace (подключение одного не перезаписывает, а рушит)
     /// </summary>
@@ -27,7 +27,7 @@ namespace telrara.Project
 
             dataStream.Position = 0;
 
-            using (ZipPackage package                   /** using больше о пакете мы не говорим*/
+            using (ZipPackage package                   /** пакет закрывается по выходу из using*/
                 = (ZipPackage)Package.Open(packageFileName, FileMode.Create, FileAccess.ReadWrite))
             {
                 Uri partUri                             /** создаём путь к файлу*/
@@ -51,7 +51,7 @@ namespace telrara.Project
             if (!File.Exists(packageFileName))
                 fm = FileMode.Create;
 
-            using (ZipPackage package                   /** using больше о пакете мы не говорим*/
+            using (ZipPackage package                   /** пакет закрывается по выходу из using*/
                 = (ZipPackage)Package.Open(packageFileName, fm, FileAccess.ReadWrite))
             {
                 Uri partUri                             /** создаём путь к файлу*/
@@ -144,7 +144,7 @@ namespace telrara.Project
             if (!File.Exists(packageFileName))
                 fm = FileMode.Create;
 
-            using (ZipPackage package                   /** using больше о пакете мы не говорим*/
+            using (ZipPackage package                   /** пакет закрывается по выходу из using*/
                 = (ZipPackage)Package.Open(packageFileName, fm, FileAccess.ReadWrite))
             {
                 for(int i = 0; i < partNames.Length && i < fileNames.Length; ++i)

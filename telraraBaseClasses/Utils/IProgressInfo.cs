@@ -23,7 +23,7 @@ namespace telrara.Utils
         int Procent { get; set; }
 
         /// <summary>
-        /// Общее время выполнения операции
+        /// Время показа в секундах; 0 и меньше - закрыть окно прогресса
         /// </summary>
         int Timeout { get; set; }
     }
