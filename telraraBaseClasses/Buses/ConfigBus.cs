@@ -188,7 +188,7 @@ namespace telrara.Buses
                 XAttribute settingType = new XAttribute("type", type);
                 settingElement.Add(settingType);
 
-                //Добавляем полученный элемент кдорневому элементу Settings
+                //Добавляем полученный элемент к корневому элементу Settings
                 element.Add(settingElement);
             }
 
@@ -235,7 +235,7 @@ namespace telrara.Buses
             }
 
             //Возвращаем значение параметра
-            return (T)result; ;
+            return (T)result;
         }
 
         /// <summary>

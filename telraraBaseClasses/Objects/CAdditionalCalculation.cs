@@ -1,5 +1,4 @@
 using telrara.Common;
-using telrara.Objects;
 using System;
 using System.Text;
 

@@ -1,6 +1,5 @@
 using telrara.Common;
 using telrara.Executors;
-using telrara.Objects;
 using System;
 
 namespace telrara.Objects

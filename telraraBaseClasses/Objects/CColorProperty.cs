@@ -1,5 +1,4 @@
 using System;
-using telrara.Objects;
 
 namespace telrara.Objects
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using telrara.Objects;
 
 namespace telrara.Objects
 {
@@ -40,7 +39,7 @@ namespace telrara.Objects
 
             if (!string.IsNullOrEmpty(str))
             {
-                var arr = str.Split(new string[] { "&quot;" }, System.StringSplitOptions.RemoveEmptyEntries);
+                var arr = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
 
                 for (var i = 0; i < arr.Length; i++)
                 {
@@ -58,8 +57,7 @@ namespace telrara.Objects
 
                     if (keyStr == null || !Items.ContainsKey(keyStr))
                     {
-                        var v = Items.FirstOrDefault(x => x.Value == value);
-                        resultValue = v;
+                        resultValue = Items.FirstOrDefault(x => x.Value == value);
                     }
                 }
             }

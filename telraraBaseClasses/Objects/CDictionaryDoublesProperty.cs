@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using telrara.Objects;
 using telrara.Common;
 
 namespace telrara.Objects
@@ -38,7 +37,7 @@ namespace telrara.Objects
         public override Boolean parse(String str)
         {
             var parsed = new CloneableDictionary<double, double>();
-            var splitted = str.Split(new string[] { "; " }, System.StringSplitOptions.RemoveEmptyEntries);
+            var splitted = str.Split(new string[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var item in splitted)
             {

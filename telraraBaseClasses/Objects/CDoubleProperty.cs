@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using telrara.Objects;
 using telrara.Common;
 
 namespace telrara.Objects

@@ -44,11 +44,10 @@ namespace telrara.Objects
                 return base.setValue(default(T));
             else if (value is T)
             {
-                var val = (T)value;
-                return base.setValue(val);
+                return base.setValue((T)value);
             }
             else
-                return parse(value.ToString()); //ifValueTIsNotEatOrDouble
+                return parse(value.ToString()); // значение другого типа: разбираем его строку
         }
 
 

@@ -45,7 +45,7 @@ namespace telrara.Objects
         protected string _toolTip = string.Empty;
         protected string _toolTipEx = string.Empty;
 
-        private System.Windows.TextWrapping _TextWrapping = TextWrapping.NoWrap;
+        private TextWrapping _TextWrapping = TextWrapping.NoWrap;
         public CProperty()
         {
             this.EditorType = null;
@@ -79,10 +79,9 @@ namespace telrara.Objects
 
             if (value is T)
             {
-                var val = (T)value;
-                return setValue(val);
+                return setValue((T)value);
             }
-            return parse(value.ToString()); //ifValueTIsNotEatOrDouble
+            return parse(value.ToString()); // значение другого типа: разбираем его строку
         }
 
         public bool SetValueWithCheck(object value)
@@ -117,8 +116,7 @@ namespace telrara.Objects
 
         public virtual void BeforeSetValue()
         {
-            var obj = _lastValue as IDisposable;
-            obj?.Dispose();
+            (_lastValue as IDisposable)?.Dispose();
             _lastValue = _value;
         }
 
@@ -158,7 +156,6 @@ namespace telrara.Objects
         /// <summary>
         /// Указываем, какой объект с какой переменной связан. FieldName должен остаться константным.
         /// </summary>
-        /// <typeparam name="T"></typeparam>
         /// <param name="obj"></param>
         /// <param name="fieldName"></param>
         public void setAssociatedField(IObject obj, string fieldName)
@@ -187,7 +184,7 @@ namespace telrara.Objects
 
         /// <summary>
         /// Событие, оповещающее, что свойство объекта изменилось.
-        /// Тупо не успеваю - этот метод сработал после onValueChanged. Зато все параметры просчитались
+        /// Срабатывает после onValueChanged, когда все параметры уже пересчитаны
         /// </summary>
         /// <param name="onChange"></param>
         public void setOnChangedByUser(Action<Object> onChange)
@@ -197,9 +194,8 @@ namespace telrara.Objects
 
         /// <summary>
         /// Событие, оповещающее, что свойство объекта изменилось.
-        /// Тупо не успеваю - этот метод сработал после onValueChanged. Зато все параметры просчитались
+        /// Срабатывает после onValueChanged, когда все параметры уже пересчитаны
         /// </summary>
-        /// <param name="onChange"></param>
         public Action<Object> OnChangedByUser
         {
             get { return _onValueChangedByUser; }
@@ -344,7 +340,7 @@ namespace telrara.Objects
             propCopy.MinWidthEditField = this.MinWidthEditField;
             propCopy.EditorType = this.EditorType;
             propCopy.ToolTip = this.ToolTip;
-            string[] arrProps = new string[] { "MinValue", "MaxValue", "Format", "MeasureUnit", "Items" }; ;
+            string[] arrProps = new string[] { "MinValue", "MaxValue", "Format", "MeasureUnit", "Items" };
             foreach (string strProp in arrProps)
             {
                 if (propCopy.GetType().GetProperty(strProp) == null)
@@ -415,7 +411,7 @@ namespace telrara.Objects
             set { _linkedObject = value; }
         }
 
-        // Полнй путь для использования в свойства текста слоя
+        // Полный путь для использования в свойствах текста слоя
         public string GetFullPathDisplayName()
         {
             return string.Join(". ", _linkedObject.GetParentObjectsChain().Select(o => o.ObviousName)) + ". " + DisplayName;
@@ -500,7 +496,7 @@ namespace telrara.Objects
 
         public double MinWidthEditField { get; set; }
 
-        public System.Windows.TextWrapping TextWrapping
+        public TextWrapping TextWrapping
         {
             get
             {
