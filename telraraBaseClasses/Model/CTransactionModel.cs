@@ -129,14 +129,8 @@ namespace telrara.Model
                 Monitor.TryEnter(_lock_undo_process, ref lockTaken);
                 if (lockTaken)
                 {
-                    ICaretaker caretaker = null;
                     _redo_list.Clear();
-                    ICaretaker keeper = obj as ICaretaker;
-                    if (keeper != null)
-                    {
-                        caretaker = keeper;
-
-                    }
+                    ICaretaker caretaker = obj as ICaretaker;
                     if ((caretaker != null) && (caretaker.Memento != null)) Add(_undo_list, caretaker);
                 }
             }
@@ -151,12 +145,11 @@ namespace telrara.Model
             if (src.Count <= 0) return;
 
             ICaretaker caretaker = src.Pop();
-            ICaretakerComposite ctc;
-            ctc = caretaker as ICaretakerComposite;
-            if (ctc != null)
+            ICaretakerComposite composite = caretaker as ICaretakerComposite;
+            if (composite != null)
             {
                 string lastSelectedObjectId = Cursor.Object.getId();
-                var caretakers = ctc.GetCaretakers();
+                var caretakers = composite.GetCaretakers();
                 _is_caretakerComposite = true;
                 while (caretakers.Count > 0)
                 {
@@ -166,8 +159,8 @@ namespace telrara.Model
                 }
                 _is_caretakerComposite = false;
 
-                telrara.Objects.IObject SelectedObject = getObjectById(lastSelectedObjectId);
-                if (SelectedObject != null) changed_objects_caretakerComposite.Insert(0, SelectedObject);
+                telrara.Objects.IObject selectedObject = getObjectById(lastSelectedObjectId);
+                if (selectedObject != null) changed_objects_caretakerComposite.Insert(0, selectedObject);
 
                 AfterSetMemento(changed_objects_caretakerComposite);
                 changed_objects_caretakerComposite.Clear();
@@ -176,10 +169,10 @@ namespace telrara.Model
                 return; // No need to execute command
             }
             ICommand undoCommand = null;
-            ICommand keeper = caretaker.Memento.State as ICommand;
-            if (keeper != null)
+            ICommand command = caretaker.Memento.State as ICommand;
+            if (command != null)
             {
-                undoCommand = keeper.CreateUnexecuteCommand();
+                undoCommand = command.CreateUnexecuteCommand();
             }
             if (undoCommand != null)
             {
@@ -233,11 +226,10 @@ namespace telrara.Model
             foreach (ICaretaker caretaker in list)
             {
                 string s;
-                ICaretakerComposite ctc; ;
-                ctc = caretaker as ICaretakerComposite;
-                if (ctc != null)
+                ICaretakerComposite composite = caretaker as ICaretakerComposite;
+                if (composite != null)
                 {
-                    s = string.Format("Commands {0}", ctc.GetCaretakers().Count);
+                    s = string.Format("Commands {0}", composite.GetCaretakers().Count);
                 }
                 else
                 {

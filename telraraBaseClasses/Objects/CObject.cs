@@ -614,8 +614,7 @@ namespace telrara.Objects
                 return;
             }
 
-            var parentId = _parentId;
-            var parent = getObjectByIdFunc(parentId);
+            var parent = getObjectByIdFunc(_parentId);
             setParent(parent);
 
             foreach (var prop in _properties)
