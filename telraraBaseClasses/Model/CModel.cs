@@ -182,7 +182,7 @@ namespace telrara.Model
             setModelChanged(true);
         }
 
-        private void breakLinkPropertyLinks(List<IObject> removingObjects, bool is_test = false)
+        private void breakLinkPropertyLinks(List<IObject> removingObjects, bool onlyCollectOwners = false)
         {
             if (removingObjects.Count == 0)
                 return;
@@ -205,10 +205,10 @@ namespace telrara.Model
                         if (prop.isRemoveOwnerWithLinkedObject)
                         {
                             removingObjects.Add(src);
-                            if (!is_test)
+                            if (!onlyCollectOwners)
                                 src.getAllChilds(removingObjects);
                         }
-                        else if(!is_test && prop.IsRemoveLinkedObject)
+                        else if(!onlyCollectOwners && prop.IsRemoveLinkedObject)
                         {
                             src.IsChangeNotificationEnabled = false;
 							prop.LinkedObject = null;

@@ -98,7 +98,7 @@ namespace telrara.Model
         T getFirstObject<T>() where T : class, IObject;
 
         /// <summary>
-        /// Найти и разорвать ссылки на удаляемые объекты
+        /// Добавить к удаляемым объектам владельцев ссылок, удаляемых вместе со связанным объектом (ссылки не разрываются)
         /// </summary>
         /// <param name="removingObjects"></param>
         void getObjectsLinkPropertyLinks(List<IObject> removingObjects);

@@ -162,10 +162,10 @@ namespace telrara.Project
             var relativeTimeElement = recordElement.Element("RelativeTime");
             if (relativeTimeElement == null)
                 return null;
-            double restime;
-            if (!CCommonFunctions.TryStrToDouble(relativeTimeElement.Value, out restime))
+            double relativeTime;
+            if (!CCommonFunctions.TryStrToDouble(relativeTimeElement.Value, out relativeTime))
                 return null;
-            record.RelativeTime = restime;
+            record.RelativeTime = relativeTime;
 
             var quantityElements = recordElement.Elements("Quantity");
             if (quantityElements == null)
