@@ -135,7 +135,7 @@ namespace telrara.Info
         SET_ALL_DATA = 26,
 
         /// <summary>
-        ///Команда на дублирование объектов в дереве проекта
+        ///Команда на копирование раздела данных SourceSectionId в раздел DestinationSectionId
         /// </summary>
         DUBLICATE_DATA_SECTION = 27,
 
