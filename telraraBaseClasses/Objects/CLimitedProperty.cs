@@ -6,7 +6,7 @@ using System.Windows;
 namespace telrara.Objects
 {
     /// <summary>
-    /// Срабатывает проверка на выход значения за указанный диапазон и если выскакивет то ругается.
+    /// Свойство с проверкой выхода значения за указанный диапазон: при выходе за него показывается ошибка.
     /// </summary>
     /// <typeparam name="T"></typeparam>
     public class CLimitedProperty<T> : CProperty<T>, ILimitedProperty
