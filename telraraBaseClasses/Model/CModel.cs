@@ -45,7 +45,7 @@ namespace telrara.Model
 
             clearObjectIdCache();
             setModelChanged(true);
-            _maxNumericIDTable.Clear(); // TOROKU-303
+            _maxNumericIDTable.Clear();
             
            System.GC.Collect();
 
@@ -182,7 +182,7 @@ namespace telrara.Model
             setModelChanged(true);
         }
 
-        private void breakLinkPropertyLinks(List<IObject> removingObjects, bool is_test = false)
+        private void breakLinkPropertyLinks(List<IObject> removingObjects, bool onlyCollectOwners = false)
         {
             if (removingObjects.Count == 0)
                 return;
@@ -205,10 +205,10 @@ namespace telrara.Model
                         if (prop.isRemoveOwnerWithLinkedObject)
                         {
                             removingObjects.Add(src);
-                            if (!is_test)
+                            if (!onlyCollectOwners)
                                 src.getAllChilds(removingObjects);
                         }
-                        else if(!is_test && prop.IsRemoveLinkedObject)
+                        else if(!onlyCollectOwners && prop.IsRemoveLinkedObject)
                         {
                             src.IsChangeNotificationEnabled = false;
 							prop.LinkedObject = null;
@@ -241,7 +241,7 @@ namespace telrara.Model
             }
         }
 
-        //Медленный: после setLinkIDs, внутри restorePointers, следует использовать getObjectByIdCached.
+        //Медленный: внутри restorePointers следует использовать getObjectByIdCached.
         public IObject getObjectById(string id)
         {
             if (string.IsNullOrWhiteSpace(id))

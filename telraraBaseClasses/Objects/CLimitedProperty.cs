@@ -6,7 +6,7 @@ using System.Windows;
 namespace telrara.Objects
 {
     /// <summary>
-    /// Срабатывает проверка на выход значения за указанный диапазон и если выскакивет то ругается.
+    /// Свойство с проверкой выхода значения за указанный диапазон: при выходе за него показывается ошибка.
     /// </summary>
     /// <typeparam name="T"></typeparam>
     public class CLimitedProperty<T> : CProperty<T>, ILimitedProperty
@@ -44,11 +44,10 @@ namespace telrara.Objects
                 return base.setValue(default(T));
             else if (value is T)
             {
-                var val = (T)value;
-                return base.setValue(val);
+                return base.setValue((T)value);
             }
             else
-                return parse(value.ToString()); //ifValueTIsNotEatOrDouble
+                return parse(value.ToString()); // значение другого типа: разбираем его строку
         }
 
 

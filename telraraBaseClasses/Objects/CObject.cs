@@ -614,8 +614,7 @@ namespace telrara.Objects
                 return;
             }
 
-            var parentId = _parentId;
-            var parent = getObjectByIdFunc(parentId);
+            var parent = getObjectByIdFunc(_parentId);
             setParent(parent);
 
             foreach (var prop in _properties)
@@ -643,7 +642,7 @@ namespace telrara.Objects
                 }
             }
             /*-- Парсим CLinkToPropertyProperty в конце восстановления, т.к. ссылка могла  
-                быть слинкована на другой объект и нужно, чтобы все were beed loaded -*/
+                быть слинкована на другой объект и нужно, чтобы все объекты были загружены -*/
             foreach (var prop in _properties)
             {
                 var linkToProp = prop.Value as CLinkToPropertyProperty;
@@ -830,7 +829,7 @@ namespace telrara.Objects
         }
 
         /// <summary>
-        /// Если установлено, то объект нумеруется и его можно адресовать по LinkToIndex и расчету зависимостей
+        /// Если установлено, то объект нумеруется: модель выдаёт ему NumericID, уникальный среди объектов его класса
         /// </summary>
         public bool IsUseNumericID
         {
