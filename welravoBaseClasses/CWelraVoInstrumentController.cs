@@ -82,9 +82,9 @@ namespace welravo
 
             foreach (var i in _graphic_instruments)
             {
-                var instruments = i as IInstrument;
-                if (instruments == null) continue;
-                else instruments.onCursorChanged();
+                var baseInstrument = i as IInstrument;
+                if (baseInstrument == null) continue;
+                else baseInstrument.onCursorChanged();
             }
         }
 
@@ -95,24 +95,24 @@ namespace welravo
             currentInstrument.OnKeyUp(e);
         }
 
-        public void OnMouseUp(System.Windows.Input.MouseEventArgs mouseEvent, MouseButton ChangedButton, Point3D mouseLocaton)
+        public void OnMouseUp(System.Windows.Input.MouseEventArgs mouseEvent, MouseButton ChangedButton, Point3D mouseLocation)
         {
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument(ChangedButton == MouseButton.Left ? MouseButtons.Left : MouseButtons.None, Control.ModifierKeys);
             if (currentInstrument == null) return;
-            currentInstrument.OnMouseUp(mouseEvent, ChangedButton, mouseLocaton);
+            currentInstrument.OnMouseUp(mouseEvent, ChangedButton, mouseLocation);
         }
 
         /// <summary>
         ///Проставление кнопки мыши для запуска инструмента
         /// </summary>
-        public void OnDoubleClick(MouseButton button, Point3D mouseLocaton)
+        public void OnDoubleClick(MouseButton button, Point3D mouseLocation)
         {
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument();
             if (currentInstrument == null) return;
-            currentInstrument.OnDoubleClick(button, mouseLocaton);
+            currentInstrument.OnDoubleClick(button, mouseLocation);
         }
 
-        public void OnMouseDown(System.Windows.Input.MouseEventArgs mouseEvent, MouseButton ChangedButton, Point3D mouseLocaton)
+        public void OnMouseDown(System.Windows.Input.MouseEventArgs mouseEvent, MouseButton ChangedButton, Point3D mouseLocation)
         {
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument();
             if (_selected_instrument != currentInstrument && !IsDefaultInstrumentSelected())
@@ -121,26 +121,26 @@ namespace welravo
                 GraphicInstrument_OnSelectInstrument(_selected_instrument, false);
             }
             if (currentInstrument == null) return;
-            currentInstrument.OnMouseDown(mouseEvent, ChangedButton, mouseLocaton);
+            currentInstrument.OnMouseDown(mouseEvent, ChangedButton, mouseLocation);
         }
 
-        public void OnMouseMove(System.Windows.Input.MouseEventArgs mouseEvent, Point3D mouseLocaton)
+        public void OnMouseMove(System.Windows.Input.MouseEventArgs mouseEvent, Point3D mouseLocation)
         {
             if (!ThreadHelper.IsMainThread())
             {
-                ThreadHelper.RunInMainThreadWait(() => OnMouseMove(mouseEvent, mouseLocaton));
+                ThreadHelper.RunInMainThreadWait(() => OnMouseMove(mouseEvent, mouseLocation));
                 return;
             }
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument();
             if (currentInstrument == null) return;
-            currentInstrument.OnMouseMove(mouseEvent, mouseLocaton);
+            currentInstrument.OnMouseMove(mouseEvent, mouseLocation);
         }
 
-        public void OnDrawOverlay(Point3D mouseLocaton)
+        public void OnDrawOverlay(Point3D mouseLocation)
         {
             IGraphicObjectInstrument currentInstrument = GetCurrentInstrument();
             if (currentInstrument == null) return;
-            currentInstrument.DrawOverlay(mouseLocaton);
+            currentInstrument.DrawOverlay(mouseLocation);
         }
 
         public bool IsDefaultInstrumentSelected()
@@ -156,7 +156,7 @@ namespace welravo
 
         IGraphicObjectInstrument GetCurrentInstrument(MouseButtons upMouse = MouseButtons.None, Keys upKey = Keys.None)
         {
-            bool IsClickSelectionAppend = false;
+            bool isClickSelectionAppend = false;
             IGraphicObjectInstrument currentInstrument = _selected_instrument;
             if (Control.MouseButtons == MouseButtons.Left || upMouse == MouseButtons.Left)
             {
@@ -172,7 +172,7 @@ namespace welravo
                 {
                     key += Keys.Alt.ToString();
                     nameCurInstrument = "CRotationInstrument";
-                    IsClickSelectionAppend = true;
+                    isClickSelectionAppend = true;
                 }
                 if (_cache_hot_key_instruments.ContainsKey(key))
                 {
@@ -193,7 +193,7 @@ namespace welravo
                     }
                 }
             }
-            if (currentInstrument != null) currentInstrument.IsClickSelectionAppend = IsClickSelectionAppend;
+            if (currentInstrument != null) currentInstrument.IsClickSelectionAppend = isClickSelectionAppend;
             return currentInstrument;
         }
     }

@@ -87,7 +87,7 @@ namespace welravo.Instruments
                 }
             }
 
-        public virtual void OnDoubleClick(MouseButton button, Point3D mouseLocaton)
+        public virtual void OnDoubleClick(MouseButton button, Point3D mouseLocation)
             {
 
             }

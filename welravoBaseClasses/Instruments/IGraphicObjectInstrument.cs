@@ -14,7 +14,7 @@ namespace welravo.Instruments
         void OnKeyUp(KeyEventArgs e);
 
         void OnMouseUp(MouseEventArgs mouseArgs, MouseButton ChangedButton, Point3D mouseLocation);
-        void OnDoubleClick(MouseButton button, Point3D mouseLocaton);
+        void OnDoubleClick(MouseButton button, Point3D mouseLocation);
         void OnMouseDown(MouseEventArgs mouseArgs, MouseButton ChangedButton, Point3D mouseLocation);
         void OnMouseMove(MouseEventArgs mouseArgs, Point3D mouseLocation);
         void DrawOverlay(Point3D mouseLocation);
