@@ -100,10 +100,10 @@ namespace welravo.Instruments
 
         protected Point3D GetMouseCurrentPositionSnapped()
         {
-            var snapped_location = Mouse.GetPosition(_viewportLayout);
+            var mousePosition = Mouse.GetPosition(_viewportLayout);
 
             Point3D world_coord;
-            bool success = _viewportLayout.ScreenToPlane(new System.Drawing.Point((int) snapped_location.X, (int) snapped_location.Y),
+            bool success = _viewportLayout.ScreenToPlane(new System.Drawing.Point((int) mousePosition.X, (int) mousePosition.Y),
                                                          Plane.XY, out world_coord);
 
             if (world_coord != null)
@@ -122,13 +122,13 @@ namespace welravo.Instruments
 
             if (p != null)
             {
-                var x = GetMouseCurrentPositionSnapped();
+                var position = GetMouseCurrentPositionSnapped();
 
-                if (x != null)
+                if (position != null)
                 {
                     //размещаем и обновляем визуально
-                    p.Location.X = x.X;
-                    p.Location.Y = x.Y;
+                    p.Location.X = position.X;
+                    p.Location.Y = position.Y;
                 }
             }
 
@@ -177,24 +177,24 @@ namespace welravo.Instruments
             Point3D left, right;
             Vector3D dir;
 
-            var ss = _viewportLayout.WorldToScreen(current);
+            var screenCurrent = _viewportLayout.WorldToScreen(current);
             left = _viewportLayout.WorldToScreen((current.X ) - (bottom_left.X - top_left.X)/20, current.Y, current.Z);
-            dir = new Vector3D(left, ss);
+            dir = new Vector3D(left, screenCurrent);
             dir.Normalize();
 
-            left = ss + dir * 16;
-            right = ss - dir * 16;
+            left = screenCurrent + dir * 16;
+            right = screenCurrent - dir * 16;
 
             points.Add(left);
             points.Add(right);
 
             Point3D top, bottom;
-            var ss1 = _viewportLayout.WorldToScreen(current.X, (current.Y) - (top_right.Y - top_left.Y)/20, (current.Z) - (top_right.Z - top_left.Z)/20);
-            dir = new Vector3D(ss1, ss);
+            var screenBelow = _viewportLayout.WorldToScreen(current.X, (current.Y) - (top_right.Y - top_left.Y)/20, (current.Z) - (top_right.Z - top_left.Z)/20);
+            dir = new Vector3D(screenBelow, screenCurrent);
             dir.Normalize();
 
-            top = ss + dir * 16;
-            bottom = ss - dir * 16;
+            top = screenCurrent + dir * 16;
+            bottom = screenCurrent - dir * 16;
             points.Add(top);
             points.Add(bottom);
 
@@ -227,16 +227,16 @@ namespace welravo.Instruments
 
                 double polygon_perimetr = overall_length;
 
-                var pp = new List<Point3D>(vertices);
+                var outline = new List<Point3D>(vertices);
 
                 if (strip && vertices.Count > 2)
                 {
                     polygon_perimetr = 0.0;
-                    pp.Add(pp[0]);
+                    outline.Add(outline[0]);
                 }
 
-                for (int i = 1; i < pp.Count; i++)
-                    polygon_perimetr += new Vector3D(pp[i - 1], pp[i]).Length;
+                for (int i = 1; i < outline.Count; i++)
+                    polygon_perimetr += new Vector3D(outline[i - 1], outline[i]).Length;
 
 
                 string text = (strip && vertices.Count > 2) ? 
@@ -252,7 +252,7 @@ namespace welravo.Instruments
                                                  System.Drawing.Color.White, 1, System.Drawing.ContentAlignment.BottomLeft);
                 txt_font.Dispose();
 
-                EyeShotTextHelper.MarkLines(_viewportLayout, pp);
+                EyeShotTextHelper.MarkLines(_viewportLayout, outline);
                 EyeShotTextHelper.MarkLines(_viewportLayout, new List<Point3D>
                                                      {
                                                          vertices[vertices.Count - 1], mouseLocation
