@@ -86,13 +86,13 @@ namespace welravo
                 if (viewportLayout == null)
                     return;
                 IModel model = selectedObject is CGroupObject ? (selectedObject as CGroupObject).getObjects().First().Model : selectedObject.Model;
-                IFactory config = model.getFirstObject<IFactory>();
+                IFactory factory = model.getFirstObject<IFactory>();
                 ICursor cursor = model.Cursor;
                 IObject prevSelectedObject = cursor.Object;
                 using (new ViewportLayoutStateStorage(viewportLayout))
                 {
 
-                    switch ((ConfigBusBuffers.AspectRatio)config.ReportImagesAspectRatio)
+                    switch ((ConfigBusBuffers.AspectRatio)factory.ReportImagesAspectRatio)
                     {
                         case ConfigBusBuffers.AspectRatio.Ratio4_3:
                             viewportLayout.Height = viewportLayout.ActualWidth / 1.33;
@@ -105,13 +105,13 @@ namespace welravo
                             break;
                     }
 
-                    bool value2D = ConfigBus.getParameter<bool>("IsReportScreenShot2D", false);
+                    bool screenshot2D = ConfigBus.getParameter<bool>("IsReportScreenShot2D", false);
                     bool original2D = ConfigBus.getParameter<bool>("Is2DView", false);
-                    ConfigBus.setParameter("Is2DView", value2D);
-                    if (value2D != original2D)
+                    ConfigBus.setParameter("Is2DView", screenshot2D);
+                    if (screenshot2D != original2D)
                         MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
 
-                    if (!value2D)
+                    if (!screenshot2D)
                         viewportLayout.SetView(viewType.FrontTopLeftIso, false, false);
 
                     cursor.Object = selectedObject; // Выделить объект
@@ -135,7 +135,7 @@ namespace welravo
 
                     using (Bitmap image = viewportLayout.RenderToBitmap(
                         new Rectangle(0, 0, (int)viewportLayout.Width, (int)viewportLayout.Height),
-                        config.ReportImagesResolution, true, true))
+                        factory.ReportImagesResolution, true, true))
                     {
                         if (format == ImageFormat.Jpeg)
                         {
@@ -149,7 +149,7 @@ namespace welravo
                             image.Save(filename, format);
                     }
                     ConfigBus.setParameter("Is2DView", original2D);
-                    if (value2D != original2D)
+                    if (screenshot2D != original2D)
                         MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_UPDATE_2D3D_VIEW, null);
                 }
                 cursor.Object = prevSelectedObject;

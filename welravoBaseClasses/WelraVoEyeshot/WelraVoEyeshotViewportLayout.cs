@@ -305,7 +305,7 @@ namespace WelraVoEyeshot
 		}
 
 		/// <summary>
-		///Аллокация мыши для двойного клика 
+		///Обработка двойного клика мыши 
 		/// </summary>
 		protected override void OnDoubleClick(EventArgs e)
 		{
@@ -413,11 +413,11 @@ namespace WelraVoEyeshot
 
 				var rotation = new Rotation(-Math.PI / 2, Vector3D.AxisZ);
 
-				var direction_01 = rotation * GetScaleLineDirection();
+				var tickDirection = rotation * GetScaleLineDirection();
 
-				renderContext.DrawLineStrip(start - (direction_01 * linesize / 2), start + (direction_01 * 10));
+				renderContext.DrawLineStrip(start - (tickDirection * linesize / 2), start + (tickDirection * 10));
 
-				renderContext.DrawLineStrip(end - (direction_01 * linesize / 2), end + (direction_01 * 10));
+				renderContext.DrawLineStrip(end - (tickDirection * linesize / 2), end + (tickDirection * 10));
 
 				var scaleText = GetScaleString(scaled_meters);
 
