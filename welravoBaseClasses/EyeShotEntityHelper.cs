@@ -178,15 +178,15 @@ namespace welravo
             return Model?.GetGrid();
         }
 
-        public static int FindSupportObjectGeometry(List<Entity> Entities, out Entity entityResult)
+        public static int FindSupportObjectGeometry(List<Entity> entities, out Entity entityResult)
         {
             entityResult = null;
-            if (Entities.Any())
+            if (entities.Any())
             {
                 var cylinderString = "Cylinder";
-                for (var i = Entities.Count - 1; i >= 0; i--)
+                for (var i = entities.Count - 1; i >= 0; i--)
                 {
-                    var entity = Entities[i];
+                    var entity = entities[i];
                     if (!string.IsNullOrEmpty(entity.MaterialName)
                         && entity.MaterialName.Length > cylinderString.Length
                         && entity.MaterialName.Substring(0, cylinderString.Length) == cylinderString)
@@ -396,24 +396,24 @@ namespace welravo
                 progress.Count += visibleEntities.Length;
                 foreach (var entity in visibleEntities)
                 {
-                    if (entity.EntityData is IProtectionManager || (entity is BlockReference blockReference && blockReference.BlockName.StartsWith("ProtectionZone")))
+                    if (entity.EntityData is IProtectionManager || (entity is BlockReference blockReference && blockReference.BlockName.StartsWith(ZoneTypeExtentions.ZONE_BLOCK_NAME_PREFIX)))
                     {
                         if (settings.IsIncludeProtectionZone)
                             Add(layerNameProtectionZone, (entity as BlockReference)?.GetEntities(Model.Blocks) ?? new[] { entity });
 
                         progress.Inc(1);
                     }
-                    else if (entity is BlockReference blockReference2 && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector))
+                    else if (entity is BlockReference protectorReference && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector))
                     {
                         if (settings.IsIncludeProtectors)
-                            Add(layerNameProtectors, blockReference2.GetEntities(Model.Blocks));
+                            Add(layerNameProtectors, protectorReference.GetEntities(Model.Blocks));
 
                         progress.Inc(1);
                     }
                     else if (entity.EntityData is ZoneType)
                     {
-                        if (entity is BlockReference blockReference3 && settings.IsIncludeSections)
-                            sectionsBlocks.Add(new KeyValuePair<string, IList<Entity>>(blockReference3.BlockName, blockReference3.GetEntities(Model.Blocks)));
+                        if (entity is BlockReference sectionReference && settings.IsIncludeSections)
+                            sectionsBlocks.Add(new KeyValuePair<string, IList<Entity>>(sectionReference.BlockName, sectionReference.GetEntities(Model.Blocks)));
 
                         progress.Inc(1);
                     }
@@ -435,12 +435,12 @@ namespace welravo
 
                 if (settings.IsIncludeSections || settings.IsIncludeVerticalSections)
                 {
-                    var results = factory.getChildCast<IResultsManager>()?.GetAllChildsCast<ISection>();
-                    if (results != null)
+                    var sections = factory.getChildCast<IResultsManager>()?.GetAllChildsCast<ISection>();
+                    if (sections != null)
                     {
                         progress.Caption = Resources.CalculationOutlines;
-                        progress.Count += results.Count;
-                        foreach (var section in results)
+                        progress.Count += sections.Count;
+                        foreach (var section in sections)
                         {
                             var isVertical = section is IVerticalSection;
                             if (isVertical ? !settings.IsIncludeVerticalSections : !settings.IsIncludeSections)

@@ -30,7 +30,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
             foreach (ZoneType zt in typeof(ZoneType).GetEnumValues())
             {
                 var zoneArgbColor = ConfigBus.getParameter(
-                        "ZoneColor_" + zt.ToString(),
+                        ZoneTypeExtentions.COLOR_PARAMETER_PREFIX + zt.ToString(),
                         zt.DefaultColor().ToArgb()
                     );
                 ZoneColors.Add(new ColorInfo(zt.ToString(), ColorHelper.ToColorWMC(zoneArgbColor)) { DisplayColorName = zt.ZoneCaption() });
@@ -42,7 +42,7 @@ namespace welravo.BaseClasses.ConfigBusBuffers
             {
                 var c = zci.Color;
                 var intColor = (c.A << 24) | (c.R << 16) | (c.G << 8) | c.B;
-                ConfigBus.setParameter("ZoneColor_" + zci.ColorName, intColor);
+                ConfigBus.setParameter(ZoneTypeExtentions.COLOR_PARAMETER_PREFIX + zci.ColorName, intColor);
             }
         }
         public void ResetZoneColorsToDefaultValues()
