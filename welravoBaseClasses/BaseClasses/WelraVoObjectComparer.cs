@@ -12,7 +12,7 @@ namespace welravo.BaseClasses
 
         public static WelraVoObjectComparer GetInstance() => _instance;
 
-        readonly AlphanumericStringComparer _alphabeticalStringComparer = new AlphanumericStringComparer();
+        readonly AlphanumericStringComparer _alphanumericStringComparer = new AlphanumericStringComparer();
 
         public int Compare(IObject x, IObject y)
         {
@@ -27,7 +27,7 @@ namespace welravo.BaseClasses
                 return CompareTerritoryObjects(x, y);
 
             else if (x is ISection && y is ISection)
-                return _alphabeticalStringComparer.Compare(x.Name, y.Name);
+                return _alphanumericStringComparer.Compare(x.Name, y.Name);
 
             else if (x is IOrderedObject && !(y is IOrderedObject))
             {
@@ -41,7 +41,7 @@ namespace welravo.BaseClasses
                 return 0;
 
             if (((IOrderedObject)x).Order == ((IOrderedObject)y).Order)
-                return _alphabeticalStringComparer.Compare(x.Name, y.Name);
+                return _alphanumericStringComparer.Compare(x.Name, y.Name);
 
             return ((IOrderedObject)x).Order.CompareTo(((IOrderedObject)y).Order);
         }
@@ -55,7 +55,7 @@ namespace welravo.BaseClasses
 
             int diff = xcode.CompareTo(ycode);
             if (diff == 0)
-                diff = _alphabeticalStringComparer.Compare(x.Name, y.Name);
+                diff = _alphanumericStringComparer.Compare(x.Name, y.Name);
 
             return diff;
         }

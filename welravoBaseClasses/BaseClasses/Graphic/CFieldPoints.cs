@@ -143,11 +143,11 @@ namespace welravo.BaseClasses.Graphic
         {
             var values = _list.Select(p=>p.Z).ToArray();
             var points = _list.ConvertAll<Point3D>(p => new PointRGB(p.X, p.Y, FIELD_LEVEL_Z,Color.Black));
-            var pointCloudTmp = new PointCloud(points,10);
+            var pointCloud = new PointCloud(points,10);
             
-            if (pointCloudTmp != null)
+            if (pointCloud != null)
             {      
-                _entity = new WelraVoColorRGBPointCloud(pointCloudTmp, Legend, values);
+                _entity = new WelraVoColorRGBPointCloud(pointCloud, Legend, values);
             }
         }
 

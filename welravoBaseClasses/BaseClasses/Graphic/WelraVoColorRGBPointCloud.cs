@@ -31,7 +31,7 @@ namespace welravo.BaseClasses.Graphic
             var maxRangeLevel = ranges.Last().MaxLevel;
             var rangesCount = ranges.Count;
             var converter = Legend.ValueConverter ?? (v => v);
-            var p = Values.Select(v=> 
+            var fractions = Values.Select(v=> 
             {
                 double val = converter(v);
                 double t = val >= 0D ? val / maxRangeLevel : 1D - (maxRangeLevel - val) / rangesCount;
@@ -49,7 +49,7 @@ namespace welravo.BaseClasses.Graphic
             for (int i = 0; i < Vertices.Length; i++)
             {
                 var point = (Vertices[i] as PointRGB);
-                var colorIndex = (int)(p[i] * colorTable.Length);
+                var colorIndex = (int)(fractions[i] * colorTable.Length);
                 var c = colorTable[colorIndex];
 
                 point.R = c.R;
