@@ -151,7 +151,6 @@ namespace welravo.GEO
             var extent = _extent;
             if(extent != null)
             {
-            var ImageRectangle = this.ImageRectangle;
             for (int i = 0; i < xy.Length; i += 2)
                 {
                 xy[i] = (xy[i] - ImageRectangle.X) * extent.Width / ImageRectangle.Width + extent.MinX;

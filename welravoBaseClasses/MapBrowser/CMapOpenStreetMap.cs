@@ -19,18 +19,18 @@ namespace welravo.MapBrowser
             latitude = longitude = 0;
             z = 0;
             
-            var p = url.Split(new[] {'=', '/'});
+            var parts = url.Split(new[] {'=', '/'});
 
-            var index = Array.FindIndex(p, s => s.Equals("#map"));
+            var index = Array.FindIndex(parts, s => s.Equals("#map"));
 
             if (index >= 0)
                 {
                 try
                     {
-                    var n = CultureInfo.InvariantCulture;
-                    z = int.Parse(p[index + 1]);
-                    latitude = double.Parse(p[index + 2], n);
-                    longitude = double.Parse(p[index + 3], n);
+                    var invariant = CultureInfo.InvariantCulture;
+                    z = int.Parse(parts[index + 1]);
+                    latitude = double.Parse(parts[index + 2], invariant);
+                    longitude = double.Parse(parts[index + 3], invariant);
                     }
                 catch (Exception e)
                     {

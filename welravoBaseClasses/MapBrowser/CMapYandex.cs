@@ -15,9 +15,9 @@ namespace welravo.MapBrowser
         public bool ParseCoords(Uri uri, out double latitude, out double longitude, out double z)
             {
             //parameters
-            var d = HttpUtility.UrlDecode(uri.Query);
+            var query = HttpUtility.UrlDecode(uri.Query);
 
-            return ParseCoords(d, out latitude, out longitude, out z);
+            return ParseCoords(query, out latitude, out longitude, out z);
             }
 
         public bool ParseCoords(string url, out double latitude, out double longitude, out double z)
@@ -25,25 +25,25 @@ namespace welravo.MapBrowser
             latitude = longitude = 0;
             z = 0;
 
-            var p = url.Substring(url.IndexOf('?') + 1).Split(new[] {'=', ',', '&'});
+            var parts = url.Substring(url.IndexOf('?') + 1).Split(new[] {'=', ',', '&'});
 
-            var ll = Array.FindIndex(p, s => s == "ll");
+            var ll = Array.FindIndex(parts, s => s == "ll");
 
             if(ll < 0)
                 {
-                ll =  Array.FindIndex(p, s => s == "?l");
+                ll =  Array.FindIndex(parts, s => s == "?l");
                 if (ll >= 0)
-                    ll = Array.FindIndex(p, ll, s => s == "ll");
+                    ll = Array.FindIndex(parts, ll, s => s == "ll");
             }
-            var zz = Array.FindIndex(p, s => s.Equals("z"));
+            var zIndex = Array.FindIndex(parts, s => s.Equals("z"));
 
-            if (ll >= 0 && zz >= 0) {
+            if (ll >= 0 && zIndex >= 0) {
                 try
                     {
-                    var n = CultureInfo.InvariantCulture;
-                    longitude = double.Parse(p[ll + 1], n);
-                    latitude = double.Parse(p[ll + 2], n);
-                    z = double.Parse(p[zz + 1], n);
+                    var invariant = CultureInfo.InvariantCulture;
+                    longitude = double.Parse(parts[ll + 1], invariant);
+                    latitude = double.Parse(parts[ll + 2], invariant);
+                    z = double.Parse(parts[zIndex + 1], invariant);
                     }
                 catch(Exception e)
                     {
@@ -94,19 +94,19 @@ namespace welravo.MapBrowser
 
         private string ReadFromResource(string name)
             {
-            string r = string.Empty;
+            string text = string.Empty;
 
-            var a = Assembly.GetExecutingAssembly();
-            string resourceName = a.GetManifestResourceNames().Single(str => str.EndsWith(name));
-            using (Stream s = a.GetManifestResourceStream(resourceName))
+            var assembly = Assembly.GetExecutingAssembly();
+            string resourceName = assembly.GetManifestResourceNames().Single(str => str.EndsWith(name));
+            using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                 {
-                using (StreamReader sr = new StreamReader(s))
+                using (StreamReader reader = new StreamReader(stream))
                     {
-                    r = sr.ReadToEnd();
+                    text = reader.ReadToEnd();
                     }
                 }
 
-            return r;
+            return text;
             }
         }
     }

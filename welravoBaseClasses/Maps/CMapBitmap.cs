@@ -37,12 +37,12 @@ namespace welravo.Maps
         public override void initialize()
         {
             base.initialize();
-            var ParameterUrl = new CMapBrowserProperty("Url", this, "_Url");
-            ParameterUrl.Category = "02_Map";
-            ParameterUrl.DisplayName = welravo.Properties.Resources.SelectBackground;
-            ParameterUrl.setOnChange(OnBitmapPathChange);
+            var urlProperty = new CMapBrowserProperty("Url", this, "_Url");
+            urlProperty.Category = "02_Map";
+            urlProperty.DisplayName = welravo.Properties.Resources.SelectBackground;
+            urlProperty.setOnChange(OnBitmapPathChange);
             
-            addProperty(ParameterUrl);
+            addProperty(urlProperty);
             
             MapBitmapProperty = new CDrawingBitmapProperty("MapBitmap", this, "_MapBitmap");
             MapBitmapProperty.IsVisible = false;
@@ -109,8 +109,8 @@ namespace welravo.Maps
                 if (this.MetersPerPixel <= 0)
                 {
                     var grid=EyeShotEntityHelper.GetGrid();
-                    var ln=Math.Max(_MapBitmap.Size.Width, _MapBitmap.Size.Height);
-                    this.MetersPerPixel = (grid.Max.X - grid.Min.X)/ln;
+                    var maxSide=Math.Max(_MapBitmap.Size.Width, _MapBitmap.Size.Height);
+                    this.MetersPerPixel = (grid.Max.X - grid.Min.X)/maxSide;
                 }
 
                 wI = MetersPerPixel * _MapBitmap.Size.Width;
@@ -135,12 +135,12 @@ namespace welravo.Maps
                 }
 
 
-                var T = new Translation(Translate+new Vector3D(0.0f, 0.0f, GetTranslateZ())) *
+                var transform = new Translation(Translate+new Vector3D(0.0f, 0.0f, GetTranslateZ())) *
                         new Rotation(Rotation * Math.PI / 180, Vector3D.AxisZ)
                         * new Translation(new Vector3D(locTX, locTY, 0.0f));
 
                 _picture_entity = new Picture(Plane.XY, width, height, _MapBitmap,true);
-                _picture_entity.TransformBy(T);
+                _picture_entity.TransformBy(transform);
                 _picture_entity.DrawEdge = false;
                 _picture_entity.Lighted = false;
                 _picture_entity.Selectable = false;
@@ -189,15 +189,15 @@ namespace welravo.Maps
         {
             if (_picture_entity == null)
                 return;
-            bool imVisible = telrara.Buses.ConfigBus.getParameter<bool>("MapVisible", true) && IsMapExist();
-            if (_picture_entity.Visible != imVisible)
+            bool isVisible = ConfigBus.getParameter<bool>("MapVisible", true) && IsMapExist();
+            if (_picture_entity.Visible != isVisible)
             {
-                if (imVisible)
+                if (isVisible)
                     EyeShotEntityHelper.TryAddToModel(_picture_entity);
                 else
                     EyeShotEntityHelper.TryRemoveFromModel(_picture_entity);
                 
-                _picture_entity.Visible = imVisible;
+                _picture_entity.Visible = isVisible;
             }
         }
 

@@ -14,11 +14,11 @@ namespace welravo.Model
         {
             foreach (IObject obj in changed_objects)
             {
-                IGraphicObject gr = obj as IGraphicObject;
+                IGraphicObject graphicObject = obj as IGraphicObject;
 
-                if (gr != null)
+                if (graphicObject != null)
                 {
-                    gr.OnGeometryChange();
+                    graphicObject.OnGeometryChange();
                 }
                 {
                     MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, obj);
