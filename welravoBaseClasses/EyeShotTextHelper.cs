@@ -15,9 +15,9 @@ namespace welravo
                 Vector3D distance = new Vector3D(vertices[i - 1], vertices[i]);
                 double value = distance.Length;
                 string text = $"{value:F2}";
-                Point3D hp = vertices[i - 1] + distance * 0.5;
-                Point3D hp_s = model.WorldToScreen(hp);
-                int hx = (int)hp_s.X, hy = (int)hp_s.Y;
+                Point3D middle = vertices[i - 1] + distance * 0.5;
+                Point3D middleOnScreen = model.WorldToScreen(middle);
+                int hx = (int)middleOnScreen.X, hy = (int)middleOnScreen.Y;
                 model.DrawTextOutlined(hx, hy, text, font, Color.Black, Color.White, 1, ContentAlignment.MiddleCenter);
             }
             font.Dispose();

@@ -347,9 +347,9 @@ namespace welravo
         }
 
         // Вычисление пересечения/объединения
-        public static Polygon2D[] GetPolygonsUnion(Polygon2D boundaryPolygon, Polygon2D circlePoligon) {
+        public static Polygon2D[] GetPolygonsUnion(Polygon2D boundaryPolygon, Polygon2D circlePolygon) {
             var p1 = new PolyRegion2D(new List<Polygon2D>() { boundaryPolygon });
-            var p2 = new PolyRegion2D(new List<Polygon2D>() { circlePoligon });
+            var p2 = new PolyRegion2D(new List<Polygon2D>() { circlePolygon });
 
             List<Polygon2D> plist = new List<Polygon2D>();
 
@@ -364,18 +364,18 @@ namespace welravo
             return plist.ToArray();
         }
 
-        public static Polygon2D[] GetPolygonsIntersection(Polygon2D boundaryPolygon, Polygon2D circlePoligon) {
+        public static Polygon2D[] GetPolygonsIntersection(Polygon2D boundaryPolygon, Polygon2D circlePolygon) {
             var p1 = new PolyRegion2D(new List<Polygon2D>() { boundaryPolygon });
-            var p2 = new PolyRegion2D(new List<Polygon2D>() { circlePoligon });
+            var p2 = new PolyRegion2D(new List<Polygon2D>() { circlePolygon });
 
             List<Polygon2D> plist = new List<Polygon2D>();
 
-            var its = PolyRegion2D.Intersection(p1, p2);
+            var intersection = PolyRegion2D.Intersection(p1, p2);
 
-            if (its.Length != 1)
+            if (intersection.Length != 1)
                 throw new ArgumentException("GetPolygonsIntersection Exception");
 
-            foreach (var p in its[0].ContourList)
+            foreach (var p in intersection[0].ContourList)
                 plist.Add(p);
 
             return plist.ToArray();
@@ -418,9 +418,9 @@ namespace welravo
             if (points.Length < 3)
                 return null;
 
-            var _points = points[0].Equals(points[points.Length - 1]) ? points.Take(points.Length - 1).ToArray() : points;
+            var openPoints = points[0].Equals(points[points.Length - 1]) ? points.Take(points.Length - 1).ToArray() : points;
 
-            return _points.Length < 3 ? null : Region.CreatePolygon(_points);
+            return openPoints.Length < 3 ? null : Region.CreatePolygon(openPoints);
         }
 
         public static double GetProtectRate(double distanceToTestPoint, double distanceToFlame, double shieldHeight, double flameHeight) {
@@ -597,7 +597,6 @@ namespace welravo
         public static void SnapToGrid(Point3D p, double step) {
             p.X = Math.Round(p.X / step) * step;
             p.Y = Math.Round(p.Y / step) * step;
-            p.Z = p.Z;
         }
 
         public static string GetTitlePageTemplateFilename() {
@@ -606,8 +605,8 @@ namespace welravo
             string filename = templatesDir + "TitlePage.docx";
 
             if (!File.Exists(filename)) {
-                string filename2 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\3rdparty\\LaTeX\\TitlePage.docx";
-                File.Copy(filename2, filename);
+                string defaultFilename = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\3rdparty\\LaTeX\\TitlePage.docx";
+                File.Copy(defaultFilename, filename);
             }
 
             return filename;
@@ -619,8 +618,8 @@ namespace welravo
             string filename = templatesDir + "stylesheet.docx";
 
             if (!File.Exists(filename)) {
-                string filename2 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\3rdparty\\LaTeX\\stylesheet.docx";
-                File.Copy(filename2, filename);
+                string defaultFilename = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\3rdparty\\LaTeX\\stylesheet.docx";
+                File.Copy(defaultFilename, filename);
             }
 
             return filename;

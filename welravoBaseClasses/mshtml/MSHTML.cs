@@ -19,7 +19,7 @@ namespace mshtml
 }
 
 // Interfaces of the MSHTML COM library (the HTML document of the WebBrowser control) that
-// CMapYandex.RemoveControls needs; the rest of the mshtml interop is not in the repository.
+// CMapYandex.RemoveControls needs; the rest of the mshtml interop is not declared here.
 // The GUIDs are the interface identifiers MSHTML answers QueryInterface with; members without a
 // DispId are called by name through IDispatch.
 namespace mshtml

@@ -20,13 +20,13 @@ namespace welravo.Controls.Dialogs
 
 		#region "Методы"
 
-		public static void ShowMesage(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+		public static void ShowMessage(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
 		{
 			if (_dialog == null)
 				return;
 
 			if (!_dialog.Dispatcher.CheckAccess())
-				_dialog.Dispatcher.Invoke(() => ShowMesage(messageBoxText, caption, button, icon), DispatcherPriority.Send);
+				_dialog.Dispatcher.Invoke(() => ShowMessage(messageBoxText, caption, button, icon), DispatcherPriority.Send);
 			else
 				MessageBox.Show(_dialog, messageBoxText, caption, button, icon);
 		}
