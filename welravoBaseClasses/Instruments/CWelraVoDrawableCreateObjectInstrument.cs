@@ -80,13 +80,13 @@ namespace welravo.Instruments
             //анализируем, что создали
             foreach (var o in objs)
             {
-                var g = o as IGraphicObject;
-                if (g != null)
+                var graphicObject = o as IGraphicObject;
+                if (graphicObject != null)
                 {
-                    g.UpdateEntities();
+                    graphicObject.UpdateEntities();
 
                     //делаем объект выбранным
-                    var e = g.GetEntity();
+                    var e = graphicObject.GetEntity();
                     if (e != null)
                     {
                         e.Selected = true;
@@ -103,7 +103,7 @@ namespace welravo.Instruments
             var mousePosition = Mouse.GetPosition(_viewportLayout);
 
             Point3D world_coord;
-            bool success = _viewportLayout.ScreenToPlane(new System.Drawing.Point((int) mousePosition.X, (int) mousePosition.Y),
+            _viewportLayout.ScreenToPlane(new System.Drawing.Point((int) mousePosition.X, (int) mousePosition.Y),
                                                          Plane.XY, out world_coord);
 
             if (world_coord != null)
@@ -118,25 +118,25 @@ namespace welravo.Instruments
 
         protected void LocateObjectToMousePosition(IObject obj)
         {
-            var p = obj as IPointObject;
+            var pointObject = obj as IPointObject;
 
-            if (p != null)
+            if (pointObject != null)
             {
                 var position = GetMouseCurrentPositionSnapped();
 
                 if (position != null)
                 {
                     //размещаем и обновляем визуально
-                    p.Location.X = position.X;
-                    p.Location.Y = position.Y;
+                    pointObject.Location.X = position.X;
+                    pointObject.Location.Y = position.Y;
                 }
             }
 
-            var g = obj as IGraphicObject;
+            var graphicObject = obj as IGraphicObject;
 
-            if (g != null)
+            if (graphicObject != null)
             {
-                g.UpdateEntities();
+                graphicObject.UpdateEntities();
             }
 
             _viewportLayout.Invalidate();

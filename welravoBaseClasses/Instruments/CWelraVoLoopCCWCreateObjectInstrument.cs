@@ -18,15 +18,15 @@ namespace welravo.Instruments
         {
         protected List<Point3D> _vertices = new List<Point3D>();
 
-        static bool IsPolygonWindingCCW(List<Point3D> Points)
+        static bool IsPolygonWindingCCW(List<Point3D> points)
             {
             double area = 0;
-            int npoints = Points.Count;
+            int npoints = points.Count;
 
             for (int i = 0; i < npoints; i++)
                 {
-                Point3D p0 = Points[i];
-                Point3D p1 = Points[(i + 1)%npoints];
+                Point3D p0 = points[i];
+                Point3D p1 = points[(i + 1)%npoints];
 
                 area += (p1.X - p0.X)*(p1.Y + p0.Y);
                 }
@@ -141,21 +141,21 @@ namespace welravo.Instruments
             {
             if (!_CreatingCancelled)
                 {
-                var p = obj as IPolylineObject;
+                var polyline = obj as IPolylineObject;
 
-                if (p != null)
+                if (polyline != null)
                     {
                     if (!IsPolygonWindingCCW(Utils.WorldToScreen(_viewportLayout, _vertices)))
                         _vertices.Reverse();
 
-                    _vertices.ForEach(p0 => p0.Z = 0);
+                    _vertices.ForEach(vertex => vertex.Z = 0);
 
 
-                    p.IsChangeNotificationEnabled = false;
-                    p.Vertices = new List<Point3D>(_vertices);
-                    p.IsChangeNotificationEnabled = true;
+                    polyline.IsChangeNotificationEnabled = false;
+                    polyline.Vertices = new List<Point3D>(_vertices);
+                    polyline.IsChangeNotificationEnabled = true;
 
-                    p.UpdateEntities();
+                    polyline.UpdateEntities();
                     }
                 }
             }
