@@ -30,7 +30,7 @@ namespace welravo
 		{
 			var filename = ParameterBus.getParameter<string>("ProjectFileName", string.Empty);
 			var hasWritePermission = true;
-			if (System.IO.File.Exists(filename))
+			if (File.Exists(filename))
 			{
 				hasWritePermission = Utils.HasFolderWritePermission(new FileInfo(filename).DirectoryName);
 			}

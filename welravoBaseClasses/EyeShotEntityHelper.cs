@@ -248,14 +248,14 @@ namespace welravo
                 indexes.Add(new devDept.Geometry.IndexTriangle((i * 2) + 1, (next * 2) + 1, next * 2));
             }
 
-            using (var mesh = Region.CreatePolygon(vertices.ToArray()))
+            using (var region = Region.CreatePolygon(vertices.ToArray()))
             {
-                mesh.Regen(null);
+                region.Regen(null);
 
-                foreach (var index in mesh.Triangles)
+                foreach (var triangle in region.Triangles)
                 {
-                    indexes.Add(new devDept.Geometry.IndexTriangle(index.V1 * 2, index.V2 * 2, index.V3 * 2));
-                    indexes.Add(new devDept.Geometry.IndexTriangle((index.V1 * 2) + 1, (index.V2 * 2) + 1, (index.V3 * 2) + 1));
+                    indexes.Add(new devDept.Geometry.IndexTriangle(triangle.V1 * 2, triangle.V2 * 2, triangle.V3 * 2));
+                    indexes.Add(new devDept.Geometry.IndexTriangle((triangle.V1 * 2) + 1, (triangle.V2 * 2) + 1, (triangle.V3 * 2) + 1));
                 }
             }
 
@@ -311,15 +311,15 @@ namespace welravo
                                     var index = 0;
                                     foreach (var section in sectionsBlocks)
                                     {
-                                        var groups = settings.Is2DDrawing && !settings.IsSectionsOutlines
+                                        var group = settings.Is2DDrawing && !settings.IsSectionsOutlines
                                             ? DxfConverter.ToDxfHatchGroup(section.Key, section.Value, scale, index++ * 30)
                                             : DxfConverter.ToDxfGroup(section.Key, section.Value, scale, settings.Is2DDrawing);
-                                        if (sectionsLayers.TryGetValue(groups.Name, out var sectionLayer))
+                                        if (sectionsLayers.TryGetValue(group.Name, out var sectionLayer))
                                         {
-                                            foreach (var entity in groups.Entities)
+                                            foreach (var entity in group.Entities)
                                                 entity.Layer = sectionLayer;
                                         }
-                                        doc.Groups.Add(groups);
+                                        doc.Groups.Add(group);
                                     }
 
                                     doc.DrawingVariables.InsUnits = inMillimeters ? DrawingUnits.Millimeters : DrawingUnits.Meters;

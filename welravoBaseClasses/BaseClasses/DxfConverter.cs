@@ -134,14 +134,14 @@ namespace welravo.BaseClasses
 
         private static HatchPattern CreateAnsi31Pattern(double scale, double angle)
         {
-            var hpLine1 = new HatchPatternLineDefinition
+            var patternLine = new HatchPatternLineDefinition
             {
                 Angle = 45,
                 Origin = Vector2.Zero,
                 Delta = new Vector2(0.0, 0.125),
             };
 
-            return new HatchPattern("ANSI31", new[] {hpLine1}, "ANSI Iron, Brick, Stone masonry")
+            return new HatchPattern("ANSI31", new[] {patternLine}, "ANSI Iron, Brick, Stone masonry")
             {
                 Scale = scale / 0.125,
                 Angle = angle
