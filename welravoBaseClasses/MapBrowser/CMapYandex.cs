@@ -62,9 +62,8 @@ namespace welravo.MapBrowser
 
             var divs = doc.getElementsByTagName("div").OfType<HTMLDivElement>();
 
-            foreach (var it in divs)
+            foreach (var div in divs)
                 {
-                var div = it as HTMLDivElement;
                 if (div != null)
                     {
                     if (div.className == "header")

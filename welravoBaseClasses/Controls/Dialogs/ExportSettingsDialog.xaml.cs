@@ -23,7 +23,7 @@ namespace welravo.Controls.Dialogs
 		{
 			ExportSettings = exportSettings;
 
-			var selectedCalculationZonesType = ExportSettings.Model?.getFirstObject<BaseClasses.IFactory>()?.SelectedCalculationZoneTypes() ??
+			var selectedCalculationZonesType = ExportSettings.Model?.getFirstObject<IFactory>()?.SelectedCalculationZoneTypes() ??
 												typeof(ZoneType).GetEnumValues().Cast<ZoneType>().ToList();
 
 			// Refreshing names for data bindings support.
