@@ -69,11 +69,11 @@ namespace welravo.BaseClasses.ConfigBusBuffers
                 FactoryName    = curFactory.Name;
                 FactoryAddress = curFactory.Address;
 
-                foreach (var n in propNamesToSave)
+                foreach (var propertyName in propNamesToSave)
                 {
-                    var prop = typeof(IFactory).GetProperty(n);
+                    var prop = typeof(IFactory).GetProperty(propertyName);
                     if (prop == null) continue;
-                    var selfProp = this.GetType().GetProperty(n);
+                    var selfProp = this.GetType().GetProperty(propertyName);
                     if (selfProp == null) continue;
                     object val =  prop.GetValue(curFactory);
                     selfProp.SetValue(this, val);
@@ -161,11 +161,11 @@ namespace welravo.BaseClasses.ConfigBusBuffers
                 curFactory.Name = FactoryName;
                 curFactory.Address = FactoryAddress;
 
-                foreach (var n in propNamesToSave)
+                foreach (var propertyName in propNamesToSave)
                 {
-                    var prop = typeof(IFactory).GetProperty(n);
+                    var prop = typeof(IFactory).GetProperty(propertyName);
                     if (prop == null) continue;
-                    var selfProp = GetType().GetProperty(n);
+                    var selfProp = GetType().GetProperty(propertyName);
                     if (selfProp == null) continue;
 
                     var selfVal = selfProp.GetValue(this);
