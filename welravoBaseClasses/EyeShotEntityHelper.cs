@@ -159,13 +159,13 @@ namespace welravo
         }
 
         /// <summary>
-        /// Gets the eyeshot value indicating whether current search finished successfull.
+        /// Gets the block of the model that the block reference refers to.
         /// </summary>
         /// <param name="blockReference">The block reference.</param>
         /// <param name="block">When this method returns, contains the <see cref="Block"/> associated with the
         /// specified key, if the key is found; otherwise, null. This parameter is passed uninitialized.</param>
         /// <returns>
-        /// <c>true</c> if the <see cref="EyeshotKeyedCollection{T}"/> contains an element with the specified key;
+        /// <c>true</c> if the <see cref="BlockKeyedCollection"/> of the model contains an element with the specified key;
         /// otherwise, <c>false</c>.
         /// </returns>
         public static bool TryGetValue(this BlockReference blockReference, out Block block)
