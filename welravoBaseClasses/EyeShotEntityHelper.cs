@@ -159,13 +159,13 @@ namespace welravo
         }
 
         /// <summary>
-        /// Gets the eyeshot value indicating whether current search finished successfull.
+        /// Gets the block of the model that the block reference refers to.
         /// </summary>
         /// <param name="blockReference">The block reference.</param>
         /// <param name="block">When this method returns, contains the <see cref="Block"/> associated with the
         /// specified key, if the key is found; otherwise, null. This parameter is passed uninitialized.</param>
         /// <returns>
-        /// <c>true</c> if the <see cref="EyeshotKeyedCollection{T}"/> contains an element with the specified key;
+        /// <c>true</c> if the <see cref="BlockKeyedCollection"/> of the model contains an element with the specified key;
         /// otherwise, <c>false</c>.
         /// </returns>
         public static bool TryGetValue(this BlockReference blockReference, out Block block)
@@ -178,15 +178,15 @@ namespace welravo
             return Model?.GetGrid();
         }
 
-        public static int FindSupportObjectGeometry(List<Entity> Entities, out Entity entityResult)
+        public static int FindSupportObjectGeometry(List<Entity> entities, out Entity entityResult)
         {
             entityResult = null;
-            if (Entities.Any())
+            if (entities.Any())
             {
                 var cylinderString = "Cylinder";
-                for (var i = Entities.Count - 1; i >= 0; i--)
+                for (var i = entities.Count - 1; i >= 0; i--)
                 {
-                    var entity = Entities[i];
+                    var entity = entities[i];
                     if (!string.IsNullOrEmpty(entity.MaterialName)
                         && entity.MaterialName.Length > cylinderString.Length
                         && entity.MaterialName.Substring(0, cylinderString.Length) == cylinderString)
@@ -248,14 +248,14 @@ namespace welravo
                 indexes.Add(new devDept.Geometry.IndexTriangle((i * 2) + 1, (next * 2) + 1, next * 2));
             }
 
-            using (var mesh = Region.CreatePolygon(vertices.ToArray()))
+            using (var region = Region.CreatePolygon(vertices.ToArray()))
             {
-                mesh.Regen(null);
+                region.Regen(null);
 
-                foreach (var index in mesh.Triangles)
+                foreach (var triangle in region.Triangles)
                 {
-                    indexes.Add(new devDept.Geometry.IndexTriangle(index.V1 * 2, index.V2 * 2, index.V3 * 2));
-                    indexes.Add(new devDept.Geometry.IndexTriangle((index.V1 * 2) + 1, (index.V2 * 2) + 1, (index.V3 * 2) + 1));
+                    indexes.Add(new devDept.Geometry.IndexTriangle(triangle.V1 * 2, triangle.V2 * 2, triangle.V3 * 2));
+                    indexes.Add(new devDept.Geometry.IndexTriangle((triangle.V1 * 2) + 1, (triangle.V2 * 2) + 1, (triangle.V3 * 2) + 1));
                 }
             }
 
@@ -311,15 +311,15 @@ namespace welravo
                                     var index = 0;
                                     foreach (var section in sectionsBlocks)
                                     {
-                                        var groups = settings.Is2DDrawing && !settings.IsSectionsOutlines
+                                        var group = settings.Is2DDrawing && !settings.IsSectionsOutlines
                                             ? DxfConverter.ToDxfHatchGroup(section.Key, section.Value, scale, index++ * 30)
                                             : DxfConverter.ToDxfGroup(section.Key, section.Value, scale, settings.Is2DDrawing);
-                                        if (sectionsLayers.TryGetValue(groups.Name, out var sectionLayer))
+                                        if (sectionsLayers.TryGetValue(group.Name, out var sectionLayer))
                                         {
-                                            foreach (var entity in groups.Entities)
+                                            foreach (var entity in group.Entities)
                                                 entity.Layer = sectionLayer;
                                         }
-                                        doc.Groups.Add(groups);
+                                        doc.Groups.Add(group);
                                     }
 
                                     doc.DrawingVariables.InsUnits = inMillimeters ? DrawingUnits.Millimeters : DrawingUnits.Meters;
@@ -396,24 +396,24 @@ namespace welravo
                 progress.Count += visibleEntities.Length;
                 foreach (var entity in visibleEntities)
                 {
-                    if (entity.EntityData is IProtectionManager || (entity is BlockReference blockReference && blockReference.BlockName.StartsWith("ProtectionZone")))
+                    if (entity.EntityData is IProtectionManager || (entity is BlockReference blockReference && blockReference.BlockName.StartsWith(ZoneTypeExtentions.ZONE_BLOCK_NAME_PREFIX)))
                     {
                         if (settings.IsIncludeProtectionZone)
                             Add(layerNameProtectionZone, (entity as BlockReference)?.GetEntities(Model.Blocks) ?? new[] { entity });
 
                         progress.Inc(1);
                     }
-                    else if (entity is BlockReference blockReference2 && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector))
+                    else if (entity is BlockReference protectorReference && entity.EntityData is ISparkProtector && !(entity.EntityData is IObjectWithGridProtector))
                     {
                         if (settings.IsIncludeProtectors)
-                            Add(layerNameProtectors, blockReference2.GetEntities(Model.Blocks));
+                            Add(layerNameProtectors, protectorReference.GetEntities(Model.Blocks));
 
                         progress.Inc(1);
                     }
                     else if (entity.EntityData is ZoneType)
                     {
-                        if (entity is BlockReference blockReference3 && settings.IsIncludeSections)
-                            sectionsBlocks.Add(new KeyValuePair<string, IList<Entity>>(blockReference3.BlockName, blockReference3.GetEntities(Model.Blocks)));
+                        if (entity is BlockReference sectionReference && settings.IsIncludeSections)
+                            sectionsBlocks.Add(new KeyValuePair<string, IList<Entity>>(sectionReference.BlockName, sectionReference.GetEntities(Model.Blocks)));
 
                         progress.Inc(1);
                     }
@@ -435,12 +435,12 @@ namespace welravo
 
                 if (settings.IsIncludeSections || settings.IsIncludeVerticalSections)
                 {
-                    var results = factory.getChildCast<IResultsManager>()?.GetAllChildsCast<ISection>();
-                    if (results != null)
+                    var sections = factory.getChildCast<IResultsManager>()?.GetAllChildsCast<ISection>();
+                    if (sections != null)
                     {
                         progress.Caption = Resources.CalculationOutlines;
-                        progress.Count += results.Count;
-                        foreach (var section in results)
+                        progress.Count += sections.Count;
+                        foreach (var section in sections)
                         {
                             var isVertical = section is IVerticalSection;
                             if (isVertical ? !settings.IsIncludeVerticalSections : !settings.IsIncludeSections)
