@@ -42,61 +42,61 @@ namespace welravo.Objects
         //ФИО должностного лица
         protected string _ReportCoordinatorName = "/" + welravo.Properties.Resources.NameSurname + "/";
 
-        //Расчетная схема по стержневой модели (3)
+        //Расчет зон троек стержневых молниеотводов
         protected bool _IsCalculateTripleRods;
 
-        //Зона РД (а+3)
+        //Зона РД, тип А
         protected bool _IsCalculateRDA = true;
 
-        //Зона РД (б+4)
+        //Зона РД, тип Б
         protected bool _IsCalculateRDB = true;
 
-        //Сферическая зона (S (0) +9)
+        //Зона СО, надежность 0,9
         protected bool _IsCalculateSO9 = true;
 
-        //Сферическая зона (S (0) +99)
+        //Зона СО, надежность 0,99
         protected bool _IsCalculateSO99 = true;
 
-        //Сферическая зона (S (0) +999)
+        //Зона СО, надежность 0,999
         protected bool _IsCalculateSO999 = true;
 
-        //Сферическая зона (S (20) +9)
+        //Зона по методу катящейся сферы, R = 20 м
         protected bool _IsCalculateSphere20 = true;
 
-        //Сферическая зона (S (30) +9)
+        //Зона по методу катящейся сферы, R = 30 м
         protected bool _IsCalculateSphere30 = true;
 
-        //Сферическая зона (S (45) +9)
+        //Зона по методу катящейся сферы, R = 45 м
         protected bool _IsCalculateSphere45 = true;
 
-        //Сферическая зона (S (60) +9)
+        //Зона по методу катящейся сферы, R = 60 м
         protected bool _IsCalculateSphere60 = true;
 
-        //Отчет: Зона РД (а+3)
+        //Отчет: зона РД, тип А
         protected bool _ReportIsIncludeCalculationRDA = true;
 
-        //Отчет: Зона РД (б+4)
+        //Отчет: зона РД, тип Б
         protected bool _ReportIsIncludeCalculationRDB = true;
 
-        //Отчет: Сферическая зона (S (0) +9)
+        //Отчет: зона СО, надежность 0,9
         protected bool _ReportIsIncludeCalculationSO9 = true;
 
-        //Отчет: Сферическая зона (S (0) +99)
+        //Отчет: зона СО, надежность 0,99
         protected bool _ReportIsIncludeCalculationSO99 = true;
 
-        //Отчет: Сферическая зона (S (0) +999)
+        //Отчет: зона СО, надежность 0,999
         protected bool _ReportIsIncludeCalculationSO999 = true;
 
-        //Отчет: Сферическая зона (S (20) +9)
+        //Отчет: зона по методу катящейся сферы, R = 20 м
         protected bool _ReportIsIncludeCalculationSphere20 = true;
 
-        //Отчет: Сферическая зона (S (30) +9)
+        //Отчет: зона по методу катящейся сферы, R = 30 м
         protected bool _ReportIsIncludeCalculationSphere30 = true;
 
-        //Отчет: Сферическая зона (S (45) +9)
+        //Отчет: зона по методу катящейся сферы, R = 45 м
         protected bool _ReportIsIncludeCalculationSphere45 = true;
 
-        //Отчет: Сферическая зона (S (60) +9)
+        //Отчет: зона по методу катящейся сферы, R = 60 м
         protected bool _ReportIsIncludeCalculationSphere60 = true;
 
         //Включить в отчет 3D-Визуализацию зон
@@ -108,7 +108,7 @@ namespace welravo.Objects
         //Соотношение сторон изображения
         protected int _ReportImagesAspectRatio = 3;
 
-        //Разрешение изображение (м на один пиксел)
+        //Разрешение изображения (м на один пиксел)
         protected double _ReportImagesResolution = 0.5;
 
         //Включить в отчет графические материалы
@@ -218,97 +218,97 @@ namespace welravo.Objects
             pReportCoordinatorName.IsVisible = false;
             addProperty(pReportCoordinatorName);
 
-            //Расчетная схема по стержневой модели (3)
+            //Расчет зон троек стержневых молниеотводов
             CBoolProperty pIsCalculateTripleRods = new CBoolProperty(nameof(IsCalculateTripleRods), this, nameof(_IsCalculateTripleRods));
             pIsCalculateTripleRods.IsVisible = false;
             addProperty(pIsCalculateTripleRods);
 
-            //Зона РД (а+3)
+            //Зона РД, тип А
             CBoolProperty pIsCalculateRDA = new CBoolProperty(nameof(IsCalculateRDA), this, nameof(_IsCalculateRDA));
             pIsCalculateRDA.IsVisible = false;
             addProperty(pIsCalculateRDA);
 
-            //Зона РД (б+4)
+            //Зона РД, тип Б
             CBoolProperty pIsCalculateRDB = new CBoolProperty(nameof(IsCalculateRDB), this, nameof(_IsCalculateRDB));
             pIsCalculateRDB.IsVisible = false;
             addProperty(pIsCalculateRDB);
 
-            //Сферическая зона (S (0) +9)
+            //Зона СО, надежность 0,9
             CBoolProperty pIsCalculateSO9 = new CBoolProperty(nameof(IsCalculateSO9), this, nameof(_IsCalculateSO9));
             pIsCalculateSO9.IsVisible = false;
             addProperty(pIsCalculateSO9);
 
-            //Сферическая зона (S (0) +99)
+            //Зона СО, надежность 0,99
             CBoolProperty pIsCalculateSO99 = new CBoolProperty(nameof(IsCalculateSO99), this, nameof(_IsCalculateSO99));
             pIsCalculateSO99.IsVisible = false;
             addProperty(pIsCalculateSO99);
 
-            //Сферическая зона (S (0) +999)
+            //Зона СО, надежность 0,999
             CBoolProperty pIsCalculateSO999 = new CBoolProperty(nameof(IsCalculateSO999), this, nameof(_IsCalculateSO999));
             pIsCalculateSO999.IsVisible = false;
             addProperty(pIsCalculateSO999);
 
-            //Сферическая зона (S (20) +9)
+            //Зона по методу катящейся сферы, R = 20 м
             CBoolProperty pIsCalculateSphere20 = new CBoolProperty(nameof(IsCalculateSphere20), this, nameof(_IsCalculateSphere20));
             pIsCalculateSphere20.IsVisible = false;
             addProperty(pIsCalculateSphere20);
 
-            //Сферическая зона (S (30) +9)
+            //Зона по методу катящейся сферы, R = 30 м
             CBoolProperty pIsCalculateSphere30 = new CBoolProperty(nameof(IsCalculateSphere30), this, nameof(_IsCalculateSphere30));
             pIsCalculateSphere30.IsVisible = false;
             addProperty(pIsCalculateSphere30);
 
-            //Сферическая зона (S (45) +9)
+            //Зона по методу катящейся сферы, R = 45 м
             CBoolProperty pIsCalculateSphere45 = new CBoolProperty(nameof(IsCalculateSphere45), this, nameof(_IsCalculateSphere45));
             pIsCalculateSphere45.IsVisible = false;
             addProperty(pIsCalculateSphere45);
 
-            //Сферическая зона (S (60) +9)
+            //Зона по методу катящейся сферы, R = 60 м
             CBoolProperty pIsCalculateSphere60 = new CBoolProperty(nameof(IsCalculateSphere60), this, nameof(_IsCalculateSphere60));
             pIsCalculateSphere60.IsVisible = false;
             addProperty(pIsCalculateSphere60);
 
-            //Отчет: Зона РД (а+3)
+            //Отчет: зона РД, тип А
             CBoolProperty pReportIsIncludeCalculationRDA = new CBoolProperty(nameof(ReportIsIncludeCalculationRDA), this, nameof(_ReportIsIncludeCalculationRDA));
             pReportIsIncludeCalculationRDA.IsVisible = false;
             addProperty(pReportIsIncludeCalculationRDA);
 
-            //Отчет: Зона РД (б+4)
+            //Отчет: зона РД, тип Б
             CBoolProperty pReportIsIncludeCalculationRDB = new CBoolProperty(nameof(ReportIsIncludeCalculationRDB), this, nameof(_ReportIsIncludeCalculationRDB));
             pReportIsIncludeCalculationRDB.IsVisible = false;
             addProperty(pReportIsIncludeCalculationRDB);
 
-            //Отчет: Сферическая зона (S (0) +9)
+            //Отчет: зона СО, надежность 0,9
             CBoolProperty pReportIsIncludeCalculationSO9 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO9), this, nameof(_ReportIsIncludeCalculationSO9));
             pReportIsIncludeCalculationSO9.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSO9);
 
-            //Отчет: Сферическая зона (S (0) +99)
+            //Отчет: зона СО, надежность 0,99
             CBoolProperty pReportIsIncludeCalculationSO99 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO99), this, nameof(_ReportIsIncludeCalculationSO99));
             pReportIsIncludeCalculationSO99.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSO99);
 
-            //Отчет: Сферическая зона (S (0) +999)
+            //Отчет: зона СО, надежность 0,999
             CBoolProperty pReportIsIncludeCalculationSO999 = new CBoolProperty(nameof(ReportIsIncludeCalculationSO999), this, nameof(_ReportIsIncludeCalculationSO999));
             pReportIsIncludeCalculationSO999.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSO999);
 
-            //Отчет: Сферическая зона (S (20) +9)
+            //Отчет: зона по методу катящейся сферы, R = 20 м
             CBoolProperty pReportIsIncludeCalculationSphere20 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere20), this, nameof(_ReportIsIncludeCalculationSphere20));
             pReportIsIncludeCalculationSphere20.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSphere20);
 
-            //Отчет: Сферическая зона (S (30) +9)
+            //Отчет: зона по методу катящейся сферы, R = 30 м
             CBoolProperty pReportIsIncludeCalculationSphere30 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere30), this, nameof(_ReportIsIncludeCalculationSphere30));
             pReportIsIncludeCalculationSphere30.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSphere30);
 
-            //Отчет: Сферическая зона (S (45) +9)
+            //Отчет: зона по методу катящейся сферы, R = 45 м
             CBoolProperty pReportIsIncludeCalculationSphere45 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere45), this, nameof(_ReportIsIncludeCalculationSphere45));
             pReportIsIncludeCalculationSphere45.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSphere45);
 
-            //Отчет: Сферическая зона (S (60) +9)
+            //Отчет: зона по методу катящейся сферы, R = 60 м
             CBoolProperty pReportIsIncludeCalculationSphere60 = new CBoolProperty(nameof(ReportIsIncludeCalculationSphere60), this, nameof(_ReportIsIncludeCalculationSphere60));
             pReportIsIncludeCalculationSphere60.IsVisible = false;
             addProperty(pReportIsIncludeCalculationSphere60);
@@ -328,7 +328,7 @@ namespace welravo.Objects
             pReportImagesAspectRatio.IsVisible = false;
             addProperty(pReportImagesAspectRatio);
 
-            //Разрешение изображение (м на один пиксел)
+            //Разрешение изображения (м на один пиксел)
             CDoubleProperty pReportImagesResolution = new CDoubleProperty(nameof(ReportImagesResolution), this, nameof(_ReportImagesResolution));
             pReportImagesResolution.IsVisible = false;
             addProperty(pReportImagesResolution);
