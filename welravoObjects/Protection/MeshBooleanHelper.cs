@@ -22,7 +22,7 @@ namespace welravo.Objects.Protection
 	{
 		private const double GeometryTolerance = 1e-6;
 
-		#region Объединение ("склеить") деревьев
+		#region Объединение ("склеить") мешей
 
 		/// <summary>
 		/// Объединяет меши зон защиты в ОДНУ закрытую поверхность внешней библиотекой Manifold.
@@ -275,7 +275,7 @@ namespace welravo.Objects.Protection
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool ProbeManifold()
 		{
-			using (var test = ManifoldNET.Manifold.Cube(1f, 1f, 1f, false))
+			using (var test = Manifold.Cube(1f, 1f, 1f, false))
 			{
 				return !test.IsEmpty;
 			}

@@ -16,7 +16,7 @@ namespace welravo.Objects.Protection
 
         public static Mesh GetRodZone(CRod rod, double H0, double R0, List<Mesh> solids)
         {
-            Mesh cone = Mesh.CreateCone(R0, 0d, H0, ProtectionEntityBuilder.CONE_SLICES_COUNT);
+            Mesh cone = Mesh.CreateCone(R0, 0d, H0, CONE_SLICES_COUNT);
             cone.Translate(rod.Location.X, rod.Location.Y, 0d);
             cone.EntityData = rod;
             solids?.Add(cone);
