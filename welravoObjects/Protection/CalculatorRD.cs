@@ -2,6 +2,7 @@
 using System;
 using System.Text;
 using LaTeX;
+using welravo.BaseClasses.Protection;
 #endregion
 
 #pragma warning disable
@@ -13,10 +14,10 @@ namespace welravo.Objects.Protection
         #region Constructors
         public CalculatorRD()
         {
-            myZoneTypes = new welravo.BaseClasses.Protection.ZoneType[]
+            myZoneTypes = new ZoneType[]
             {
-                welravo.BaseClasses.Protection.ZoneType.rdA,
-                welravo.BaseClasses.Protection.ZoneType.rdB
+                ZoneType.rdA,
+                ZoneType.rdB
             };
         }
         #endregion
@@ -30,8 +31,8 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.rdA:
-                    H0 = welravo.CalcHelperDLL.CalcM(0.85, h);
+                case ZoneType.rdA:
+                    H0 = CalcHelperDLL.CalcM(0.85, h);
                     R0 = (1.1 - 0.002 * h) * h;
 
                     string h0Rod = H0.ToStringExToLatex("0.##");
@@ -42,7 +43,7 @@ namespace welravo.Objects.Protection
 
                     return;
 
-                case welravo.BaseClasses.Protection.ZoneType.rdB:
+                case ZoneType.rdB:
                     H0 = 0.92 * h;
                     R0 = 1.5 * h;
 
@@ -55,7 +56,7 @@ namespace welravo.Objects.Protection
                     return;
 
                 default:
-                    throw new System.ArgumentException();
+                    throw new ArgumentException();
             }
         }
 
@@ -72,7 +73,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.rdA:
+                case ZoneType.rdA:
                     if (L <= h)
                     {
                         hc = h0;
@@ -120,7 +121,7 @@ namespace welravo.Objects.Protection
                     return false;
 
 
-                case welravo.BaseClasses.Protection.ZoneType.rdB:
+                case ZoneType.rdB:
                     if (L <= h)
                     {
                         hc = h0;
@@ -152,7 +153,7 @@ namespace welravo.Objects.Protection
                     return false;
 
                 default:
-                    throw new System.ArgumentException();
+                    throw new ArgumentException();
             }
         }
 
@@ -164,7 +165,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.rdA:
+                case ZoneType.rdA:
                     H0 = 0.85 * h;
                     R0 = (1.35 - 0.0025 * h) * h;
 
@@ -176,7 +177,7 @@ namespace welravo.Objects.Protection
 
                     return;
 
-                case welravo.BaseClasses.Protection.ZoneType.rdB:
+                case ZoneType.rdB:
                     H0 = 0.92 * h;
                     R0 = 1.7 * h;
 
@@ -189,7 +190,7 @@ namespace welravo.Objects.Protection
                     return;
 
                 default:
-                    throw new System.ArgumentException();
+                    throw new ArgumentException();
             }
         }
 
@@ -206,7 +207,7 @@ namespace welravo.Objects.Protection
 
             switch (zoneType)
             {
-                case welravo.BaseClasses.Protection.ZoneType.rdA:
+                case ZoneType.rdA:
                     if (L <= h)
                     {
                         hc = h0;
@@ -255,7 +256,7 @@ namespace welravo.Objects.Protection
 
                     return false;
 
-                case welravo.BaseClasses.Protection.ZoneType.rdB:
+                case ZoneType.rdB:
                     if (L <= h)
                     {
                         hc = h0;
@@ -287,7 +288,7 @@ namespace welravo.Objects.Protection
                     return false;
 
                 default:
-                    throw new System.ArgumentException();
+                    throw new ArgumentException();
             }
         }
         #endregion
