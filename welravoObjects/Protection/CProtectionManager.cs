@@ -177,7 +177,7 @@ namespace welravo.Objects.Protection
 
         public string ScreenshotCaption => getDefaultName();
 
-        public void GenerateZonesScreenshots(SingleProgress progress, CancellationTokenSource cancellationToken)
+        public void GenerateZonesScreenshots(SingleProgress progress, CancellationTokenSource cancellationTokenSource)
         {
             progress.Caption = Resources.ScreenshotsOfProtectionZones;
 
@@ -206,7 +206,7 @@ namespace welravo.Objects.Protection
 
             foreach (var zt in Enum.GetValues(typeof(ZoneType)).OfType<ZoneType>())
             {
-                if (cancellationToken.IsCancellationRequested)
+                if (cancellationTokenSource.IsCancellationRequested)
                     break;
 
                 if (IsIncludedInReport(factory, zt) && Zones.TryGetValue(zt, out var zones))
@@ -224,7 +224,7 @@ namespace welravo.Objects.Protection
                             var name = $"{zt}-{string.Join("-", GetObjects(obj).Select(o => o.getId()))}";
                             createScreenshots(obj, name, factory.ReportIsIncludeSinglesVisualization3D, factory.ReportIsIncludeSinglesVisualization2D);
 
-                            if (cancellationToken.IsCancellationRequested)
+                            if (cancellationTokenSource.IsCancellationRequested)
                                 break;
                         }
                     }

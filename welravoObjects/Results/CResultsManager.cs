@@ -102,7 +102,7 @@ namespace welravo.Objects.Results
             }
         }
 
-        public void GenerateResultsScreenshots(SingleProgress progress, CancellationTokenSource cancellationToken)
+        public void GenerateResultsScreenshots(SingleProgress progress, CancellationTokenSource cancellationTokenSource)
         {
             progress.Caption = Resources.SectionsOfProtectionZones;
 
@@ -136,7 +136,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { goto restore; }
+            if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationRDB)
             {
@@ -144,7 +144,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { goto restore; }
+            if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO9)
             {
@@ -152,7 +152,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { goto restore; }
+            if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO99)
             {
@@ -160,7 +160,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { goto restore; }
+            if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
 
             if (factory.ReportIsIncludeCalculationSO999)
             {
@@ -168,7 +168,7 @@ namespace welravo.Objects.Results
             }
             progress.Inc(1);
 
-            if (cancellationToken.IsCancellationRequested) { goto restore; }
+            if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
 
             var calculationSphereZoneTypes = new List<ZoneType>();
             if (factory.ReportIsIncludeCalculationSphere20)
@@ -195,7 +195,7 @@ namespace welravo.Objects.Results
                     createSectionsScreenshots(item);
                     progress.Inc(1);
 
-                    if (cancellationToken.IsCancellationRequested) { goto restore; }
+                    if (cancellationTokenSource.IsCancellationRequested) { goto restore; }
                 }
             }
 
@@ -240,25 +240,25 @@ namespace welravo.Objects.Results
         {
             var sections = getChildsCast<CSection>();
 
-            void SetAllUnvisible()
+            void SetAllInvisible()
             {
                 foreach (var section in sections)
                 {
                     foreach (var item in section.Entities)
                     {
-                        item.Value.Item2.Visible = false;
+                        item.Value.blockReference.Visible = false;
                     }
 
                     foreach (var item in section.Contours)
                     {
-                        item.Value.Item2.Visible = false;
+                        item.Value.blockReference.Visible = false;
                     }
                 }
             }
 
             if (!ConfigBus.getParameter("IsRiskVisible", false))
             {
-                SetAllUnvisible();
+                SetAllInvisible();
                 return;
             }
 
@@ -280,25 +280,25 @@ namespace welravo.Objects.Results
                 {
                     foreach (var item in section.Entities)
                     {
-                        item.Value.Item2.Visible = (item.Key == protectionManager.ActiveZoneType) && IsSectionsOutlines == false;
+                        item.Value.blockReference.Visible = (item.Key == protectionManager.ActiveZoneType) && IsSectionsOutlines == false;
                     }
 
                     foreach (var item in section.Contours)
                     {
-                        item.Value.Item2.Visible = (item.Key == protectionManager.ActiveZoneType) && IsSectionsOutlines == true;
+                        item.Value.blockReference.Visible = (item.Key == protectionManager.ActiveZoneType) && IsSectionsOutlines == true;
                     }
                 }
             }
             else
             {
-                SetAllUnvisible();
+                SetAllInvisible();
                 var objs = (cursor as CGroupObject)?.getObjects() ?? new[] { cursor };
 
                 foreach (var section in objs.OfType<CSection>())
                 {
                     if (IsSectionsOutlines ? section.Contours.TryGetValue(protectionManager.ActiveZoneType, out var ent) : section.Entities.TryGetValue(protectionManager.ActiveZoneType, out ent))
                     {
-                        ent.Item2.Visible = true;
+                        ent.blockReference.Visible = true;
                     }
                 }
             }

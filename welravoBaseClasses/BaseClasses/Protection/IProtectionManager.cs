@@ -23,7 +23,7 @@ namespace welravo.BaseClasses.Protection
         ConcurrentDictionary<ZoneType, Mesh> SolidZones { get; }
         ConcurrentDictionary<ZoneType, string> ZonesReports { get; }
 
-        void GenerateZonesScreenshots(SingleProgress progress, CancellationTokenSource cancellationToken);
+        void GenerateZonesScreenshots(SingleProgress progress, CancellationTokenSource cancellationTokenSource);
         void UpdateSolidZoneTransparency();
         void UpdateZoneColors();
     }

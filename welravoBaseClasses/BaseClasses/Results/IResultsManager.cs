@@ -8,7 +8,7 @@ namespace welravo.BaseClasses.Results
 {
     public interface IResultsManager : IObject, IGraphicObject
     {
-        void GenerateResultsScreenshots(SingleProgress progress, CancellationTokenSource cancellationToken);
+        void GenerateResultsScreenshots(SingleProgress progress, CancellationTokenSource cancellationTokenSource);
         Dictionary<ZoneType, string> Reports { get; }
         bool IsSectionsOutlines { get; set; }
     }
