@@ -835,9 +835,9 @@ namespace welravo.Objects.Protection
 
 
 
-                            var supp1Segment = new Segment2D((Point2D)hawser1.Vertices[0], (Point2D)hawser2.Vertices[0]);
+                            var supp1Segment = new Segment2D(hawser1.Vertices[0], hawser2.Vertices[0]);
 
-                            var supp2Segment = new Segment2D((Point2D)hawser1.Vertices[1], (Point2D)hawser2.Vertices[1]);
+                            var supp2Segment = new Segment2D(hawser1.Vertices[1], hawser2.Vertices[1]);
 
 
 
@@ -849,9 +849,9 @@ namespace welravo.Objects.Protection
 
                             {
 
-                                supp1Segment = new Segment2D((Point2D)hawser1.Vertices[0], (Point2D)hawser2.Vertices[1]);
+                                supp1Segment = new Segment2D(hawser1.Vertices[0], hawser2.Vertices[1]);
 
-                                supp2Segment = new Segment2D((Point2D)hawser1.Vertices[1], (Point2D)hawser2.Vertices[0]);
+                                supp2Segment = new Segment2D(hawser1.Vertices[1], hawser2.Vertices[0]);
 
                             }
 
@@ -883,7 +883,7 @@ namespace welravo.Objects.Protection
 
 
 
-                                    var L1 = supp1Segment.Length.ToStringExToLatex("0.##");
+                                    var sL1 = supp1Segment.Length.ToStringExToLatex("0.##");
 
                                     var sHc1 = Hc1.ToStringExToLatex("0.##");
 
@@ -891,7 +891,7 @@ namespace welravo.Objects.Protection
 
 
 
-                                    var L2 = supp2Segment.Length.ToStringExToLatex("0.##");
+                                    var sL2 = supp2Segment.Length.ToStringExToLatex("0.##");
 
                                     var sHc2 = Hc2.ToStringExToLatex("0.##");
 
@@ -943,13 +943,13 @@ namespace welravo.Objects.Protection
 
                                                 $"{R01:0.##}",
 
-                                                CLatexTable.Multirow(2, $"{L1}"),
+                                                CLatexTable.Multirow(2, $"{sL1}"),
 
                                                 CLatexTable.Multirow(2, $"{sHc1}"),
 
                                                 CLatexTable.Multirow(2, $"{sRc1}"),
 
-                                                CLatexTable.Multirow(2, $"{L2}"),
+                                                CLatexTable.Multirow(2, $"{sL2}"),
 
                                                 CLatexTable.Multirow(2, $"{sHc2}"),
 
