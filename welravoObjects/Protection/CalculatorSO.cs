@@ -78,9 +78,9 @@ namespace welravo.Objects.Protection
             string h_Str = h.ToStringExToLatex("0.##");
             string h0_Str = h0.ToStringExToLatex("0.##");
 
-            double Lmax, L1;
-            string Lmax_Str, L1_Str;
-            string Lmax_lbl, L1_lbl;
+            double Lmax, Lc;
+            string Lmax_Str, Lc_Str;
+            string Lmax_lbl, Lc_lbl;
             switch (zoneType)
             {
                 case ZoneType.so9:
@@ -89,9 +89,9 @@ namespace welravo.Objects.Protection
                     Lmax_lbl = h < 30 ? "$L_{max} = 5{,}75 \\cdot h = 5{,}75 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                (h < 100 ? "$L_{max} = (5{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (5{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                             "$L_{max} = 5{,}5 \\cdot h = 5{,}5 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".");
-                    L1 = 2.5 * h;
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = "$L_{c} = 2{,}5 \\cdot h = 2{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".";
+                    Lc = 2.5 * h;
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = "$L_{c} = 2{,}5 \\cdot h = 2{,}5 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".";
                     break;
                 case ZoneType.so99:
                     Lmax = h < 30 ? 4.75 * h : (h < 100 ? (4.75 - 0.00357 * (h - 30)) * h : 4.5 * h);
@@ -99,11 +99,11 @@ namespace welravo.Objects.Protection
                     Lmax_lbl = h < 30 ? "$L_{max} = 4{,}75 \\cdot h = 4{,}75 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                (h < 100 ? "$L_{max} = (4{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (4{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                           "$L_{max} = 4{,}5 \\cdot h = 4{,}5 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".");
-                    L1 = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.0107 * (h - 30)) * h : 1.5 * h);
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                             (h < 100 ? "$L_c = (2{,}25 - 0{,}0107 \\cdot (h - 30)) \\cdot h = (2{,}25 - 0{,}0107 \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                                       "$L_c = 1{,}5 \\cdot h = 1{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
+                    Lc = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.0107 * (h - 30)) * h : 1.5 * h);
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                             (h < 100 ? "$L_c = (2{,}25 - 0{,}0107 \\cdot (h - 30)) \\cdot h = (2{,}25 - 0{,}0107 \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                                       "$L_c = 1{,}5 \\cdot h = 1{,}5 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
                 case ZoneType.so999:
                     Lmax = h < 30 ? 4.25 * h : (h < 100 ? (4.25 - 0.00357 * (h - 30)) * h : 4 * h);
@@ -111,11 +111,11 @@ namespace welravo.Objects.Protection
                     Lmax_lbl = h < 30 ? "$L_{max} = 4{,}25 \\cdot h = 4{,}25 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                (h < 100 ? "$L_{max} = (4{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (4{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                           "$L_{max} = 4 \\cdot h = 4 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".");
-                    L1 = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.0107 * (h - 30)) * h : 1.5 * h);
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                             (h < 100 ? "$L_c = (2{,}25 - 0{,}0107 \\cdot (h - 30)) \\cdot h = (2{,}25 - 0{,}0107 \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                                          "$L_c = 1{,}5 \\cdot h = 1{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
+                    Lc = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.0107 * (h - 30)) * h : 1.5 * h);
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                             (h < 100 ? "$L_c = (2{,}25 - 0{,}0107 \\cdot (h - 30)) \\cdot h = (2{,}25 - 0{,}0107 \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                                          "$L_c = 1{,}5 \\cdot h = 1{,}5 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
                 default:
                     throw new ArgumentException();
@@ -126,8 +126,8 @@ namespace welravo.Objects.Protection
 
             rc = r0;
             string rc_Str = r0.ToStringExToLatex("0.##");
-            report.AddParagraph(L1_lbl);
-            if (L <= L1)
+            report.AddParagraph(Lc_lbl);
+            if (L <= Lc)
             {
                 hc = h0;
                 string hc_Str = hc.ToStringExToLatex("0.##");
@@ -136,12 +136,12 @@ namespace welravo.Objects.Protection
             }
             else
             {
-                hc = h0 * (Lmax - L) / (Lmax - L1);
+                hc = h0 * (Lmax - L) / (Lmax - Lc);
                 string hc_Str = hc.ToStringExToLatex("0.##");
                 report.AddParagraph(Lmax_lbl);
                 report.AddParagraph(Resources.At + " $L_c < L \\leqslant L_{max}$:");
                 string L_Str = L.ToStringExToLatex("0.##");
-                report.AddParagraph("$h_c = \\frac{L_{max} - L}{L_{max} - L_c} h_0 = \\frac{" + Lmax_Str + " - " + L_Str + "}{" + Lmax_Str + " - " + L1_Str + "} \\cdot " + h0_Str + " = " + hc_Str + "$~" + TelraraResources.muMeter + ";");
+                report.AddParagraph("$h_c = \\frac{L_{max} - L}{L_{max} - L_c} h_0 = \\frac{" + Lmax_Str + " - " + L_Str + "}{" + Lmax_Str + " - " + Lc_Str + "} \\cdot " + h0_Str + " = " + hc_Str + "$~" + TelraraResources.muMeter + ";");
             }
 
 
@@ -210,9 +210,9 @@ namespace welravo.Objects.Protection
             string h_Str = h.ToStringExToLatex("0.##");
             string h0_Str = h0.ToStringExToLatex("0.##");
 
-            double Lmax, L1;
-            string Lmax_Str, L1_Str;
-            string Lmax_lbl, L1_lbl;
+            double Lmax, Lc;
+            string Lmax_Str, Lc_Str;
+            string Lmax_lbl, Lc_lbl;
             switch (zoneType)
             {
                 case ZoneType.so9:
@@ -220,9 +220,9 @@ namespace welravo.Objects.Protection
                     Lmax_Str = Lmax.ToStringExToLatex("0.##");
                     Lmax_lbl = "$L_{max} = 6 \\cdot h = 6 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".";
 
-                    L1 = 3 * h;
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = "$L_{c} = 3 \\cdot h = 3 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".";
+                    Lc = 3 * h;
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = "$L_{c} = 3 \\cdot h = 3 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".";
                     break;
                 case ZoneType.so99:
                     Lmax = h < 100 ? 5 * h : (5 - 0.005 * (h - 100)) * h;
@@ -230,11 +230,11 @@ namespace welravo.Objects.Protection
                     Lmax_lbl = h < 100 ? "$L_{max} = 5 \\cdot h = 5 \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                          "$L_{max} = (5 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (5 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".";
 
-                    L1 = h < 30 ? 2.5 * h : (h < 100 ? (2.5 - 0.00714 * (h - 30)) * h : (2 - 0.005 * (h - 100)) * h);
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = h < 30 ? "$L_c = 2{,}5 \\cdot h = 2{,}5 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                             (h < 100 ? "$L_c = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                                        "$L_c = (2 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (2 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
+                    Lc = h < 30 ? 2.5 * h : (h < 100 ? (2.5 - 0.00714 * (h - 30)) * h : (2 - 0.005 * (h - 100)) * h);
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = h < 30 ? "$L_c = 2{,}5 \\cdot h = 2{,}5 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                             (h < 100 ? "$L_c = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (2{,}5 - 7{,}14 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                                        "$L_c = (2 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (2 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
                 case ZoneType.so999:
                     Lmax = h < 30 ? 4.75 * h : (h < 100 ? (4.75 - 0.00357 * (h - 30)) * h : (4.5 - 0.005 * (h - 100)) * h);
@@ -243,11 +243,11 @@ namespace welravo.Objects.Protection
                                (h < 100 ? "$L_{max} = (4{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (4{,}75 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + "." :
                                           "$L_{max} = (4{,}5 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (4{,}5 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + Lmax_Str + "$~" + TelraraResources.muMeter + ".");
 
-                    L1 = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.00357 * (h - 30)) * h : (2 - 0.005 * (h - 100)) * h);
-                    L1_Str = L1.ToStringExToLatex("0.##");
-                    L1_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                             (h < 100 ? "$L_c = (2{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (2{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + "." :
-                                        "$L_c = (2 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (2 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + L1_Str + "$~" + TelraraResources.muMeter + ".");
+                    Lc = h < 30 ? 2.25 * h : (h < 100 ? (2.25 - 0.00357 * (h - 30)) * h : (2 - 0.005 * (h - 100)) * h);
+                    Lc_Str = Lc.ToStringExToLatex("0.##");
+                    Lc_lbl = h < 30 ? "$L_c = 2{,}25 \\cdot h = 2{,}25 \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                             (h < 100 ? "$L_c = (2{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (h - 30)) \\cdot h = (2{,}25 - 3{,}57 \\cdot 10^{-3} \\cdot (" + h_Str + " - 30)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + "." :
+                                        "$L_c = (2 - 5 \\cdot 10^{-3} \\cdot (h - 100)) \\cdot h = (2 - 5 \\cdot 10^{-3} \\cdot (" + h_Str + " - 100)) \\cdot " + h_Str + " = " + Lc_Str + "$~" + TelraraResources.muMeter + ".");
                     break;
                 default:
                     throw new ArgumentException();
@@ -258,8 +258,8 @@ namespace welravo.Objects.Protection
 
             rc = r0;
             string rc_Str = r0.ToStringExToLatex("0.##");
-            report.AddParagraph(L1_lbl);
-            if (L <= L1)
+            report.AddParagraph(Lc_lbl);
+            if (L <= Lc)
             {
                 hc = h0;
                 string hc_Str = hc.ToStringExToLatex("0.##");
@@ -268,12 +268,12 @@ namespace welravo.Objects.Protection
             }
             else
             {
-                hc = h0 * (Lmax - L) / (Lmax - L1);
+                hc = h0 * (Lmax - L) / (Lmax - Lc);
                 string hc_Str = hc.ToStringExToLatex("0.##");
                 report.AddParagraph(Lmax_lbl);
                 report.AddParagraph(Resources.At + " $L_c < L \\leqslant L_{max}$:");
                 string L_Str = L.ToStringExToLatex("0.##");
-                report.AddParagraph("$h_c = \\frac{L_{max} - L}{L_{max} - L_c} h_0 = \\frac{" + Lmax_Str + " - " + L_Str + "}{" + Lmax_Str + " - " + L1_Str + "} \\cdot " + h0_Str + " = " + hc_Str + "$~" + TelraraResources.muMeter + ";");
+                report.AddParagraph("$h_c = \\frac{L_{max} - L}{L_{max} - L_c} h_0 = \\frac{" + Lmax_Str + " - " + L_Str + "}{" + Lmax_Str + " - " + Lc_Str + "} \\cdot " + h0_Str + " = " + hc_Str + "$~" + TelraraResources.muMeter + ";");
             }
 
 
