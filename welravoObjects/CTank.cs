@@ -38,7 +38,7 @@ namespace welravo.Objects
         {
             base.initialize();
 
-            CTextProperty sDescription = new CTextProperty("Description", this, "_Description")
+            CTextProperty pDescription = new CTextProperty("Description", this, "_Description")
             {
                 DisplayName = Resources.Description,
                 Category = "00_Identification",
@@ -46,7 +46,7 @@ namespace welravo.Objects
                 MinWidthEditField = 200,
                 AcceptsReturn = true
             };
-            addProperty(sDescription);
+            addProperty(pDescription);
 
             CColorProperty colorProp = new CColorProperty("Color", this, "_Color")
             {
@@ -60,7 +60,7 @@ namespace welravo.Objects
             addProperty(colorProp);
             _Color = Utils.GetObjectColorARGB(this);
 
-            CDoubleProperty sInstallationLevel = new CDoubleProperty("Level", this, "_Level")
+            CDoubleProperty pLevel = new CDoubleProperty("Level", this, "_Level")
             {
                 DisplayName = Resources.InstallationLevel,
                 Category = "10_Calc",
@@ -72,9 +72,9 @@ namespace welravo.Objects
                 OnChange = o => OnGeometryChange(),
                 OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
-            addProperty(sInstallationLevel);
+            addProperty(pLevel);
 
-            CDoubleProperty sD = new CDoubleProperty("D", this, "_D")
+            CDoubleProperty pD = new CDoubleProperty("D", this, "_D")
             {
                 DisplayName = Resources.Diameter,
                 Category = "10_Calc",
@@ -86,21 +86,21 @@ namespace welravo.Objects
                 OnChange = o => OnGeometryChange(),
                 OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
-            addProperty(sD);
+            addProperty(pD);
 
-            CPoint3DProperty sLocation = new CPoint3DProperty("Location", this, "_Location")
+            CPoint3DProperty pLocation = new CPoint3DProperty("Location", this, "_Location")
             {
                 IsVisible = false,
                 OnChange = o => OnGeometryChange()
             };
-            addProperty(sLocation);
+            addProperty(pLocation);
 
-            CDoubleProperty sOrientation = new CDoubleProperty("Orientation", this, "_Orientation")
+            CDoubleProperty pOrientation = new CDoubleProperty("Orientation", this, "_Orientation")
             {
                 IsVisible = false,
                 OnChange = o => OnGeometryChange()
             };
-            addProperty(sOrientation);
+            addProperty(pOrientation);
         }
         #endregion Constructor, initialization methods for setting default names, icons and properties
 
@@ -220,7 +220,7 @@ namespace welravo.Objects
         {
             base.initialize();
 
-            CDoubleProperty sL = new CDoubleProperty("L", this, "_L")
+            CDoubleProperty pL = new CDoubleProperty("L", this, "_L")
             {
                 DisplayName = Resources.Length,
                 Category = "10_Calc",
@@ -232,7 +232,7 @@ namespace welravo.Objects
                 OnChange = o => OnGeometryChange(),
                 OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
-            addProperty(sL);
+            addProperty(pL);
 
             OnGeometryChange();
             UpdatePropertiesCondition(false);
@@ -335,7 +335,7 @@ namespace welravo.Objects
         {
             base.initialize();
 
-            CDoubleProperty sH = new CDoubleProperty("H", this, "_H")
+            CDoubleProperty pH = new CDoubleProperty("H", this, "_H")
             {
                 DisplayName = Resources.Height,
                 Category = "10_Calc",
@@ -347,7 +347,7 @@ namespace welravo.Objects
                 OnChange = o => OnGeometryChange(),
                 OnChangedByUser = o => MessageBus.sendMessage((int)Info.WelraVoMessageCode.EYESHOTVIEWPORTLAYOUT_INVALIDATE, null)
             };
-            addProperty(sH);
+            addProperty(pH);
 
             OnGeometryChange();
             UpdatePropertiesCondition(false);
