@@ -53,7 +53,7 @@ namespace welravo.Objects.Protection
 
     {
 
-        public async Task Calculate(List<ISparkProtector> allprotectors, ConcurrentDictionary<ZoneType, List<Mesh>> protectionZones, ConcurrentDictionary<ZoneType, Mesh> protectionSolidZones, ConcurrentDictionary<ZoneType, string> latexReport, SingleProgress parentProgress, ICollection<ZoneType> selectedZoneTypes)
+        public async Task Calculate(List<ISparkProtector> allProtectors, ConcurrentDictionary<ZoneType, List<Mesh>> protectionZones, ConcurrentDictionary<ZoneType, Mesh> protectionSolidZones, ConcurrentDictionary<ZoneType, string> latexReport, SingleProgress parentProgress, ICollection<ZoneType> selectedZoneTypes)
 
         {
 
@@ -65,7 +65,7 @@ namespace welravo.Objects.Protection
 
 
 
-            protectors = allprotectors;
+            protectors = allProtectors;
 
 
 
@@ -741,7 +741,7 @@ namespace welravo.Objects.Protection
 
 
 
-            var hawserpairsZone = CalcHawserPairs(hawsers, solids, out var reportHawserPairs);
+            var hawserPairsZone = CalcHawserPairs(hawsers, solids, out var reportHawserPairs);
 
             report.AppendLine(reportHawserPairs.ToString());
 
@@ -749,7 +749,7 @@ namespace welravo.Objects.Protection
 
             hawsersZone.AddRange(singleHawsersZone);
 
-            hawsersZone.AddRange(hawserpairsZone);
+            hawsersZone.AddRange(hawserPairsZone);
 
 
 

@@ -931,7 +931,7 @@ namespace welravo.Objects.Protection
             return mesh;
         }
 
-        public static async Task Calculate(List<ISparkProtector> allprotectors,
+        public static async Task Calculate(List<ISparkProtector> allProtectors,
             ConcurrentDictionary<ZoneType, List<Mesh>> protectionZones,
             ConcurrentDictionary<ZoneType, Mesh> protectionSolidZones,
             SingleProgress parentProgress,
@@ -945,7 +945,7 @@ namespace welravo.Objects.Protection
             {
                 using (var progress = ParallelProgressDialog.NewProgress("", 1))
                 {
-                    ZoneParameters zone = new ZoneParameters(zt, allprotectors);
+                    ZoneParameters zone = new ZoneParameters(zt, allProtectors);
                     var meshes = await zone.Calculate(progress, cancellationToken);
                     if (cancellationToken.IsCancellationRequested)
                         return;
