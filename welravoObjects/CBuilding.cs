@@ -207,11 +207,11 @@ public class CBuilding : CObject, IBuilding, IPolygonObject, ISelectedEntityObje
         {
             if (_Segments == null)
             {
-                Point3D[] verticesT = Vertices
+                Point3D[] roofVertices = Vertices
                     .Select(v => new Point3D(v.X, v.Y, Level + Height)).ToArray();
-                Point3D vertexLast = verticesT.Last();
+                Point3D vertexLast = roofVertices.Last();
 
-                _Segments = verticesT.Select(v2 =>
+                _Segments = roofVertices.Select(v2 =>
                 {
                     Segment3D segment = new Segment3D(vertexLast, v2);
                     vertexLast = v2;
