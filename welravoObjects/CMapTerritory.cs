@@ -82,7 +82,7 @@ public class CMapTerritory : CMapBitmap, IMapTerritory
             {
                 _MapBitmap.Save(memory, ImageFormat.Png);
                 memory.Seek(0, SeekOrigin.Begin);
-                // рисунок из потока читает поток и после загрузки: копия держит свои точки
+                // рисунок, загруженный из потока, читает поток и после загрузки: копия держит свои пиксели
                 using (Bitmap image = new(memory))
                     clonedObject.setPropertyValue("MapBitmap", new Bitmap(image));
             }
