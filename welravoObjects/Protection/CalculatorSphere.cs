@@ -380,10 +380,10 @@ namespace welravo.Objects.Protection
                     var second = multiple[1];
                     var toFirst = first.Segments.SelectMany(
                             segmentOfFirst => second.Segments.Select(
-                                segmentOfSecond => GetMinDistanceToSegmentSegment(segmentOfFirst.P1, segmentOfSecond)));
+                                segmentOfSecond => GetShortestSegmentToSegment(segmentOfFirst.P1, segmentOfSecond)));
                     var toSecond = second.Segments.SelectMany(
                             segmentOfSecond => first.Segments.Select(
-                                segmentOfFirst => GetMinDistanceToSegmentSegment(segmentOfSecond.P1, segmentOfFirst)));
+                                segmentOfFirst => GetShortestSegmentToSegment(segmentOfSecond.P1, segmentOfFirst)));
 
                     var minFirst = toFirst.Aggregate((Segment3D minDist, Segment3D x) => minDist == null || x.Length < minDist.Length ? x : minDist);
                     var minSecond = toSecond.Aggregate((Segment3D minDist, Segment3D x) => minDist == null || x.Length < minDist.Length ? x : minDist);
@@ -394,7 +394,7 @@ namespace welravo.Objects.Protection
                 throw new NotImplementedException();
             }
 
-            private static Segment3D GetMinDistanceToSegmentSegment(Point3D point, Segment3D segm)
+            private static Segment3D GetShortestSegmentToSegment(Point3D point, Segment3D segm)
             {
                 double t = segm.Project(point);
                 if (t <= 0)
