@@ -31,7 +31,7 @@ namespace welravo.Executors.ReportGenerator
             return 21;
         }
 
-        public void GenerateReport(string reportFileName, CancellationTokenSource cancellationSource)
+        public void GenerateReport(string reportFileName, CancellationTokenSource cancellationTokenSource)
         {
             int progressStepsCount = GetReportProgressStepsCount();
 
@@ -88,9 +88,9 @@ namespace welravo.Executors.ReportGenerator
                     }
                 }
 
-                if (cancellationSource.IsCancellationRequested) return;
+                if (cancellationTokenSource.IsCancellationRequested) return;
 
-                protectionManager.GenerateZonesScreenshots(progress, cancellationSource);
+                protectionManager.GenerateZonesScreenshots(progress, cancellationTokenSource);
 
                 if (resultsManager == null)
                 {
@@ -98,7 +98,7 @@ namespace welravo.Executors.ReportGenerator
                 }
                 else
                 {
-                    resultsManager.GenerateResultsScreenshots(progress, cancellationSource);
+                    resultsManager.GenerateResultsScreenshots(progress, cancellationTokenSource);
                 }
 
                 progress.Caption = Resources.CalculationResults;
@@ -270,7 +270,7 @@ namespace welravo.Executors.ReportGenerator
                 }
                 progress.Inc();
 
-                if (cancellationSource.IsCancellationRequested)
+                if (cancellationTokenSource.IsCancellationRequested)
                 {
                     return;
                 }
@@ -296,7 +296,7 @@ namespace welravo.Executors.ReportGenerator
 
                 progress.Inc();
 
-                if (cancellationSource.IsCancellationRequested)
+                if (cancellationTokenSource.IsCancellationRequested)
                 {
                     return;
                 }
